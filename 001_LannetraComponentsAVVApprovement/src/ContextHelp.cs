@@ -1,0 +1,56 @@
+using System;
+using System.Runtime.InteropServices;
+using LxContextHelpManagerLib;
+
+namespace Lannetra.Components.AVVApprovement
+{
+    /// <summary>
+    /// Reads application values through a COM object; every getter returns null when the value is
+    /// empty or COM fails.
+    /// </summary>
+    public static class ContextHelp
+    {
+        public static bool IsProVersion()
+        {
+            return GetValue("ProVersion") == "1";
+        }
+
+        public static string GetProductName()
+        {
+            var productName = GetValue("ApplicationRegName");
+            if (!string.IsNullOrEmpty(productName))
+            {
+                return productName;
+            }
+            return null;
+        }
+
+        public static string GetUsername()
+        {
+            var productName = GetValue("ActiveUserName");
+            if (!string.IsNullOrEmpty(productName))
+            {
+                return productName;
+            }
+            return null;
+        }
+
+        public static string GetValue(string key)
+        {
+            try
+            {
+                // The class is created by CLSID each call, so no registration state is held here.
+                var LxContextHelpManagerType = Type.GetTypeFromCLSID(new Guid("68820346-BD05-464D-A421-72A87D11D1F5"));
+                var clsid = Activator.CreateInstance(LxContextHelpManagerType);
+                
+                var cm = (LxContextHelpManagerLib.LXContextHelpManager)clsid;
+                return cm.GetApplicationValue(key);
+            }
+            catch (System.Runtime.InteropServices.COMException)
+            {
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace Lannetra.Common.WebHelp
+{
+    /// <summary>
+    /// Loads Map.h and AliasChm.h for the project on construction. Both are mandatory, so download
+    /// failures propagate.
+    /// </summary>
+    internal class HelpFolderInfo
+    {
+
+        public AliasHtable AliasHTable { get; }
+        public MapHtable ProductHTable { get; }
+        public string MainProjectName { get; }
+
+        public HelpFolderInfo(string projectName)
+        {
+            AliasHTable = new AliasHtable(projectName);
+            ProductHTable = new MapHtable(projectName);
+            MainProjectName = projectName;
+        }
+    }
+}
