@@ -45,7 +45,9 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
             Star = 4,
             Diamond = 5,
             Square = 6,
-            Checkmark =7
+            Checkmark =7,
+            /// <summary>A bullet drawn in Arial Unicode MS.</summary>
+            ArialUnicode = 8
         }
 
         /// <summary>Gets/sets the unsorted list bullet style.</summary>
@@ -75,7 +77,8 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
             'é',        // star
             '®',        // diamond
             '¡',        // square
-            'P'         // checkmark
+            'P',        // checkmark
+            '\u2022'    // bullet (Arial Unicode MS)
         };
 
         /// <summary>The current font size</summary>
@@ -287,7 +290,7 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
             // Position 0 holds the bullet, or the tab when the line began with a blank.
             if (_isUnsortedList && UnsortedListBulletStyle != 0)  // only if is style is defined
             {
-                par.addCharFormat(0, 0).Font = doc.createFont("Wingdings 2");
+                par.addCharFormat(0, 0).Font = doc.createFont(UnsortedListBulletStyle == UnsortedListBulletStyles.ArialUnicode ? "Arial Unicode MS" : "Wingdings 2");
             }
 
             // Char formats refer to positions in the text just set, so they must come after

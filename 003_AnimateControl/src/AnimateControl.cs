@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace AnimateControl
+namespace Lannetra.Components.AnimateControl
 {
     /// <summary>
     /// Abstraktion für die Windows AnimateWindow-API
@@ -68,7 +68,7 @@ namespace AnimateControl
         /// <param name="AnimatedControl">Das zu animierende Control</param>
         /// <param name="AnimationTime">Die Animationsdauer in Millisekunden</param>
         /// <param name="animationType">Wie animiert wird</param>
-        public static void Animate(Control AnimatedControl, int AnimationTime, AnimationType animationType)
+        public static void Animate(this Control AnimatedControl, int AnimationTime, AnimationType animationType)
         {
             // Zero is raised to one millisecond rather than rejected, so a caller may pass 0 to
             // mean "as fast as possible"; only negative values throw.

@@ -1,0 +1,23 @@
+using System;
+using System.Linq;
+
+namespace Host
+{
+	/// <summary>
+	/// Plays the host program: each command creates one part's classes the way the host does, calls
+	/// them with the arguments given and prints what comes back (or shows the window).
+	/// </summary>
+	internal static class Program
+	{
+		[STAThread]
+		private static int Main(string[] args)
+		{
+			switch (args.FirstOrDefault())
+			{
+				case "controls": return Controls.Run(args.Skip(1).ToArray());
+			}
+			Console.Error.WriteLine("Aufruf: Host.exe <controls> ... (siehe README.md)");
+			return 2;
+		}
+	}
+}
