@@ -16,7 +16,7 @@ namespace Host
 			{
 				case "controls": return Controls.Run(args.Skip(1).ToArray());
 			}
-			Console.Error.WriteLine("Aufruf: Host.exe <controls> ... (siehe README.md)");
+			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;
 		}
 	}
