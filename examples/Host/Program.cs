@@ -15,6 +15,8 @@ namespace Host
 			switch (args.FirstOrDefault())
 			{
 				case "controls": return Controls.Run(args.Skip(1).ToArray());
+				case "uisettings": return UISettings.Run(args.Skip(1).ToArray());
+				case "helper": return Helper.Run(args.Skip(1).ToArray());
 			}
 			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;

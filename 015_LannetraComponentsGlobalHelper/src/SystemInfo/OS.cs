@@ -127,7 +127,7 @@ namespace Lannetra.Components.GlobalHelper.SystemInfo
             }
             // This fallback is for versions that no case above names, or when the version cannot
             // be parsed.
-            return Registry.ProductName ?? "Unknown";
+            return string.IsNullOrEmpty(Registry.ProductName) ? "Unknown" : Registry.ProductName;
         }
 
         private static Version GetRealVersion()

@@ -1,0 +1,7 @@
+namespace Lannetra.Components.GlobalHelper
+{
+    public enum QualityStage
+    {
+        Low, Medium, High
+    }
+}

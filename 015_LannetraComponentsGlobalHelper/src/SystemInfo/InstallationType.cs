@@ -1,0 +1,7 @@
+namespace Lannetra.Components.GlobalHelper.SystemInfo
+{
+    public enum InstallationType
+    {
+        Unknown, Client, SinglePlace, Server
+    }
+}
