@@ -56,7 +56,7 @@ namespace AxLxHtmlCtl
 			BackColor = Color.White;
 			ForeColor = SystemColors.ControlText;
 			Padding = new Padding(LxHtmlDocument.Margin);
-			Show(new LxHtmlDocument(this, ""));
+			ShowDocument(new LxHtmlDocument(this, ""));
 		}
 
 		public event DLxHtmlControlEvents_OnBeforeNavigate2EventHandler OnBeforeNavigate2;
@@ -159,7 +159,7 @@ namespace AxLxHtmlCtl
 			}
 
 			_address = url;
-			Show(new LxHtmlDocument(this, html));
+			ShowDocument(new LxHtmlDocument(this, html));
 
 			OnNavigateComplete2?.Invoke(this, new DLxHtmlControlEvents_OnNavigateComplete2Event(url));
 			if (navigation == _navigation && !IsDisposed)
@@ -169,7 +169,7 @@ namespace AxLxHtmlCtl
 		}
 
 		/// <summary>Each page gets a new label: Mono's LinkLabel fails on losing focus after its links were replaced.</summary>
-		private void Show(LxHtmlDocument document)
+		private void ShowDocument(LxHtmlDocument document)
 		{
 			HtmlDocument = document;
 			var view = new LinkLabel { Dock = DockStyle.Fill, AutoSize = false, Text = document.Text };
