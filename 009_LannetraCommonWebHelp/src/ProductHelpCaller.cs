@@ -27,10 +27,10 @@ namespace Lannetra.Common.WebHelp
             InitProductInfoProvider();
 
             HelpCaller.HelpTargetLocationType locationType = default;
-            var result = (ProductHelpCallerFactory.HelpTargetLocation)HelpCaller.Instance.ShowHelp(chmFilePath, target, isTargetHelpPage, ref locationType);
-            // Success needs a web result that opened an HTTP URL. Every other outcome, including a
-            // local file, is recorded as Fail.
-            var success = result == ProductHelpCallerFactory.HelpTargetLocation.Web && locationType == HelpCaller.HelpTargetLocationType.HttpUrl;
+            var result = (ProductHelpCallerFactory.HelpTargetLocation)HelpCaller.Instance.ShowHelp(chmFilePath, target, isTargetHelpPage, out locationType);
+            // Success is a web result, i.e. a help page was opened. Every other outcome is recorded
+            // as Fail.
+            var success = result == ProductHelpCallerFactory.HelpTargetLocation.Web;
             Telemetry.RecordHelpCall(chmFilePath, target, success);
 
             return result;

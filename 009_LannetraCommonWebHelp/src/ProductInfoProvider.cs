@@ -12,7 +12,7 @@ namespace Lannetra.Common.WebHelp
             get
             {
                 // The COM object is created on first use and kept for later calls.
-                _contextHelpManager ??= (LXContextHelpManager)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("68820346-BD05-464D-A421-72A87D11D1F5")));
+                _contextHelpManager ??= new LXContextHelpManager();
                 return _contextHelpManager;
             }
         }

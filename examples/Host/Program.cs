@@ -15,6 +15,8 @@ namespace Host
 			switch (args.FirstOrDefault())
 			{
 				case "controls": return Controls.Run(args.Skip(1).ToArray());
+				case "help": return WebHelp.Run(args.Skip(1).ToArray());
+				case "help-html": return WebHelp.RunHtmlHelp(args.Skip(1).ToArray());
 			}
 			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;

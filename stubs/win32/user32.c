@@ -27,3 +27,6 @@ int AnimateWindowW(void *hwnd, int time, int flags) { return 1; }
 
 /* HideCaret: succeeds; Mono's text boxes draw their own caret. */
 int HideCaret(void *hwnd) { return 1; }
+
+/* GetKeyState: no key is pressed (high bit clear). */
+short GetKeyState(int virtKey) { return 0; }

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Lannetra.Common.WebHelp
+{
+    internal interface IHelpConfigurationFileSource
+    {
+        IEnumerable<string> ReadAllLines(string fileRelativePath);
+    }
+}

@@ -1,0 +1,2 @@
+IDH_START = start.htm
+IDH_KONTEN = konten.htm

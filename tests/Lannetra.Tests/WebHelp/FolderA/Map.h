@@ -1,0 +1,3 @@
+#define IDH_START 100
+#define IDH_KONTEN 0x65
+#define IDH_BUCHEN 102

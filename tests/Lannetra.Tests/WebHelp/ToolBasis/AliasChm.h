@@ -1,0 +1,1 @@
+IDH_TOOL = tool.htm
