@@ -39,9 +39,8 @@ namespace Lannetra.Components.AVVApprovement
         {
             try
             {
-                // The class is created by CLSID each call, so no registration state is held here.
-                var LxContextHelpManagerType = Type.GetTypeFromCLSID(new Guid("68820346-BD05-464D-A421-72A87D11D1F5"));
-                var clsid = Activator.CreateInstance(LxContextHelpManagerType);
+                // The class is created anew each call, so no registration state is held here.
+                var clsid = new LXContextHelpManager();
                 
                 var cm = (LxContextHelpManagerLib.LXContextHelpManager)clsid;
                 return cm.GetApplicationValue(key);

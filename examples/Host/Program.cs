@@ -17,6 +17,7 @@ namespace Host
 				case "controls": return Controls.Run(args.Skip(1).ToArray());
 				case "help": return WebHelp.Run(args.Skip(1).ToArray());
 				case "help-html": return WebHelp.RunHtmlHelp(args.Skip(1).ToArray());
+				case "avv": return Avv.Run(args.Skip(1).ToArray());
 				case "uisettings": return UISettings.Run(args.Skip(1).ToArray());
 				case "helper": return Helper.Run(args.Skip(1).ToArray());
 			}

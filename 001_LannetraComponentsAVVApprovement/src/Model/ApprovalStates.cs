@@ -1,0 +1,11 @@
+namespace Lannetra.Components.AVVApprovement.Model
+{
+    public enum ApprovalStates
+    {
+        NotApproved,
+        Approved,
+        NotRequiredYet,
+        ApprovedOneVersionBack,
+        ApprovedMultipleVersionsBack,
+    }
+}
