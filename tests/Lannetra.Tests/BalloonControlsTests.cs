@@ -61,6 +61,11 @@ namespace Lannetra.Tests
 			public void Open() => OpenBalloon();
 		}
 
+		private class OpenableMarkdownBox : MarkdownBalloonTextBox
+		{
+			public void Open() => OpenBalloon();
+		}
+
 		private static Control[] All(Control control) =>
 			control.Controls.Cast<Control>().SelectMany(c => All(c).Prepend(c)).ToArray();
 
@@ -101,6 +106,21 @@ namespace Lannetra.Tests
 				Assert.Contains("Die Passwörter stimmen nicht überein.", Texts(repeat.Balloon));
 				repeat.Text = "abc12345";
 				Assert.Contains("Die Passwörter stimmen überein.", Texts(repeat.Balloon));
+			}
+		}
+
+		[Fact]
+		public void MarkdownBalloonPreviewsTheTypedText()
+		{
+			using (var form = new Form())
+			{
+				var box = new OpenableMarkdownBox();
+				form.Controls.Add(box);
+				form.Show();
+				box.Open();
+
+				box.Text = "*fett*";
+				Assert.Equal("*fett*" + Environment.NewLine, All(box.Balloon).OfType<MarkdownLabel>().Single().MarkdownText);
 			}
 		}
 	}
