@@ -1,8 +1,5 @@
 using DDBAC.Net;
 using DDBAC.Net.FinTS;
-using DDBAC.Net.FinTS.AcctMvmtsSpecifiedPeriod;
-using DDBAC.Net.FinTS.AcctMvmtsSpecifiedPeriodCamt;
-using DDBAC.Net.FinTS.DKKKU;
 using DDBAC.Net.FinTS.SEPA;
 using Lannetra.Components.EBanking.Common;
 using Lannetra.Components.EBanking.Extensions;
@@ -134,7 +131,7 @@ namespace Lannetra.Components.EBanking
         /// <summary>
         /// Registry configuration for use of MT940 for account movements
         /// </summary>
-        internal static bool UseMt940ForAccountMovements { get; set; }
+        internal static bool UseMt940ForAccountMovements => RegistryHelper.UseMt940ForAccountMovements();
 
         /// <summary> 
         /// Creates a new online contact with the help of the mediators configuration guide. 

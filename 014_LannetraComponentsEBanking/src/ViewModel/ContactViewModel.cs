@@ -6,10 +6,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Account = Lannetra.Components.EBanking.Model.Account;
 
 namespace Lannetra.Components.EBanking.ViewModel
 {
+    using Account = Lannetra.Components.EBanking.Model.Account;
+
     /// <summary>
     /// The name, security procedure and communication address write straight through to the Contact
     /// model. The other properties are copied once in the constructor.
