@@ -103,7 +103,7 @@ namespace Lannetra.Components.EBanking
             // An empty year means the order has no end date, and LastScheduledDate stays unset.
             if (!string.IsNullOrEmpty(standingOrder.LAST_EXECUTION.DATE.YEAR))
             {
-                string endTime = String.Format("{0:D4}", standingOrder.LAST_EXECUTION.DATE.YEAR) + String.Format("{0:D2}", standingOrder.LAST_EXECUTION.DATE.MONTH) + String.Format("{0:D2}", standingOrder.LAST_EXECUTION.DATE.DAY);
+                string endTime = String.Format("{0:D4}", int.Parse(standingOrder.LAST_EXECUTION.DATE.YEAR)) + String.Format("{0:D2}", int.Parse(standingOrder.LAST_EXECUTION.DATE.MONTH)) + String.Format("{0:D2}", int.Parse(standingOrder.LAST_EXECUTION.DATE.DAY));
                 order.StandingOrder_Details.LastScheduledDate = endTime;
             }
 

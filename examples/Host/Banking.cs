@@ -88,6 +88,16 @@ namespace Host
 						return Print(banking.CheckHbciVersion());
 					case "sync":
 						return Print(banking.SynchronizeCurrentContact());
+					case "remit":
+						return Print(banking.SubmitSepaRemitt(File.ReadAllText(args[2]), args.Contains("instant")));
+					case "remit-multi":
+						return Print(banking.SubmitSepaMultRemitt(File.ReadAllText(args[2]), args.Contains("single"), args.Contains("instant")));
+					case "debit":
+						return Print(banking.SubmitSepaDebits(File.ReadAllText(args[2]), args.Contains("single")));
+					case "standing-orders":
+						return Print(banking.GetStandingOrders());
+					case "submit-standing-orders":
+						return Print(banking.SubmitStandingOrders(File.ReadAllText(args[2])));
 				}
 				Console.Error.WriteLine("Unbekannter Befehl: " + args[0]);
 				return 2;

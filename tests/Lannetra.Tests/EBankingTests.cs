@@ -6,6 +6,8 @@ using System.Xml.Linq;
 using Lannetra.Components.EBanking;
 using Lannetra.Components.EBanking.Extensions;
 using Lannetra.Components.EBanking.Interface;
+using Lannetra.Components.EBanking.Model;
+using Lannetra.Components.EBanking.ViewModel;
 using Xunit;
 
 namespace Lannetra.Tests
@@ -28,6 +30,7 @@ namespace Lannetra.Tests
 			Directory.CreateDirectory(_dir);
 			BankFile(_ => { });
 			EBanking.RegistryHelper = _flags;
+			SepaMultiRemittance.RegistryHelper = _flags;
 			_banking.SetProductAndVersion("Test", "1.0");
 		}
 
@@ -40,8 +43,9 @@ namespace Lannetra.Tests
 		private class Flags : IEbankingRegistryHelper
 		{
 			public bool Mt940;
+			public bool Vop;
 			public bool UseMt940ForAccountMovements() => Mt940;
-			public bool DeactivateVopEnabled() => false;
+			public bool DeactivateVopEnabled() => Vop;
 			public bool IsDdbacNetActivated() => false;
 		}
 
@@ -73,6 +77,21 @@ namespace Lannetra.Tests
 		}
 
 		private static DateTime D(string date) => DateTime.ParseExact(date, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+
+		/// <summary>A request file of the example with its DATE elements under <paramref name="dated"/> set to the date.</summary>
+		private static string Request(string file, string dated = null, DateTime date = default)
+		{
+			var request = XElement.Load(Path.Combine("EBanking", file));
+			foreach (var element in dated == null ? Enumerable.Empty<XElement>() : request.DescendantsAndSelf(dated).Elements("DATE"))
+			{
+				element.SetAttributeValue("YEAR", date.Year);
+				element.SetAttributeValue("MONTH", date.Month);
+				element.SetAttributeValue("DAY", date.Day);
+			}
+			return request.ToString();
+		}
+
+		private XElement[] Orders(string iban) => AccountElement(XDocument.Load(BankFilePath), iban).Elements("Order").ToArray();
 
 		private static string Value(XElement parent, string name) =>
 			(string)parent.Element(name).Element("VALUE").Attribute("PREFIX") + parent.Element(name).Element("VALUE").Value;
@@ -232,6 +251,135 @@ namespace Lannetra.Tests
 			Assert.False(check.Success);
 			Assert.Contains("HBCI-Version 220", check.Message);
 			Assert.Contains("Version 300", check.Message);
+		}
+
+		[Fact]
+		public void SepaTransfersAreBookedAsOrdersOfTheAccount()
+		{
+			CreateContact();
+			SelectAndLogin(Giro);
+
+			var result = _banking.SubmitSepaRemitt(Request("remit.xml"), false);
+			Assert.True(result.Success);
+			var order = Orders(Giro).Single();
+			Assert.Equal(("HKCCS", "20.00", "Erika Musterfrau", "DE76876543205566778899", "Geburtstagsgeschenk", "false"),
+				((string)order.Attribute("Code"), (string)order.Attribute("Amount"), (string)order.Attribute("Name"), (string)order.Attribute("Iban"), (string)order.Attribute("Purpose"), (string)order.Attribute("Instant")));
+			Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), (string)order.Attribute("ExecutionDate"));
+
+			var refused = _banking.SubmitSepaRemitt(Request("remit-bad-iban.xml"), false);
+			Assert.False(refused.Success);
+			Assert.Contains("DE77876543205566778899", refused.Message);
+			Assert.Single(Orders(Giro));
+		}
+
+		[Fact]
+		public void InstantAndDatedTransfersTakeTheirOwnOrders()
+		{
+			CreateContact();
+			SelectAndLogin(Giro);
+			var date = DateTime.Today.AddWorkdays(3);
+
+			Assert.True(_banking.SubmitSepaRemitt(Request("remit.xml"), true).Success);
+			Assert.True(_banking.SubmitSepaRemitt("<TRANSACTIONS>" + Request("remit.xml", "DATE_OF_EXECUTING", date) + "</TRANSACTIONS>", false).Success);
+			Assert.True(_banking.SubmitSepaRemitt(Request("remit.xml", "DATE_OF_EXECUTING", date), true).Success);
+			var tooEarly = _banking.SubmitSepaRemitt(Request("remit.xml", "DATE_OF_EXECUTING", DateTime.Today), false);
+
+			Assert.Contains("Mindestvorlaufzeit von 1", tooEarly.Message);
+			Assert.Equal(new[] { "HKIPZ true", "HKCSE false", "HKIPE true" }, Orders(Giro).Select(o => o.Attribute("Code").Value + " " + o.Attribute("Instant").Value));
+			Assert.Equal(date.ToString("yyyy-MM-dd"), (string)Orders(Giro)[1].Attribute("ExecutionDate"));
+		}
+
+		[Fact]
+		public void MultiTransferBooksEachTransferWithItsControlSumAndVopOptOut()
+		{
+			CreateContact();
+			SelectAndLogin(Giro);
+
+			Assert.True(_banking.SubmitSepaMultRemitt(Request("remit-multi.xml"), true, false).Success);
+			_flags.Vop = true;
+			Assert.True(_banking.SubmitSepaMultRemitt(Request("remit-multi.xml", "DATE_OF_EXECUTING", DateTime.Today.AddWorkdays(2)), false, false).Success);
+
+			var orders = Orders(Giro);
+			Assert.Equal(new[] { "15.00", "120.50", "64.20" }, orders.Take(3).Select(o => (string)o.Attribute("Amount")));
+			Assert.All(orders.Take(3), o => Assert.Equal("HKCCM", (string)o.Attribute("Code")));
+			Assert.All(orders.Skip(3), o => Assert.Equal(("HKCME", "true"), ((string)o.Attribute("Code"), (string)o.Attribute("VopOptOut"))));
+			Assert.Equal(6, orders.Length);
+			Assert.Null(orders[0].Attribute("VopOptOut"));
+		}
+
+		[Fact]
+		public void DirectDebitsAreB2BWithKey104AndKeepTheBanksLeadTimes()
+		{
+			CreateContact();
+			SelectAndLogin(Giro);
+
+			var tooEarly = _banking.SubmitSepaDebits(Request("debit-b2b.xml", "DATE_OF_EXECUTING", DateTime.Today), false);
+			Assert.False(tooEarly.Success);
+			Assert.Contains("Mindestvorlaufzeit von 1 Bankarbeitstagen", tooEarly.Message);
+			Assert.Empty(Orders(Giro));
+
+			Assert.True(_banking.SubmitSepaDebits(Request("debit-b2b.xml", "DATE_OF_EXECUTING", DateTime.Today.AddWorkdays(2)), false).Success);
+			var core = Request("debit-b2b.xml", "DATE_OF_EXECUTING", DateTime.Today.AddWorkdays(6)).Replace(">104<", ">105<");
+			Assert.True(_banking.SubmitSepaDebits(core, false).Success);
+			Assert.Equal(new[] { "HKBSE", "HKDSE" }, Orders(Giro).Select(o => (string)o.Attribute("Code")));
+			Assert.Equal(("249.00", "WV-2027-17", "OOFF", "DE98ZZZ09999999999"), Orders(Giro).Select(o => ((string)o.Attribute("Amount"), (string)o.Attribute("MandateId"), (string)o.Attribute("Sequence"), (string)o.Attribute("CreditorId"))).First());
+
+			Assert.True(_banking.SubmitSepaDebits("<SEPADEBITS>" + core + core + "</SEPADEBITS>", true).Success);
+			Assert.Equal(new[] { "HKDME", "HKDME" }, Orders(Giro).Skip(2).Select(o => (string)o.Attribute("Code")));
+
+			var batchTooEarly = _banking.SubmitSepaDebits("<SEPADEBITS>" + Request("debit-b2b.xml", "DATE_OF_EXECUTING", DateTime.Today).Replace(">104<", ">105<") + "</SEPADEBITS>", true);
+			Assert.Equal("Das Ausführungsdatum liegt vor dem erstmöglichen Ausführungstag", batchTooEarly.Message);
+		}
+
+		[Fact]
+		public void StandingOrdersAreSetUpChangedAndDeletedAtTheBank()
+		{
+			CreateContact();
+			SelectAndLogin(Giro);
+			string Listed() => _banking.GetStandingOrders().Result;
+			XElement Order(string id) => XElement.Parse(Listed()).Descendants("STANDING_ORDER").SingleOrDefault(o => o.Element("SO_BANK_ID").Value == id);
+			string Date(XElement order, string name) => string.Join("-", new[] { "YEAR", "MONTH", "DAY" }.Select(a => (string)order.Element(name).Element("DATE").Attribute(a)));
+
+			Assert.True(_banking.SubmitStandingOrders(Request("standing-order-new.xml")).Success);
+			var created = Order("DA-0002");
+			Assert.Equal("2027-01-02", Date(created, "FIRST_EXECUTION"));
+			Assert.Equal(("+12.50", "Sportverein Beispielstadt e.V.", "2"), (Value(created, "AMOUNT"), created.Element("RECEIVER").Element("ACCOUNT").Element("ACCOUNTHOLDER").Value, (string)created.Element("PERIODE").Attribute("POINTOFTIME")));
+
+			Assert.True(_banking.SubmitStandingOrders(Request("standing-order-edit.xml")).Success);
+			var changed = Order("DA-0002");
+			Assert.Equal(("+15.00", "2027-06-02"), (Value(changed, "AMOUNT"), Date(changed, "LAST_EXECUTION")));
+
+			Assert.True(_banking.SubmitStandingOrders(Request("standing-order-delete.xml")).Success);
+			Assert.Null(Order("DA-0002"));
+			Assert.NotNull(Order("DA-0001"));
+			Assert.False(_banking.SubmitStandingOrders(Request("standing-order-delete.xml")).Success);
+		}
+
+		[Fact]
+		public void ContactDetailsRenameTheContactChangeItsProtocolAndListSupportedTransactions()
+		{
+			CreateContact();
+			EBanking.LoadContacts();
+			EBanking.LoadContactsFromXml(EBanking.GetContactsXml().Replace("HBCIVersion=\"300\"", "HBCIVersion=\"220\""));
+
+			var details = new ContactViewModel(null, null, "Beispielbank Nord");
+			Assert.Equal(("HBCI 2.2", "MUSTER01", "HBCI+ PIN/TAN"), (details.Protocol, details.UserId, details.SecurityProcedure));
+			Assert.Equal(new[] { "Girokonto", "Tagesgeld" }, details.Accounts.Select(a => a.AccountName));
+			Assert.False(details.SecurityProcedureCommand.CanExecute(null));
+			details.ProtocolCommand.Execute(null);
+			Assert.Equal("FinTS 3.00", details.Protocol);
+			// OK (ContactViewModel.Ok) needs WPF's message box types, so the model's save it calls is run here.
+			var contact = new Contact("Beispielbank Nord") { ContactName = "Mein Girokonto" };
+			Assert.True(contact.IsContactValid() && contact.SaveChanges());
+			Assert.True(EBanking.FindContactByName("Mein Girokonto"));
+			Assert.Equal("300", _banking.HBCIVersion);
+
+			_banking.GetFinTSAccounts();
+			_banking.FindContactByIban(Giro);
+			var transactions = new SupportedTransactionsViewModel(EBanking.CurrentBacAccount).Transactions;
+			Assert.Equal(HbciFeature.All.Count, transactions.Count);
+			Assert.Equal(("OK", "OK"), transactions.Where(t => t.Feature.UserSegment == "HKKAZ").Select(t => (t.BankString, t.UserString)).Single());
+			Assert.Equal(("--", "--"), transactions.Where(t => t.Feature.UserSegment == "HKDSC").Select(t => (t.BankString, t.UserString)).Single());
 		}
 
 		[Fact]

@@ -1,0 +1,195 @@
+// Stand-in for the banks behind DDBAC.Net.FinTS.SEPA's orders: an executed transfer or direct debit is
+// written into the bank file as an <Order> of the ordering account, one per transaction; standing
+// orders are the account's <StandingOrder> elements, which the bank sets up, changes, cancels and lists.
+// A dated order is refused outside the lead times (bank workdays) of the bank's parameter segment.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace DDBAC.Net.FinTS.SEPA
+{
+	public abstract partial class BACSepaTransaction
+	{
+		/// <summary>Books the pain message's transactions as orders of the account after the bank's checks.</summary>
+		internal void Submit(XDocument bankFile, XElement account, bool dated, bool instant, BACTotalsField totals = null, bool optOut = false)
+		{
+			var message = SEPAPainMessage;
+			var date = dated ? message.ExecutionDate.Date : DateTime.Today;
+			var why = dated ? BankFile.LeadTimeError(account, Code, date, message.DirDebType) : null;
+			var sum = message.Orders.Sum(order => order.Amount);
+			if (why == null && totals != null && totals.Value != 0 && totals.Value != sum)
+				why = string.Format(CultureInfo.InvariantCulture, "Die Kontrollsumme {0:F2} stimmt nicht mit der Summe der Beträge {1:F2} überein.", totals.Value, sum);
+			if (why != null)
+			{
+				Reject(why);
+				return;
+			}
+			foreach (var order in message.Orders)
+			{
+				account.Add(new XElement("Order",
+					new XAttribute("Code", Code),
+					new XAttribute("ExecutionDate", date.ToString("yyyy-MM-dd")),
+					new XAttribute("Amount", order.Amount.ToString("F2", CultureInfo.InvariantCulture)),
+					new XAttribute("Currency", order.CurrencyCode ?? "EUR"),
+					new XAttribute("Name", order.ToAccount.SepaName ?? string.Join(" ", new[] { order.ToAccount.NameEins, order.ToAccount.NameZwei }.Where(n => n != null))),
+					new XAttribute("Iban", order.ToAccount.IBAN),
+					new XAttribute("Bic", order.ToAccount.BIC ?? ""),
+					new XAttribute("Purpose", order.Purpose ?? ""),
+					new XAttribute("Instant", instant),
+					message.DirDebType == null ? null : new XAttribute("Sequence", message.DirDebType),
+					order.MandateId == null ? null : new XAttribute("MandateId", order.MandateId),
+					order.MandateId == null ? null : new XAttribute("MandateDate", order.MandateDate.ToString("yyyy-MM-dd")),
+					order.CreditorId == null ? null : new XAttribute("CreditorId", order.CreditorId),
+					optOut ? new XAttribute("VopOptOut", true) : null));
+			}
+			BankFile.Save(bankFile);
+			Accept(message.Orders.Count == 1 ? "Der Auftrag wurde ausgeführt." : message.Orders.Count + " Aufträge wurden ausgeführt.");
+		}
+
+		/// <summary>The account's standing order with this id; refuses the order when there is none.</summary>
+		internal XElement StoredStandingOrder(XElement account, string id)
+		{
+			var stored = BankFile.FindStandingOrder(account, id);
+			if (stored == null)
+				Reject("Der Dauerauftrag " + id + " ist nicht vorhanden.");
+			return stored;
+		}
+	}
+
+	public partial class SEPASingRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false);
+	}
+
+	public partial class InstantSingRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true);
+	}
+
+	public partial class SubmitPostdatedSEPASingRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
+	}
+
+	public partial class InstantSingRemittRecipient
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true);
+	}
+
+	public partial class SEPAMultRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false, TotalsField, OptOut);
+	}
+
+	public partial class SubmitPostdatedSEPAMultRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, TotalsField, OptOut);
+	}
+
+	public partial class InstantMultiRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true, TotalsField, OptOut);
+	}
+
+	public partial class InstantPostdatedMultiRemitt
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true, TotalsField, OptOut);
+	}
+
+	public partial class SubmitPostdatedSEPASingDirDeb
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
+	}
+
+	public partial class SubmitPostdatedSEPAB2BSingDirDeb
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
+	}
+
+	public partial class SubmitPostdatedSEPAMultDirDeb
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, TotalsField);
+	}
+
+	public partial class SubmitPostdatedSEPAB2BMultDirDeb
+	{
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, TotalsField);
+	}
+
+	public partial class SetupSEPAStandingOrder
+	{
+		internal override void Execute(XDocument bankFile, XElement account)
+		{
+			var last = account.Elements("StandingOrder").Select(order => int.TryParse(BankFile.Text(order, "Id", "").Replace("DA-", ""), out var number) ? number : 0).DefaultIfEmpty(0).Max();
+			var id = "DA-" + (last + 1).ToString("D4");
+			account.Add(BankFile.StandingOrder(id, DateTime.Today, SEPAPainMessage.Orders[0], StandingOrder_Details));
+			BankFile.Save(bankFile);
+			Accept("Der Dauerauftrag " + id + " wurde eingerichtet.");
+		}
+	}
+
+	public partial class ModifySEPAStandingOrder
+	{
+		internal override void Execute(XDocument bankFile, XElement account)
+		{
+			var stored = StoredStandingOrder(account, OrderID);
+			if (stored == null)
+				return;
+			var created = stored.Attribute("Created") != null ? BankFile.Date(stored, "Created") : (DateTime?)null;
+			stored.ReplaceWith(BankFile.StandingOrder(OrderID, created, SEPAPainMessage.Orders[0], StandingOrder_Details));
+			BankFile.Save(bankFile);
+			Accept("Der Dauerauftrag " + OrderID + " wurde geändert.");
+		}
+	}
+
+	public partial class CancelSEPAStandingOrder
+	{
+		internal override void Execute(XDocument bankFile, XElement account)
+		{
+			var stored = StoredStandingOrder(account, OrderID);
+			if (stored == null)
+				return;
+			stored.Remove();
+			BankFile.Save(bankFile);
+			Accept("Der Dauerauftrag " + OrderID + " wurde gelöscht.");
+		}
+	}
+
+	public partial class AllSEPAStandingOrders
+	{
+		internal override void Execute(XDocument bankFile, XElement account)
+		{
+			_responses.Clear();
+			foreach (var stored in account.Elements("StandingOrder"))
+			{
+				var name = BankFile.Text(stored, "Name");
+				var message = new BACSepaMessage
+				{
+					FromAccount = ExecutingAccount,
+					InitPty = BankFile.Text(account, "Holder"),
+					CreDtTm = stored.Attribute("Created") != null ? BankFile.Date(stored, "Created") : (DateTime?)null
+				};
+				var order = message.Orders.Add();
+				order.Amount = BankFile.Amount(stored, "Amount");
+				order.CurrencyCode = BankFile.Text(stored, "Currency", "EUR");
+				order.Purpose = BankFile.Text(stored, "Purpose", "");
+				order.ToAccount = new BACAccount { NameEins = name, SepaName = name, IBAN = BankFile.Text(stored, "Iban"), BIC = BankFile.Text(stored, "Bic") };
+				_responses.Add(new Response
+				{
+					OrderID = BankFile.Text(stored, "Id"),
+					SEPAPainMessage = message,
+					StandingOrder_Details = new BACStandingOrderDetails
+					{
+						Execute_FirstTimeOn = BankFile.Date(stored, "FirstExecution").ToString("yyyyMMdd"),
+						LastScheduledDate = stored.Attribute("LastExecution") != null ? BankFile.Date(stored, "LastExecution").ToString("yyyyMMdd") : null,
+						TimeUnit = BankFile.Text(stored, "TimeUnit"),
+						PeriodLen = int.Parse(BankFile.Text(stored, "PeriodLen", "1")),
+						ExecDay = int.Parse(BankFile.Text(stored, "ExecDay", "1"))
+					}
+				});
+			}
+			Accept(_responses.Count + " Daueraufträge übermittelt.");
+		}
+	}
+}
