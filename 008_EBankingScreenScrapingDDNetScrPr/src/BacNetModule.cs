@@ -253,6 +253,143 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			return sResult;
 		}
 
+		/// <summary>
+		/// Signs on with the access data of the account info (FI, PIN and PARAMETERn, the n-th
+		/// parameter that GetBankInformation lists) and keeps dialog, security and contact for
+		/// ExecuteDialog. The result lists the accounts of the login as ACCOUNT nodes, named as
+		/// requests name the sender account, followed by the status.
+		/// </summary>
+		public string SignOnDialog(IntPtr iParentWnd, string sXmlAccountInfo)
+		{
+			BankCodeMapper bcodeMapper = null;
+			XmlDocument xmlResult = new XmlDocument();
+			xmlResult.LoadXml("<SignOn/>");
+
+			try
+			{
+				// A sign-on replaces the session before.
+				DelSessionMembers();
+
+				XmlDocument xmlAccountInfo = new XmlDocument();
+				xmlAccountInfo.LoadXml(sXmlAccountInfo);
+				string sBankCode = XmlDataHelper.GetNodeText(xmlAccountInfo.DocumentElement, "//ACCOUNT_INFO/FI", "");
+
+				bcodeMapper = new BankCodeMapper(sBankCode);
+				if(bcodeMapper.IsCreditCard() == true)
+					m_accountType = DialogAccountType.acctypeCreditCard;
+				else if(bcodeMapper.IsLoyaltyProgram() == true)
+					m_accountType = DialogAccountType.acctypeLoyaltyProg;
+				else
+					m_accountType = DialogAccountType.acctypeBank;
+
+				BACBankInfo bankInfo = BACBankInfo.FindByBlz(bcodeMapper.MapBankCode(sBankCode));
+				BACWebscrapingConnection webscrapingConn = null;
+				if(bankInfo != null)
+					webscrapingConn = bankInfo.WebscrapingConnection;
+				string sWebScraper = GetWebScraperForBLZ(sBankCode);
+				IDialog iDialog = null;
+				if(!string.IsNullOrEmpty(sWebScraper))
+					iDialog = BACScrapers.GetWebScraper(sWebScraper);
+				if((webscrapingConn == null) || (iDialog == null))
+					throw new ApplicationException(ResourceDataHelper.GetString("ERROR_EXECUTE_NO_SIGNON"));
+
+				// The parameters follow the PIN in GetBankInformation's order; the card number of a
+				// credit card is the account number of the requests and is not needed here.
+				int iParam = 2;
+				if((bcodeMapper.IsCreditCard() == true) && (bcodeMapper.GetAccessParam() != null))
+					iParam++;
+				string sUserID = GetAccountInfoParameter(xmlAccountInfo, iParam);
+				if(this.IsParamUserIDSplitted(webscrapingConn) == true)
+				{
+					for(int iNum = 1; iNum <= 3; iNum++)
+					{
+						if(SetContactParameterUserIDSplit(webscrapingConn, iNum, GetAccountInfoParameter(xmlAccountInfo, iParam)) == true)
+							iParam++;
+					}
+				}
+				else if(SetContactParameterUserID(webscrapingConn, sUserID) == true)
+				{
+					iParam++;
+				}
+				foreach(ParameterInfo pInfo in iDialog.Parameters)
+				{
+					if(pInfo.ID == "PIN2")
+						iParam++;
+				}
+				string sCustomerID = GetAccountInfoParameter(xmlAccountInfo, iParam);
+				SetContactParameterCustomerID(webscrapingConn, sCustomerID);
+
+				string sPIN = ExtractPIN(xmlAccountInfo, sBankCode);
+				if(bcodeMapper.IsPaypal() == true)
+				{
+					// PayPal is reached through its API with the credentials of the account info.
+					PayPalContactDataProvider payPalProvider = new PayPalContactDataProvider();
+					payPalProvider.PayPalApiUserName = sUserID;
+					payPalProvider.PayPalApiPassword = sPIN;
+					payPalProvider.PayPalApiSignature = sCustomerID;
+					BACBanking.ContactDataProvider = payPalProvider;
+				}
+
+				m_bacContact = new BACContact(webscrapingConn);
+				m_bacContact["PIN"] = sPIN;
+				m_iBacSecurity = m_bacContact.AuthenticateUI(iParentWnd);
+				m_iDialog = iDialog;
+
+				this.FireActionStarted("HKIDN");
+				BACMessage bacMessage = m_iDialog.Connect(m_bacContact, m_iBacSecurity);
+				string sSeverity = MessageStatusToString(bacMessage.ResultSeverity);
+				if(sSeverity == "ERROR")
+				{
+					DelSessionMembers();
+				}
+				else
+				{
+					foreach(BACAccount bacAccount in m_bacContact.Accounts)
+					{
+						XmlElement xmlElemAccount = XmlDataHelper.CreateElementFromTemplate(xmlResult.DocumentElement, 
+							"<ACCOUNT><ACCOUNTID CURRENCY='EUR'/><FI/><IBAN/><BIC/></ACCOUNT>");
+						XmlDataHelper.SetNodeText(xmlElemAccount, "ACCOUNTID", bacAccount.AccountNumber);
+						XmlDataHelper.SetNodeText(xmlElemAccount, "ACCOUNTID/@CURRENCY", bacAccount.Currency);
+						// The code signed on with, so that requests for a credit card or loyalty
+						// account are mapped again.
+						XmlDataHelper.SetNodeText(xmlElemAccount, "FI", sBankCode);
+						XmlDataHelper.SetNodeText(xmlElemAccount, "IBAN", bacAccount.IBAN);
+						XmlDataHelper.SetNodeText(xmlElemAccount, "BIC", bacAccount.BIC);
+					}
+				}
+				XmlDataHelper.CreateStatusElement(xmlResult.DocumentElement, bacMessage.ResultCode, 
+					                              sSeverity, bacMessage.ResultDisplayString);
+			}
+			catch(ApplicationException applEx)
+			{
+				DelSessionMembers();
+				XmlDataHelper.CreateStatusElementError(xmlResult.DocumentElement, 
+					                                   applEx.Message);
+			}
+			catch(Exception ex)
+			{
+				this.WrapIntoAppExceptionThrow(ex);
+			}
+			finally
+			{
+				if(bcodeMapper != null)
+					bcodeMapper.Dispose();
+			}
+
+			string sRetVal = xmlResult.InnerXml;
+
+			// This is important !!!
+			GC.KeepAlive(this);
+
+			return sRetVal;
+		}
+
+		private static string GetAccountInfoParameter(XmlDocument xmlAccountInfo, int iNum)
+		{
+			return XmlDataHelper.GetNodeText(xmlAccountInfo.DocumentElement, 
+				                             "//ACCOUNT_INFO/PARAMETER" + iNum.ToString(System.Globalization.CultureInfo.InvariantCulture), "");
+		}
+
 		public string SignOffDialog()
 		{
             XmlDocument xmlResult = new XmlDocument();
@@ -587,6 +724,32 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			else
 				sOptional = "1";
 			xmlElemParameter.SetAttribute(sOptionalAttr, sOptional);
+				                          
+            XmlNode retVal = xmlElemParent.AppendChild(xmlElemParameter);
+
+			// This is important !!!
+			GC.KeepAlive(this);
+
+			return retVal;
+		}
+		
+		protected XmlNode AddParameterElem(ParameterInfo paramInfo, 
+			                                      XmlElement xmlElemParent)
+		{
+			// create xml element
+			string sParamElemName = "PARAMETER";
+			XmlElement xmlElemParameter = xmlElemParent.OwnerDocument.CreateElement(sParamElemName);
+			
+			// Scraper parameters (PIN, PIN2) report TYPE 0 like contact parameters; CRYPT marks a
+			// secret one.
+			xmlElemParameter.SetAttribute("DESC", paramInfo.Label);
+			xmlElemParameter.SetAttribute("TYPE", "0");
+			xmlElemParameter.SetAttribute("LENMIN", 
+				                          paramInfo.MinLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			xmlElemParameter.SetAttribute("LENMAX", 
+				                          paramInfo.MaxLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			xmlElemParameter.SetAttribute("CRYPT", paramInfo.IsSecret ? "1" : "0");
+			xmlElemParameter.SetAttribute("OPTIONAL", paramInfo.IsMandatory ? "0" : "1");
 				                          
             XmlNode retVal = xmlElemParent.AppendChild(xmlElemParameter);
 

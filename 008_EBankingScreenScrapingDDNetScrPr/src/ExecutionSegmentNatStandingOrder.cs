@@ -86,7 +86,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy {
                 // An absent or empty time unit falls back to "M"; GetNodeTextNoEmpty also replaces
                 // an empty value, unlike GetNodeText.
                 s2 = "M";
-                result["Dauerauftragdetails1", "Zeiteinheit1"] = (object)XmlDataHelper.GetNodeTextNoEmpty(this.XmlRequest.DocumentElement, "//STANDING_ORDER/PERIODE/@DISPOSTION", s2);
+                result["Dauerauftragdetails1", "Zeiteinheit1"] = (object)XmlDataHelper.GetNodeTextNoEmpty(this.XmlRequest.DocumentElement, "//STANDING_ORDER/PERIODE/@DISPOSITION", s2);
                 str = "//STANDING_ORDER/PERIODE";
                 s3 = "Turnus1";
                 s4 = "Dauerauftragdetails1";

@@ -112,7 +112,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 				DateTime.Now);
 				
 				// Without a unit, the order defaults to "M" with interval 1 and execution day 1.
-				bacSegment["Dauerauftragdetails1", "Zeiteinheit1"] = XmlDataHelper.GetNodeTextNoEmpty(XmlRequest.DocumentElement, "//STANDING_ORDER/PERIODE/@DISPOSTION", "M");
+				bacSegment["Dauerauftragdetails1", "Zeiteinheit1"] = XmlDataHelper.GetNodeTextNoEmpty(XmlRequest.DocumentElement, "//STANDING_ORDER/PERIODE/@DISPOSITION", "M");
 				bacSegment["Dauerauftragdetails1", "Turnus1"] = XmlDataHelper.GetNodeInt32(XmlRequest.DocumentElement, "//STANDING_ORDER/PERIODE", 1);
 				bacSegment["Dauerauftragdetails1", "Ausfuehrungstag1"] = XmlDataHelper.GetNodeInt32(XmlRequest.DocumentElement, "//STANDING_ORDER/PERIODE/@POINTOFTIME", 1);
 
