@@ -330,7 +330,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 					BACBanking.ContactDataProvider = payPalProvider;
 				}
 
-				m_bacContact = new BACContact(webscrapingConn);
+				m_bacContact = webscrapingConn.CreateContact();
 				m_bacContact["PIN"] = sPIN;
 				m_iBacSecurity = m_bacContact.AuthenticateUI(iParentWnd);
 				m_iDialog = iDialog;

@@ -16,6 +16,7 @@ namespace Host
 			{
 				case "controls": return Controls.Run(args.Skip(1).ToArray());
 				case "ebanking": return Banking.Run(args.Skip(1).ToArray());
+				case "scr": return ScreenScraping.Run(args.Skip(1).ToArray());
 			}
 			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;

@@ -8,7 +8,7 @@ namespace DDBAC.Net
 
 	public enum BACSecurityMediaTypes { ISV_FILE_DATA, ISV_STICK, PIN_TAN }
 
-	public enum BACMessageStatus { Success, Accepted, Rejected }
+	public enum BACMessageStatus { Success, Accepted, Rejected, ok = Success, warning = Accepted, error = Rejected, bacmessagestatusWarning = Accepted, bacmessagestatusError = Rejected }
 
 	public enum BACFormatType
 	{
@@ -49,7 +49,7 @@ namespace DDBAC.Net
 	}
 
 	/// <summary>The contact store: the contacts file beside the bank file.</summary>
-	public class BACContactDataProvider
+	public partial class BACContactDataProvider
 	{
 		public void Save(BACContact contact)
 		{

@@ -54,7 +54,7 @@ namespace DDBAC.Net
 
 		public string GetField(string name) => _fields.TryGetValue(name, out var value) ? value : null;
 
-		internal void SetField(string name, string value) => _fields[name] = value;
+		public void SetField(string name, string value) => _fields[name] = value;
 
 		public bool NeedSynchronisation() => BankData.Segments.Count == 0;
 

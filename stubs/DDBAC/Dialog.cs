@@ -95,7 +95,7 @@ namespace DDBAC.Net
 	}
 
 	/// <summary>The bank's answer to an order.</summary>
-	public class BACMessage
+	public partial class BACMessage
 	{
 		internal BACMessage(BACMessageStatus severity, string text)
 		{

@@ -17,7 +17,7 @@ using System.Xml.Linq;
 
 namespace DDBAC.Net
 {
-	public class BACBankData
+	public partial class BACBankData
 	{
 		internal BACBankData(IEnumerable<XElement> segments)
 		{
@@ -46,7 +46,7 @@ namespace DDBAC.Net
 		}
 	}
 
-	public class BACSegment
+	public partial class BACSegment
 	{
 		private readonly List<Group> _groups = new List<Group>();
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace DDBAC.Net.Swift
 {
-	public class BACSwiftStatement
+	public partial class BACSwiftStatement
 	{
 		public decimal OpeningBalanceAmount { get; set; }
 
@@ -17,7 +17,7 @@ namespace DDBAC.Net.Swift
 		public List<BACSwiftStatementLine> StatementLines { get; set; } = new List<BACSwiftStatementLine>();
 	}
 
-	public class BACSwiftStatementLine
+	public partial class BACSwiftStatementLine
 	{
 		public decimal Amount { get; set; }
 
