@@ -29,27 +29,13 @@ namespace DDBAC.Web.Scraper
 		void Disconnect();
 	}
 
-	public class ParameterInfo
+	/// <summary>A parameter of the scraper, read like a contact parameter; a secret one is to be entered hidden.</summary>
+	public class ParameterInfo : BACContactParameter
 	{
-		internal ParameterInfo(XElement parameter)
+		internal ParameterInfo(XElement parameter) : base(parameter)
 		{
-			ID = BankFile.Text(parameter, "Id");
-			Label = BankFile.Text(parameter, "Label", ID);
-			MinLength = int.Parse(BankFile.Text(parameter, "MinLength", "0"));
-			MaxLength = int.Parse(BankFile.Text(parameter, "MaxLength", "30"));
-			IsMandatory = BankFile.Text(parameter, "Mandatory", "true") == "true";
 			IsSecret = BankFile.Text(parameter, "Secret", "false") == "true";
 		}
-
-		public string ID { get; }
-
-		public string Label { get; }
-
-		public int MinLength { get; }
-
-		public int MaxLength { get; }
-
-		public bool IsMandatory { get; }
 
 		public bool IsSecret { get; }
 	}
