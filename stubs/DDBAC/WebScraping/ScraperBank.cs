@@ -9,8 +9,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Numerics;
 using System.Xml.Linq;
 using DDBAC.Net;
+using DDBAC.Net.FinTS.SEPA;
 using DDBAC.Net.UI;
 
 namespace DDBAC.Web.Scraper
@@ -20,6 +22,7 @@ namespace DDBAC.Web.Scraper
 		private readonly XElement _scraper;
 		private readonly XElement _bank;
 		private BACContact _contact;
+		private IBACSecurity _security;
 
 		public ScraperDialog(XElement scraper, XElement bank)
 		{
@@ -39,10 +42,15 @@ namespace DDBAC.Web.Scraper
 				return Answer(9942, BACMessageStatus.Rejected, "Die Anmeldung wurde abgelehnt: Benutzerkennung oder PIN ist falsch.");
 			contact.Synchronize(IntPtr.Zero);
 			_contact = contact;
+			_security = security;
 			return Answer(20, BACMessageStatus.Success, "Die Anmeldung war erfolgreich.");
 		}
 
-		public void Disconnect() => _contact = null;
+		public void Disconnect()
+		{
+			_contact = null;
+			_security = null;
+		}
 
 		public BACMessage Execute(BACSegment segment)
 		{
@@ -66,20 +74,16 @@ namespace DDBAC.Web.Scraper
 					return CardTurnovers(account, segment);
 				case "HKCDB":
 				case "HKDAB":
-					return StandingOrders(account, orderingAccount, segment.Type);
+					return StandingOrders(orderingAccount, segment.Type);
 			}
-			var (orders, why) = Orders(segment);
-			if (orders == null)
+			var (order, why) = Order(segment, orderingAccount);
+			if (order == null)
 				return Answer(9010, BACMessageStatus.Rejected, "Der Geschäftsvorfall " + segment.Type + " wird von der Bank nicht angeboten.");
 			if (!string.IsNullOrEmpty(why))
 				return Answer(9010, BACMessageStatus.Rejected, why);
-			if (!Tan(segment, orders))
+			if (!Tan(segment, order))
 				return Answer(9941, BACMessageStatus.Rejected, "Der Auftrag wurde nicht ausgeführt: es wurde keine TAN eingegeben.");
-			var answer = segment.Type.StartsWith("HKCD") || segment.Type.StartsWith("HKDA")
-				? ChangeStandingOrder(account, segment, orders[0])
-				: Transfer(account, segment, orders);
-			BankFile.Save(bankFile);
-			return answer;
+			return Send(order, segment.Type);
 		}
 
 		private static BACSegment Balance(string type, string group, XElement account)
@@ -122,98 +126,118 @@ namespace DDBAC.Web.Scraper
 			return Answer(20, BACMessageStatus.Success, "Die Umsätze wurden übermittelt.", turnovers);
 		}
 
-		/// <summary>The account's standing orders: SEPA ones (HICDB) with their pain message, national ones (HIDAB) by account number and bank code.</summary>
-		private BACMessage StandingOrders(XElement account, BACAccount orderingAccount, string type)
+		/// <summary>The account's standing orders (AllSEPAStandingOrders): SEPA ones (HICDB) with their pain message, national ones (HIDAB) by account number and bank code.</summary>
+		private BACMessage StandingOrders(BACAccount orderingAccount, string type)
 		{
-			var answers = new List<BACSegment>();
-			foreach (var standingOrder in account.Elements("StandingOrder"))
+			var list = new AllSEPAStandingOrders(orderingAccount);
+			var answer = Send(list);
+			foreach (var standingOrder in list)
 			{
-				var iban = BankFile.Text(standingOrder, "Iban", "");
-				var amount = BankFile.Amount(standingOrder, "Amount");
-				var currency = BankFile.Text(standingOrder, "Currency", "EUR");
-				var purpose = BankFile.Text(standingOrder, "Purpose", "");
+				var order = standingOrder.SEPAPainMessage.Orders[0];
+				var details = standingOrder.StandingOrder_Details;
 				var segment = new BACSegment(type == "HKCDB" ? "HICDB" : "HIDAB", 1);
-				segment["Auftragsidentifikation1", "1"] = BankFile.Text(standingOrder, "Id");
+				segment["Auftragsidentifikation1", "1"] = standingOrder.OrderID;
 				if (type == "HKCDB")
 				{
-					var message = new BACSepaMessage { FromAccount = orderingAccount };
-					var order = message.Orders.Add();
-					order.Amount = amount;
-					order.CurrencyCode = currency;
-					order.Purpose = purpose;
-					order.ToAccount = new BACAccount { IBAN = iban, BIC = BankFile.Text(standingOrder, "Bic", ""), NameEins = BankFile.Text(standingOrder, "Name", "") };
-					segment["SEPAPainMessage1", "1"] = new BACDataObject(message);
+					segment["SEPAPainMessage1", "1"] = new BACDataObject(standingOrder.SEPAPainMessage);
 				}
 				else
 				{
+					var iban = order.ToAccount.IBAN ?? "";
 					segment["AuftraggeberKontoverbindung1", "Kontonummer1"] = orderingAccount.AccountNumber;
 					segment["AuftraggeberKontoverbindung1", "Kreditinstitutcode1"] = orderingAccount.BankCode;
 					segment["EmpfaengerKontoverbindung1", "Kontonummer1"] = iban.Length == 22 ? iban.Substring(12).TrimStart('0') : "";
 					segment["EmpfaengerKontoverbindung1", "Kreditinstitutcode1"] = iban.Length == 22 ? iban.Substring(4, 8) : "";
-					segment["EmpfaengerNameEins1", "1"] = BankFile.Text(standingOrder, "Name", "");
-					segment["Zahlungsbetrag1", "Wert1"] = amount;
-					segment["Zahlungsbetrag1", "Waehrung1"] = currency;
+					segment["EmpfaengerNameEins1", "1"] = order.ToAccount.NameEins;
+					segment["Zahlungsbetrag1", "Wert1"] = order.Amount;
+					segment["Zahlungsbetrag1", "Waehrung1"] = order.CurrencyCode;
 					segment["Textschluessel1", "1"] = 52;
-					for (var line = 0; line * 27 < purpose.Length; line++)
-						segment["Verwendungszweck1", "Zeile" + (line + 1)] = purpose.Substring(line * 27, Math.Min(27, purpose.Length - line * 27));
+					for (var line = 0; line * 27 < order.Purpose.Length; line++)
+						segment["Verwendungszweck1", "Zeile" + (line + 1)] = order.Purpose.Substring(line * 27, Math.Min(27, order.Purpose.Length - line * 27));
 				}
-				segment["Dauerauftragdetails1", "ErstmalsAusfuehrenAm1"] = BankFile.Date(standingOrder, "FirstExecution");
-				if (standingOrder.Attribute("LastExecution") != null)
-					segment["Dauerauftragdetails1", "LetztmalsAusfuehrenAm1"] = BankFile.Date(standingOrder, "LastExecution");
-				segment["Dauerauftragdetails1", "Zeiteinheit1"] = BankFile.Text(standingOrder, "TimeUnit", "M");
-				segment["Dauerauftragdetails1", "Turnus1"] = int.Parse(BankFile.Text(standingOrder, "PeriodLen", "1"));
-				segment["Dauerauftragdetails1", "Ausfuehrungstag1"] = int.Parse(BankFile.Text(standingOrder, "ExecDay", "1"));
-				answers.Add(segment);
+				segment["Dauerauftragdetails1", "ErstmalsAusfuehrenAm1"] = Date(details.Execute_FirstTimeOn);
+				if (details.LastScheduledDate != null)
+					segment["Dauerauftragdetails1", "LetztmalsAusfuehrenAm1"] = Date(details.LastScheduledDate);
+				segment["Dauerauftragdetails1", "Zeiteinheit1"] = details.TimeUnit;
+				segment["Dauerauftragdetails1", "Turnus1"] = details.PeriodLen;
+				segment["Dauerauftragdetails1", "Ausfuehrungstag1"] = details.ExecDay;
+				answer.Transactions[0].ResponseSegments.Add(segment);
 			}
-			return Answer(20, BACMessageStatus.Success, "Die Daueraufträge wurden übermittelt.", answers.ToArray());
+			return answer;
 		}
 
 		/// <summary>
-		/// The payments of a transfer or standing-order segment, as SEPA orders (a national one with the
-		/// receiver's German IBAN), and why the bank refuses them; null for a segment that is no order.
+		/// The SEPA order that a transfer or standing-order segment stands for (a national one with the
+		/// receiver's German IBAN), and why it cannot be sent; no order for a segment that is none.
 		/// </summary>
-		private (List<BACSepaOrder> Orders, string Why) Orders(BACSegment segment)
+		private static (BACSepaTransaction Order, string Why) Order(BACSegment segment, BACAccount orderingAccount)
 		{
 			var why = "";
+			BACSepaTransaction order;
 			switch (segment.Type)
 			{
 				case "HKCCS":
+				case "HKUEB":
+					order = new SEPASingRemitt(orderingAccount);
+					break;
 				case "HKCSE":
+				case "HKTUE":
+					order = new SubmitPostdatedSEPASingRemitt(orderingAccount);
+					break;
 				case "HKCDE":
+				case "HKDAE":
+					order = new SetupSEPAStandingOrder(orderingAccount);
+					break;
 				case "HKCDN":
-					segment.SepaMessage.Verify(ref why);
-					return (segment.SepaMessage.Orders.ToList(), why);
+				case "HKDAN":
+					order = new ModifySEPAStandingOrder(orderingAccount) { OrderID = segment["Auftragsidentifikation1", "1"] as string };
+					break;
 				case "HKCDL":
 				case "HKDAL":
-					return (new List<BACSepaOrder> { new BACSepaOrder() }, why);
-				case "HKUEB":
-				case "HKTUE":
-				case "HKDAE":
-				case "HKDAN":
-					var bankCode = segment["EmpfaengerKontoverbindung1", "Kreditinstitutcode1"] as string ?? "";
-					var order = new BACSepaOrder
-					{
-						Amount = Convert.ToDecimal(segment["Zahlungsbetrag1", "Wert1"] ?? 0m, CultureInfo.InvariantCulture),
-						CurrencyCode = segment["Zahlungsbetrag1", "Waehrung1"] as string,
-						Purpose = string.Join(" ", Enumerable.Range(1, 4).Select(line => segment["Verwendungszweck1", "Zeile" + line] as string).Where(text => !string.IsNullOrEmpty(text))),
-						ToAccount = new BACAccount
-						{
-							NameEins = segment["EmpfaengerNameEins1", "1"] as string,
-							IBAN = bankCode.Length == 8 ? BankFile.GermanIban(bankCode, segment["EmpfaengerKontoverbindung1", "Kontonummer1"] as string) : "",
-							BIC = BankFile.Text(BankFile.FindBank(BankFile.Load(), bankCode) ?? new XElement("Bank"), "Bic", "")
-						}
-					};
-					if (order.ToAccount.IBAN == "")
-						why = "Die Bankleitzahl des Empfängers ist ungültig.";
-					else if (order.Amount <= 0)
-						why = "Der Betrag muss größer als 0,00 sein.";
-					return (new List<BACSepaOrder> { order }, why);
+					return (new CancelSEPAStandingOrder(orderingAccount) { OrderID = segment["Auftragsidentifikation1", "1"] as string }, why);
 				default:
 					return (null, why);
 			}
+			var message = order.SEPAPainMessage;
+			message.FromAccount = orderingAccount;
+			if (segment.SepaMessage != null)
+			{
+				message.ExecutionDate = segment.SepaMessage.ExecutionDate;
+				message.Orders.AddRange(segment.SepaMessage.Orders);
+			}
+			else
+			{
+				var bankCode = segment["EmpfaengerKontoverbindung1", "Kreditinstitutcode1"] as string ?? "";
+				var receiver = message.Orders.Add();
+				receiver.Amount = Convert.ToDecimal(segment["Zahlungsbetrag1", "Wert1"] ?? 0m, CultureInfo.InvariantCulture);
+				receiver.CurrencyCode = segment["Zahlungsbetrag1", "Waehrung1"] as string;
+				receiver.Purpose = string.Join(" ", Enumerable.Range(1, 4).Select(line => segment["Verwendungszweck1", "Zeile" + line] as string).Where(text => !string.IsNullOrEmpty(text)));
+				receiver.ToAccount = new BACAccount
+				{
+					NameEins = segment["EmpfaengerNameEins1", "1"] as string,
+					IBAN = bankCode.Length == 8 ? GermanIban(bankCode, segment["EmpfaengerKontoverbindung1", "Kontonummer1"] as string) : "",
+					BIC = BankFile.Text(BankFile.FindBank(BankFile.Load(), bankCode) ?? new XElement("Bank"), "Bic", "")
+				};
+				message.ExecutionDate = segment["Ausfuehrungsdatum1", "1"] as DateTime? ?? DateTime.Today;
+			}
+			if (order is SetupSEPAStandingOrder setup)
+				Schedule(segment, setup.StandingOrder_Details);
+			else if (order is ModifySEPAStandingOrder modify)
+				Schedule(segment, modify.StandingOrder_Details);
+			message.Verify(ref why);
+			return (order, why);
 		}
 
-		private bool Tan(BACSegment segment, List<BACSepaOrder> orders)
+		private static void Schedule(BACSegment segment, BACStandingOrderDetails details)
+		{
+			details.Execute_FirstTimeOn = (segment["Dauerauftragdetails1", "ErstmalsAusfuehrenAm1"] as DateTime? ?? DateTime.Today).ToString("yyyyMMdd");
+			details.LastScheduledDate = (segment["Dauerauftragdetails1", "LetztmalsAusfuehrenAm1"] as DateTime?)?.ToString("yyyyMMdd");
+			details.TimeUnit = segment["Dauerauftragdetails1", "Zeiteinheit1"] as string ?? "M";
+			details.PeriodLen = segment["Dauerauftragdetails1", "Turnus1"] as int? ?? 1;
+			details.ExecDay = segment["Dauerauftragdetails1", "Ausfuehrungstag1"] as int? ?? 1;
+		}
+
+		private bool Tan(BACSegment segment, BACSepaTransaction order)
 		{
 			if (string.IsNullOrEmpty(_contact.GetField("TAN")))
 			{
@@ -221,8 +245,8 @@ namespace DDBAC.Web.Scraper
 				{
 					IsTanInputRequired = true,
 					DialogTitle = "TAN-Eingabe",
-					Challenge = "Auftrag " + segment.Type + string.Concat(orders.Where(order => order.ToAccount != null)
-						.Select(order => ": " + order.Amount.ToString("0.00", CultureInfo.InvariantCulture) + " " + order.CurrencyCode + " an " + order.ToAccount.IBAN)),
+					Challenge = "Auftrag " + segment.Type + string.Concat(order.SEPAPainMessage.Orders.Where(payment => payment.ToAccount != null)
+						.Select(payment => ": " + payment.Amount.ToString("0.00", CultureInfo.InvariantCulture) + " " + payment.CurrencyCode + " an " + payment.ToAccount.IBAN)),
 					ChallengeTimestamp = DateTime.Now,
 					SegmentVersion = segment.Version
 				};
@@ -235,38 +259,31 @@ namespace DDBAC.Web.Scraper
 			return !string.IsNullOrEmpty(tan);
 		}
 
-		private static BACMessage Transfer(XElement account, BACSegment segment, List<BACSepaOrder> orders)
+		/// <summary>Has the bank execute the order (BACDialog) and answers its result; a new standing order's id as HICDE/HIDAE.</summary>
+		private BACMessage Send(BACTransactionBase order, string type = null)
 		{
-			var executionDate = segment.Type == "HKCSE" ? segment.SepaMessage.ExecutionDate
-				: segment.Type == "HKTUE" ? segment["Ausfuehrungsdatum1", "1"] as DateTime? ?? DateTime.Today
-				: DateTime.Today;
-			foreach (var order in orders)
-				BankFile.AddOrder(account, segment.Type, executionDate.Date, order.Amount, order.CurrencyCode, order.ToAccount.NameEins, order.ToAccount.IBAN, order.ToAccount.BIC, order.Purpose, false);
-			return Answer(20, BACMessageStatus.Success, "Der Auftrag wurde ausgeführt.");
+			new BACDialog(_contact, null, _security, null).ExecuteOrder(order);
+			var answer = Answer(order.LastMessage.ResultSeverity == BACMessageStatus.Rejected ? 9010 : 20, order.LastMessage.ResultSeverity, order.LastMessage.ResultDisplayString);
+			if (order.LastMessage.ResultSeverity != BACMessageStatus.Rejected && (order is SetupSEPAStandingOrder || order is ModifySEPAStandingOrder))
+			{
+				var account = BankFile.FindAccount(BankFile.FindCustomer(BankFile.FindBank(BankFile.Load(), _contact.BankCode), _contact.UserID), order.OrderingAccount.AccountNumber);
+				var id = (order as ModifySEPAStandingOrder)?.OrderID ?? BankFile.Text(account.Elements("StandingOrder").Last(), "Id");
+				var segment = new BACSegment(type.Replace("HK", "HI"), 1);
+				segment["Auftragsidentifikation1", "1"] = id;
+				answer.Transactions[0].ResponseSegments.Add(segment);
+			}
+			return answer;
 		}
 
-		private static BACMessage ChangeStandingOrder(XElement account, BACSegment segment, BACSepaOrder order)
+		/// <summary>The German IBAN of a domestic account: DE, check digits (ISO 7064 mod 97-10), bank code, account number of ten digits.</summary>
+		private static string GermanIban(string bankCode, string accountNumber)
 		{
-			var id = segment["Auftragsidentifikation1", "1"] as string;
-			var standingOrder = segment.Type == "HKCDE" || segment.Type == "HKDAE" ? BankFile.AddStandingOrder(account) : BankFile.FindStandingOrder(account, id);
-			if (standingOrder == null)
-				return Answer(9010, BACMessageStatus.Rejected, "Der Dauerauftrag " + id + " ist nicht bekannt.");
-			if (segment.Type == "HKCDL" || segment.Type == "HKDAL")
-			{
-				standingOrder.Remove();
-				return Answer(20, BACMessageStatus.Success, "Der Dauerauftrag wurde gelöscht.");
-			}
-			BankFile.SetStandingOrder(standingOrder,
-				segment["Dauerauftragdetails1", "ErstmalsAusfuehrenAm1"] as DateTime? ?? DateTime.Today,
-				segment["Dauerauftragdetails1", "LetztmalsAusfuehrenAm1"] as DateTime? ?? DateTime.MinValue,
-				segment["Dauerauftragdetails1", "Zeiteinheit1"] as string ?? "M",
-				segment["Dauerauftragdetails1", "Turnus1"] as int? ?? 1,
-				segment["Dauerauftragdetails1", "Ausfuehrungstag1"] as int? ?? 1,
-				order.Amount, order.CurrencyCode, order.ToAccount.NameEins, order.ToAccount.IBAN, order.ToAccount.BIC, order.Purpose);
-			var answer = new BACSegment(segment.Type.Replace("HK", "HI"), segment.Version);
-			answer["Auftragsidentifikation1", "1"] = BankFile.Text(standingOrder, "Id");
-			return Answer(20, BACMessageStatus.Success, "Der Dauerauftrag wurde gespeichert.", answer);
+			var bban = bankCode + (accountNumber ?? "").PadLeft(10, '0');
+			var check = 98 - (int)(BigInteger.Parse(bban + "131400") % 97);
+			return "DE" + check.ToString("00", CultureInfo.InvariantCulture) + bban;
 		}
+
+		private static DateTime Date(string yyyyMMdd) => DateTime.ParseExact(yyyyMMdd, "yyyyMMdd", CultureInfo.InvariantCulture);
 
 		private static BACMessage Answer(int code, BACMessageStatus severity, string text, params BACSegment[] responseSegments)
 		{
