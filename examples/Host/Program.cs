@@ -15,6 +15,7 @@ namespace Host
 			switch (args.FirstOrDefault())
 			{
 				case "controls": return Controls.Run(args.Skip(1).ToArray());
+				case "sepa": return Sepa.Run(args.Skip(1).ToArray());
 			}
 			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;
