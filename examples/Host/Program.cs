@@ -20,6 +20,7 @@ namespace Host
 				case "help-html": return WebHelp.RunHtmlHelp(args.Skip(1).ToArray());
 				case "uisettings": return UISettings.Run(args.Skip(1).ToArray());
 				case "helper": return Helper.Run(args.Skip(1).ToArray());
+				case "ebanking": return Banking.Run(args.Skip(1).ToArray());
 			}
 			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;
