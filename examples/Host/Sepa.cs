@@ -9,6 +9,7 @@ using Lannetra.Common.Sepa.DataExchangeContainer;
 using Lannetra.Common.Sepa.DataExchangeContainer.Interfaces;
 using Lannetra.Common.Sepa.DataProvider.Interfaces;
 using Lannetra.Common.Sepa.GenerationWizard;
+using Lannetra.Common.WebHelp;
 using Microsoft.Win32;
 using Tallatix.BusinessComponents.Administration.Objects;
 using Tallatix.BusinessComponents.Core.Objects;
@@ -18,15 +19,31 @@ namespace Host
 	/// <summary>
 	/// sepa generate &lt;context&gt; &lt;application&gt; [company]: gives the bank items of the applications IBAN and BIC
 	/// with SepaBankDataManager and prints the result lists.
+	/// sepa wizard &lt;context&gt; &lt;application&gt;: opens the wizard through its COM class, as the host program does.
 	/// </summary>
 	internal static class Sepa
 	{
 		public static int Run(string[] args)
 		{
-			if (args.Length < 3 || args[0] != "generate")
+			if (args.Length < 3 || (args[0] != "generate" && args[0] != "wizard"))
 			{
-				Console.Error.WriteLine("Aufruf: Host.exe sepa generate <Kontext> <Anwendung> [Firma]");
+				Console.Error.WriteLine("Aufruf: Host.exe sepa generate <Kontext> <Anwendung> [Firma] | sepa wizard <Kontext> <Anwendung>");
 				return 2;
+			}
+			WriteProductFolders(args[2]);
+			if (args[0] == "wizard")
+			{
+				HelpCaller.Instance.ShowHelpWebPageAction = url => Console.WriteLine("Hilfe: " + url);
+				try
+				{
+					new SepaGenerationWizardFormCom().ShowDialog(0, args[1], args[2]);
+				}
+				catch (Exception ex)
+				{
+					Console.Error.WriteLine(ex.GetType().Name + ": " + ex.Message);
+					return 1;
+				}
+				return 0;
 			}
 			InitSession(args[1], args[2]);
 			string company = args.Length > 3 ? args[3] : SessionInstance.Instance.GetManager<ICompanyManager>().GetActiveCompanyInfo().Name;
@@ -50,10 +67,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// What the host program has done before it calls the wizard: the product's folders in the registry
-		/// (from Host.exe.config) and the business components session with the plug-in fragments beside the wizard.
+		/// The product's folders in the registry, as its setup writes them (here from Host.exe.config).
 		/// </summary>
-		internal static void InitSession(string context, string application)
+		internal static void WriteProductFolders(string application)
 		{
 			string key = @"HKEY_LOCAL_MACHINE\SOFTWARE\Tallatix\" + application + @"\Verzeichnisse";
 			foreach (var setting in new[] { new[] { "SepaDataPath", "Daten" }, new[] { "SepaFramePath", "Programm" }, new[] { "SepaHelpPath", "Hilfe" } })
@@ -62,6 +78,13 @@ namespace Host
 				if (!string.IsNullOrEmpty(path))
 					Registry.SetValue(key, setting[1], FullPath(path));
 			}
+		}
+
+		/// <summary>
+		/// The business components session with the plug-in fragments beside the wizard, as the wizard itself starts it.
+		/// </summary>
+		internal static void InitSession(string context, string application)
+		{
 			string wizardDir = Path.GetDirectoryName(typeof(SepaBankDataManager).Assembly.Location);
 			SessionInstance.Instance.InitKernel(Path.Combine(wizardDir, "Fragments"));
 			SessionInstance.Instance.InitContext(context);
