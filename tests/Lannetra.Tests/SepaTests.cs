@@ -57,7 +57,13 @@ namespace Lannetra.Tests
 
 		public void Dispose()
 		{
-			Registry.SetValue(ConditionsKey, "SepaConditionsRead", _conditionsRead ?? 0);
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Tallatix\Gemeinsame Dateien\Optionen"))
+			{
+				if (_conditionsRead == null)
+					key.DeleteValue("SepaConditionsRead", false);
+				else
+					key.SetValue("SepaConditionsRead", _conditionsRead);
+			}
 			Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Tallatix\SEPATEST", false);
 			Directory.Delete(_dir, true);
 		}
