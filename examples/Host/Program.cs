@@ -23,6 +23,7 @@ namespace Host
 				case "survey": return SurveyButton.Run(args.Skip(1).ToArray());
 				case "ebanking": return Banking.Run(args.Skip(1).ToArray());
 				case "scr": return ScreenScraping.Run(args.Skip(1).ToArray());
+				case "sepa": return Sepa.Run(args.Skip(1).ToArray());
 			}
 			Console.Error.WriteLine("Aufruf: Host.exe <Befehl> ... (Befehle: siehe README.md)");
 			return 2;
