@@ -1,0 +1,44 @@
+namespace Lannetra.Components.EBanking.Model
+{
+	[System.SerializableAttribute()]
+	[System.ComponentModel.DesignerCategoryAttribute("code")]
+	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+	public class TRANSACTIONSTRANSACTIONRECEIVERACCOUNTFI {
+		
+		private string nAMEField;
+		
+		private string cOUNTRYField;
+		
+		private string valueField;
+		
+		[System.Xml.Serialization.XmlAttributeAttribute()]
+		public string NAME {
+			get {
+				return this.nAMEField;
+			}
+			set {
+				this.nAMEField = value;
+			}
+		}
+		
+		[System.Xml.Serialization.XmlAttributeAttribute()]
+		public string COUNTRY {
+			get {
+				return this.cOUNTRYField;
+			}
+			set {
+				this.cOUNTRYField = value;
+			}
+		}
+		
+		[System.Xml.Serialization.XmlTextAttribute()]
+		public string Value {
+			get {
+				return this.valueField;
+			}
+			set {
+				this.valueField = value;
+			}
+		}
+	}
+}
