@@ -45,7 +45,7 @@ namespace Host
 					return created ? 0 : 1;
 				case "accounts":
 					foreach (var account in banking.GetFinTSAccounts())
-						Console.WriteLine($"{account.Contact} | {account.BankCode} {account.AccountNumber} {account.Iban} {account.Bic} {account.Currency} | {account.AccountName} | {account.AccountHolder} | Sync={account.NeedsSynchronization} SEPA={account.IsSepa} Medium={account.MediaType}");
+						Console.WriteLine($"{account.Contact} | {account.BankCode} {account.AccountNumber} {account.Iban} {account.Bic} {account.Currency} | {account.AccountName} | {account.AccountHolder} | Sync={account.NeedsSynchronization} SEPA={account.IsSepa} Medium={account.MediaType} iTAN={account.ITANSupported}");
 					return 0;
 				case "contacts-ui":
 					return Print(banking.OpenHomebankingContactsUi());
@@ -54,7 +54,7 @@ namespace Host
 					banking.DeleteAccount(args[1], args[2]);
 					return Run(new[] { "accounts" });
 				case "mt940":
-					using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Lannetra\EBanking"))
+					using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Tallatix\EBanking"))
 						key.SetValue("UseMt940ForAccountMovements", args[1] == "on" ? 1 : 0, RegistryValueKind.DWord);
 					Console.WriteLine("MT940 für Kontoumsätze: " + args[1]);
 					return 0;

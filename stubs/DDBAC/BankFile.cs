@@ -48,10 +48,6 @@ namespace DDBAC.Net
 		public static XElement FindAccount(XElement customer, string accountNumber) =>
 			customer?.Elements("Account").FirstOrDefault(account => (string)account.Attribute("Number") == accountNumber);
 
-		/// <summary>Any account of any bank with this IBAN, or null.</summary>
-		public static XElement FindAccountByIban(XDocument bankFile, string iban) =>
-			bankFile.Root.Descendants("Account").FirstOrDefault(account => (string)account.Attribute("Iban") == iban);
-
 		public static string Text(XElement element, string attribute, string fallback = null) =>
 			(string)element.Attribute(attribute) ?? fallback;
 

@@ -43,6 +43,7 @@ namespace DDBAC.Net
 			if (customer == null)
 				return BACDialogResults.bacdrCancel;
 			SetField("BankName", BankFile.Text(bank, "Name"));
+			SetField("ITanSupported", BankFile.Text(bank, "ITanSupported"));
 			CommunicationsService = "HTTPS";
 			CommunicationsAddress = CommunicationsAddress ?? BankFile.Text(bank, "Address");
 			SetBankData(bank.Elements("Segment"));

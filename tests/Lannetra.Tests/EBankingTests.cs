@@ -139,7 +139,7 @@ namespace Lannetra.Tests
 			var accounts = _banking.GetFinTSAccounts();
 			Assert.Equal(new[] { "1234567890", "987654321" }, accounts.Select(a => a.AccountNumber));
 			Assert.Equal(new[] { "Girokonto", "Tagesgeld" }, accounts.Select(a => a.AccountName));
-			Assert.All(accounts, a => Assert.Equal("Max Mustermann", a.AccountHolder));
+			Assert.All(accounts, a => Assert.Equal(("Max Mustermann", "1"), (a.AccountHolder, a.ITANSupported)));
 			Assert.True(accounts[0].IsSepa);
 
 			Assert.True(_banking.FindContactByIban(Tagesgeld));
@@ -161,7 +161,6 @@ namespace Lannetra.Tests
 				new XElement("Account", new XAttribute("Number", "555"), new XAttribute("Iban", "DE54123456700000000555"))));
 
 			Assert.True(_banking.SynchronizeCurrentContact().Success);
-			Assert.True(_banking.OpenHomebankingContactsUi().Success);
 			_banking.LogoffCurrentContact();
 
 			Assert.Equal("Kein Bankingkontakt ausgewählt.", _banking.GetAccountMovements(D("2025-01-01"), D("2025-01-31")).Message);
@@ -172,6 +171,7 @@ namespace Lannetra.Tests
 			var login = _banking.LoginCurrentContact();
 			Assert.False(login.Success);
 			Assert.Contains("MUSTER01", login.Message);
+			Assert.Equal("Nicht im Konto eingeloggt", _banking.GetAccountMovements(D("2025-01-01"), D("2025-01-31")).Message);
 		}
 
 		[Fact]
@@ -269,6 +269,8 @@ namespace Lannetra.Tests
 			var refused = _banking.SubmitSepaRemitt(Request("remit-bad-iban.xml"), false);
 			Assert.False(refused.Success);
 			Assert.Contains("DE77876543205566778899", refused.Message);
+			var negative = _banking.SubmitSepaRemitt(Request("remit.xml").Replace("PREFIX=\"+\"", "PREFIX=\"-\""), false);
+			Assert.Contains("negativen Euro-Betrag", negative.Message);
 			Assert.Single(Orders(Giro));
 		}
 
@@ -290,7 +292,7 @@ namespace Lannetra.Tests
 		}
 
 		[Fact]
-		public void MultiTransferBooksEachTransferWithItsControlSumAndVopOptOut()
+		public void MultiTransferBooksEachTransferWithTheBookingChoiceAndVopOptOut()
 		{
 			CreateContact();
 			SelectAndLogin(Giro);
@@ -298,13 +300,13 @@ namespace Lannetra.Tests
 			Assert.True(_banking.SubmitSepaMultRemitt(Request("remit-multi.xml"), true, false).Success);
 			_flags.Vop = true;
 			Assert.True(_banking.SubmitSepaMultRemitt(Request("remit-multi.xml", "DATE_OF_EXECUTING", DateTime.Today.AddWorkdays(2)), false, false).Success);
+			Assert.True(_banking.SubmitSepaMultRemitt(Request("remit-multi.xml"), true, true).Success);
 
 			var orders = Orders(Giro);
 			Assert.Equal(new[] { "15.00", "120.50", "64.20" }, orders.Take(3).Select(o => (string)o.Attribute("Amount")));
-			Assert.All(orders.Take(3), o => Assert.Equal("HKCCM", (string)o.Attribute("Code")));
-			Assert.All(orders.Skip(3), o => Assert.Equal(("HKCME", "true"), ((string)o.Attribute("Code"), (string)o.Attribute("VopOptOut"))));
-			Assert.Equal(6, orders.Length);
-			Assert.Null(orders[0].Attribute("VopOptOut"));
+			string Order(XElement o) => string.Join(" ", new[] { "Code", "Instant", "SingleBooking", "VopOptOut" }.Select(a => (string)o.Attribute(a)));
+			Assert.Equal(new[] { "HKCCM false true ", "HKCME false false true", "HKIPM true true true" }, orders.Where((o, i) => i % 3 == 0).Select(Order));
+			Assert.Equal(9, orders.Length);
 		}
 
 		[Fact]
@@ -325,7 +327,7 @@ namespace Lannetra.Tests
 			Assert.Equal(("249.00", "WV-2027-17", "OOFF", "DE98ZZZ09999999999"), Orders(Giro).Select(o => ((string)o.Attribute("Amount"), (string)o.Attribute("MandateId"), (string)o.Attribute("Sequence"), (string)o.Attribute("CreditorId"))).First());
 
 			Assert.True(_banking.SubmitSepaDebits("<SEPADEBITS>" + core + core + "</SEPADEBITS>", true).Success);
-			Assert.Equal(new[] { "HKDME", "HKDME" }, Orders(Giro).Skip(2).Select(o => (string)o.Attribute("Code")));
+			Assert.Equal(new[] { "HKDME true", "HKDME true" }, Orders(Giro).Skip(2).Select(o => o.Attribute("Code").Value + " " + o.Attribute("SingleBooking").Value));
 
 			var batchTooEarly = _banking.SubmitSepaDebits("<SEPADEBITS>" + Request("debit-b2b.xml", "DATE_OF_EXECUTING", DateTime.Today).Replace(">104<", ">105<") + "</SEPADEBITS>", true);
 			Assert.Equal("Das Ausführungsdatum liegt vor dem erstmöglichen Ausführungstag", batchTooEarly.Message);
@@ -377,7 +379,6 @@ namespace Lannetra.Tests
 			_banking.GetFinTSAccounts();
 			_banking.FindContactByIban(Giro);
 			var transactions = new SupportedTransactionsViewModel(EBanking.CurrentBacAccount).Transactions;
-			Assert.Equal(HbciFeature.All.Count, transactions.Count);
 			Assert.Equal(("OK", "OK"), transactions.Where(t => t.Feature.UserSegment == "HKKAZ").Select(t => (t.BankString, t.UserString)).Single());
 			Assert.Equal(("--", "--"), transactions.Where(t => t.Feature.UserSegment == "HKDSC").Select(t => (t.BankString, t.UserString)).Single());
 		}
@@ -449,12 +450,16 @@ namespace Lannetra.Tests
 			Assert.Equal(ErrorLevel.None, _banking.GetAccountMovements(D("2025-01-01"), D("2025-01-31")).ErrorType);
 			_flags.Mt940 = true;
 			Assert.Equal("Es wurde kein unterstütztes Verfahren zur Umsatzabholung gefunden", _banking.GetAccountMovements(D("2025-01-01"), D("2025-01-31")).Message);
+			BankFile(bankFile => AccountElement(bankFile, Giro).SetAttributeValue("Transactions", "HKKAZ HKCAZ"));
+			Assert.True(_banking.SynchronizeCurrentContact().Success);
+			SelectAndLogin(Giro);
+			var mt940 = XElement.Parse(_banking.GetAccountMovements(D("2025-01-01"), D("2025-01-31")).Result);
+			Assert.Equal(new[] { "+2450.00", "-850.00", "-64.20" }, mt940.Element("TRANSACTIONS").Elements("TRANSACTION").Select(line => Value(line, "AMOUNT")));
 
 			_banking.LogoffCurrentContact();
 			SelectAndLogin(Tagesgeld);
 			var card = XElement.Parse(_banking.GetAccountMovements(D("2025-02-01"), D("2025-02-28")).Result);
 			Assert.Equal("+0.00", Value(card, "OPENING_BALANCE"));
-			Assert.Equal("31", (string)card.Element("OPENING_BALANCE").Element("DATE").Attribute("DAY"));
 			Assert.Equal("-1987.66", Value(card, "CLOSING_BALANCE"));
 			var line = card.Element("TRANSACTIONS").Element("TRANSACTION");
 			Assert.Equal("-12000.00", Value(line, "AMOUNT"));

@@ -4,11 +4,11 @@ using Microsoft.Win32;
 namespace Lannetra.Components.EBanking.Common;
 
 /// <summary>
-/// Reads the e-banking flags (DWORD 1 = on) under HKCU\Software\Lannetra\EBanking.
+/// Reads the e-banking flags (DWORD 1 = on) under HKCU\Software\Tallatix\EBanking.
 /// </summary>
 public class EbankingRegistryHelper : IEbankingRegistryHelper
 {
-    internal const string KeyName = @"Software\Lannetra\EBanking";
+    internal const string KeyName = @"Software\Tallatix\EBanking";
 
     public bool UseMt940ForAccountMovements() => IsSet("UseMt940ForAccountMovements");
 

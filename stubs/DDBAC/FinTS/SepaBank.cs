@@ -11,15 +11,15 @@ namespace DDBAC.Net.FinTS.SEPA
 {
 	public abstract partial class BACSepaTransaction
 	{
-		/// <summary>Books the pain message's transactions as orders of the account after the bank's checks.</summary>
-		internal void Submit(XDocument bankFile, XElement account, bool dated, bool instant, BACTotalsField totals = null, bool optOut = false)
+		/// <summary>
+		/// Books the pain message's transactions as orders of the account after the bank's checks; an order
+		/// with several transactions records the booking choice (single bookings or one batch booking).
+		/// </summary>
+		internal void Submit(XDocument bankFile, XElement account, bool dated, bool instant, bool? singleBooking = null, bool optOut = false)
 		{
 			var message = SEPAPainMessage;
 			var date = dated ? message.ExecutionDate.Date : DateTime.Today;
 			var why = dated ? BankFile.LeadTimeError(account, Code, date, message.DirDebType) : null;
-			var sum = message.Orders.Sum(order => order.Amount);
-			if (why == null && totals != null && totals.Value != 0 && totals.Value != sum)
-				why = string.Format(CultureInfo.InvariantCulture, "Die Kontrollsumme {0:F2} stimmt nicht mit der Summe der Beträge {1:F2} überein.", totals.Value, sum);
 			if (why != null)
 			{
 				Reject(why);
@@ -41,6 +41,7 @@ namespace DDBAC.Net.FinTS.SEPA
 					order.MandateId == null ? null : new XAttribute("MandateId", order.MandateId),
 					order.MandateId == null ? null : new XAttribute("MandateDate", order.MandateDate.ToString("yyyy-MM-dd")),
 					order.CreditorId == null ? null : new XAttribute("CreditorId", order.CreditorId),
+					singleBooking == null ? null : new XAttribute("SingleBooking", singleBooking),
 					optOut ? new XAttribute("VopOptOut", true) : null));
 			}
 			BankFile.Save(bankFile);
@@ -79,22 +80,22 @@ namespace DDBAC.Net.FinTS.SEPA
 
 	public partial class SEPAMultRemitt
 	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false, TotalsField, OptOut);
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false, SingleBooking_Desired, OptOut);
 	}
 
 	public partial class SubmitPostdatedSEPAMultRemitt
 	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, TotalsField, OptOut);
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingleBooking_Desired, OptOut);
 	}
 
 	public partial class InstantMultiRemitt
 	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true, TotalsField, OptOut);
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true, !SEPAPainMessage.BtchBookg, OptOut);
 	}
 
 	public partial class InstantPostdatedMultiRemitt
 	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true, TotalsField, OptOut);
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true, !SEPAPainMessage.BtchBookg, OptOut);
 	}
 
 	public partial class SubmitPostdatedSEPASingDirDeb
@@ -109,12 +110,12 @@ namespace DDBAC.Net.FinTS.SEPA
 
 	public partial class SubmitPostdatedSEPAMultDirDeb
 	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, TotalsField);
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingBooking_Desired);
 	}
 
 	public partial class SubmitPostdatedSEPAB2BMultDirDeb
 	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, TotalsField);
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingBooking_Desired);
 	}
 
 	public partial class SetupSEPAStandingOrder
