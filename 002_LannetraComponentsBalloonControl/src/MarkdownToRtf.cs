@@ -36,7 +36,7 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
         {
             /// <summary>
             /// The values index _bulletChars, so the order and numbering must match that array.
-            /// Dash (0) is drawn in the label font; the others are drawn in Wingdings 2.
+            /// Dash (0) is drawn in the label font, ArialUnicode in Arial Unicode MS, the others in Wingdings 2.
             /// </summary>
             Dash = 0,
             SmallDot = 1,
@@ -68,7 +68,7 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
         /// <summary>Font size multiplicators for headings</summary>
         static float[] _headingFontSizeMultiplicators = { 1.0f, 2f, 1.8f, 1.6f, 1.4f, 1.2f, 1.1f };
 
-        /// <summary>List bullet characters as they are displayed in the Wingdings 2 font.</summary>
+        /// <summary>List bullet characters as they are displayed in the font of their style: the dash in the label font, the last in Arial Unicode MS, the others in Wingdings 2.</summary>
         static char[] _bulletChars = {
             '-',        // normal dash
             '\u0096',   // small dot

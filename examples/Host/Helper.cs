@@ -29,6 +29,7 @@ namespace Host
 					Console.WriteLine("ServicePack: " + OS.ServicePack);
 					Console.WriteLine("IsWin10OrHigher: " + OS.IsWin10OrHigher);
 					Console.WriteLine("IsWin11OrHigher: " + OS.IsWin11OrHigher);
+					Console.WriteLine("IsRemoteDesktopSession: " + TerminalServer.IsRemoteDesktopSession());
 					Console.WriteLine("IsTerminalServicesSession: " + TerminalServer.IsTerminalServicesSession);
 					return 0;
 				case "environment" when args.Length > 1:

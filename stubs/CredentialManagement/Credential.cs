@@ -10,9 +10,7 @@ namespace CredentialManagement
 {
     public enum PersistanceType
     {
-        Session = 1,
-        LocalComputer = 2,
-        Enterprise = 3
+        LocalComputer = 2
     }
 
     public class Credential
@@ -48,7 +46,6 @@ namespace CredentialManagement
                 return false;
             Username = (string)entry.Attribute("username");
             Password = (string)entry.Attribute("password");
-            PersistanceType = (PersistanceType)(int)entry.Attribute("type");
             return true;
         }
 

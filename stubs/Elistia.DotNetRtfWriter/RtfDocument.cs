@@ -10,8 +10,8 @@ using System.Text;
 namespace Elistia.DotNetRtfWriter
 {
 	public enum PaperSize { A4 }
-	public enum PaperOrientation { Portrait, Landscape }
-	public enum Lcid { EnglishUS = 1033, German = 1031 }
+	public enum PaperOrientation { Landscape }
+	public enum Lcid { EnglishUS = 1033 }
 	public enum Direction { Top, Right, Bottom, Left }
 	public enum FontStyleFlag { Bold, Italic }
 
@@ -125,12 +125,10 @@ namespace Elistia.DotNetRtfWriter
 	{
 		private readonly List<string> _fonts = new List<string> { "Times New Roman" };
 		private readonly List<RtfParagraph> _paragraphs = new List<RtfParagraph>();
-		private readonly PaperOrientation _orientation;
 		private readonly Lcid _lcid;
 
 		public RtfDocument(PaperSize paperSize, PaperOrientation orientation, Lcid lcid)
 		{
-			_orientation = orientation;
 			_lcid = lcid;
 		}
 
@@ -160,8 +158,8 @@ namespace Elistia.DotNetRtfWriter
 				sb.Append("{\\f").Append(i).Append(' ').Append(_fonts[i]).Append(";}");
 			}
 			sb.Append('}');
-			// A4 is 11906 x 16838 twips.
-			sb.Append(_orientation == PaperOrientation.Landscape ? "\\paperw16838\\paperh11906\\landscape" : "\\paperw11906\\paperh16838");
+			// A4 landscape is 16838 x 11906 twips.
+			sb.Append("\\paperw16838\\paperh11906\\landscape");
 			foreach (var paragraph in _paragraphs)
 			{
 				sb.Append(paragraph.Render());

@@ -10,20 +10,8 @@ int SystemParametersInfo(unsigned int action, unsigned int param, int *value, un
 	return 1;
 }
 
-int SystemParametersInfoA(unsigned int action, unsigned int param, int *value, unsigned int winIni)
-{
-	return SystemParametersInfo(action, param, value, winIni);
-}
-
-int SystemParametersInfoW(unsigned int action, unsigned int param, int *value, unsigned int winIni)
-{
-	return SystemParametersInfo(action, param, value, winIni);
-}
-
 /* AnimateWindow: succeeds without an effect (the effects are off). */
 int AnimateWindow(void *hwnd, int time, int flags) { return 1; }
-int AnimateWindowA(void *hwnd, int time, int flags) { return 1; }
-int AnimateWindowW(void *hwnd, int time, int flags) { return 1; }
 
 /* HideCaret: succeeds; Mono's text boxes draw their own caret. */
 int HideCaret(void *hwnd) { return 1; }

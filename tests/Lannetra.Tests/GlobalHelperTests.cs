@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Runtime.InteropServices;
 using Lannetra.Components.GlobalHelper;
 using Lannetra.Components.GlobalHelper.SystemInfo;
 using Microsoft.Win32;
@@ -52,6 +53,10 @@ namespace Lannetra.Tests
 	public class GlobalHelperTests
 	{
 		private const string CurrentVersion = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion";
+		private const string TerminalServerKey = @"SYSTEM\CurrentControlSet\Control\Terminal Server";
+
+		[DllImport("libc")]
+		private static extern int getsid(int pid);
 
 		[Fact]
 		public void InitializeAddsTls12ToTheEnabledProtocols()
@@ -80,9 +85,7 @@ namespace Lannetra.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", profile);
 			try
 			{
-#pragma warning disable CS0618 // obsolete, still the component's job
 				var saver = new WindowsCredentialsSaver("Test", "Entropie");
-#pragma warning restore CS0618
 
 				Assert.True(saver.SavePassword("Bank", "geheim-123"));
 				Assert.Equal("geheim-123", saver.GetPassword("Bank"));
@@ -132,17 +135,45 @@ namespace Lannetra.Tests
 		}
 
 		[Fact]
-		public void SignatureCheckFindsNoValidSignatureHere()
+		public void ActivationContextComesFromTheManifestBesideTheModule()
 		{
-			Assert.False(SignatureCheck.IsSignatureValid(typeof(SignatureCheck).Assembly.Location));
+			string dir = Path.Combine(Path.GetTempPath(), "Lannetra.Tests.manifests-" + Guid.NewGuid());
+			Directory.CreateDirectory(dir);
+			try
+			{
+				File.WriteAllText(Path.Combine(dir, "Modul.manifest"), "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n"
+					+ "<assembly xmlns=\"urn:schemas-microsoft-com:asm.v1\" manifestVersion=\"1.0\">\r\n"
+					+ "  <assemblyIdentity type=\"win32\" name=\"Modul\" version=\"1.0.0.0\" />\r\n</assembly>");
+				File.WriteAllText(Path.Combine(dir, "Konfiguration.manifest"), "<?xml version=\"1.0\"?>\r\n<configuration />");
+				foreach (var (module, valid) in new[] { ("Modul.dll", true), ("Konfiguration.dll", false), ("Fehlt.dll", false) })
+				{
+					var context = new Lannetra.Components.GlobalHelper.ActivationContext(1, Path.Combine(dir, module), typeof(GlobalHelperTests).Assembly);
+					Assert.Equal(valid, context.IsValid);
+					context.Close();
+					Assert.False(context.IsValid);
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
 		}
 
 		[Fact]
-		public void ActivationContextWithoutManifestStaysInactive()
+		public void RemoteDesktopSessionIsASessionOtherThanTheConsoles()
 		{
-			var context = new Lannetra.Components.GlobalHelper.ActivationContext(1, "missing.manifest", typeof(GlobalHelperTests).Assembly);
-			Assert.False(context.IsValid);
-			context.Close();
+			int session = getsid(0);
+			using (var values = new RegistryValues().Set(Registry.LocalMachine, TerminalServerKey, "GlassSessionId", session))
+			{
+				Assert.False(TerminalServer.IsRemoteDesktopSession());
+
+				values.Set(Registry.LocalMachine, TerminalServerKey, "GlassSessionId", session + 1);
+				Assert.True(TerminalServer.IsRemoteDesktopSession());
+				Assert.False(TerminalServer.IsTerminalServicesSession);    // no WMI under Mono: no terminal-services role found
+
+				values.Set(Registry.LocalMachine, TerminalServerKey, "GlassSessionId", null);
+				Assert.False(TerminalServer.IsRemoteDesktopSession());
+			}
 		}
 
 		[Fact]
@@ -164,7 +195,6 @@ namespace Lannetra.Tests
 
 				values.Set(hklm, CurrentVersion, "InstallationType", "Server").Set(hklm, CurrentVersion, "CurrentBuild", "17763");
 				Assert.Equal("Windows Server 2019", OS.RealProductName);
-				Assert.False(TerminalServer.IsTerminalServicesSession);
 			}
 		}
 

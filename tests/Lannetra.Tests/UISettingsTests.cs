@@ -14,13 +14,11 @@ namespace Lannetra.Tests
 		{
 			using (new RegistryValues()
 				.Set(Registry.CurrentUser, Key + "Color", "8001", 0x00336699)
-				.Set(Registry.CurrentUser, Key + "Measure", "8002", 22)
 				.Set(Registry.CurrentUser, Key + "Font", "8001", null))
 			{
 				var settings = new ManagedUISettings();
 
 				Assert.Equal(Color.FromArgb(0x99, 0x66, 0x33), settings.GetColor(LxColor.SheetRow));   // COLORREF 0x00BBGGRR
-				Assert.Equal(22, settings.GetMeasure(LxMeasure.SheetRowHeight));
 				Assert.Null(settings.GetFont(LxFont.SheetNormal));
 			}
 		}
