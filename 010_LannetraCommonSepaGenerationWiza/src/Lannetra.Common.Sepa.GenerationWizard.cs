@@ -380,10 +380,10 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         }
 
         /// <summary>
-        /// Classifies one item and may fill in its empty Iban or Bic from the converter; existing
-        /// values are never overwritten. An empty or "0" account number or a zero bank code cannot
-        /// be converted, so those are Unclear before the converter is called. bankItem must not be
-        /// null.
+        /// Classifies one item and may fill in its empty Iban or Bic from the converter; differing
+        /// stored values are replaced by the computed ones (Corrected). An empty or "0" account
+        /// number or a zero bank code cannot be converted, so those are Unclear before the
+        /// converter is called. bankItem must not be null.
         /// </summary>
         internal static IbanBicGenerationResult GenerateIbanBic(IBACIbanKonverter converter, IBankItem bankItem)
         {
@@ -426,12 +426,14 @@ namespace Lannetra.Common.Sepa.GenerationWizard
             if (!String.IsNullOrWhiteSpace(bankItem.Iban) && !String.IsNullOrWhiteSpace(bankItem.Bic))
             {
                 // The stored values are trimmed but compared case-sensitively, so a lower-case
-                // stored Iban counts as different and yields Corrected. A Corrected item keeps its
-                // old values, because this branch never writes to the item.
+                // stored Iban counts as different and yields Corrected. A Corrected item gets the
+                // computed values, which are saved when the user takes them over.
                 if (response.Iban.Equals(bankItem.Iban.Trim()) && response.Bic.Equals(bankItem.Bic.Trim()))
                 {
                     return IbanBicGenerationResult.AlreadyExists;
                 }
+                bankItem.Iban = response.Iban;
+                bankItem.Bic = response.Bic;
                 return IbanBicGenerationResult.Corrected;
             }
 

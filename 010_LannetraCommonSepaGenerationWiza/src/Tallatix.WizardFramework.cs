@@ -312,7 +312,14 @@ namespace Tallatix.WizardFramework
         /// <summary>Lists the visible pages' titles (the selected one bold) and shows Finish instead of Next on the last one.</summary>
         private void UpdateNavigation()
         {
+            Control[] replaced = new Control[_navigationPanel.Controls.Count];
+            _navigationPanel.Controls.CopyTo(replaced, 0);
             _navigationPanel.Controls.Clear();
+            foreach (Control label in replaced)
+            {
+                label.Font.Dispose();
+                label.Dispose();
+            }
             for (int i = Items.Count - 1; i >= 0; i--)
             {
                 if (Items[i].Visible)
