@@ -70,10 +70,10 @@ namespace DDBAC.Net
 			return BACDialogResults.bacdrSuccess;
 		}
 
-		/// <summary>Logs the contact in at its bank; fails when the bank does not know its user id.</summary>
+		/// <summary>Logs the contact in at its bank; fails when the bank does not know its user id (a web-scraping contact: at Connect).</summary>
 		public IBACSecurity AuthenticateUI(IntPtr owner)
 		{
-			if (BankFile.FindCustomer(BankFile.FindBank(BankFile.Load(), BankCode), UserID) == null)
+			if (!IsWebScraping && BankFile.FindCustomer(BankFile.FindBank(BankFile.Load(), BankCode), UserID) == null)
 				throw new BACException("Anmeldung fehlgeschlagen: die Bank " + BankCode + " kennt die Benutzerkennung " + UserID + " nicht.");
 			return new BACSecurity(this);
 		}

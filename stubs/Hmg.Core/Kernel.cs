@@ -75,7 +75,7 @@ namespace Hmg.Core.Common
 			{
 				return null;
 			}
-			ExtensionPoint point = new ExtensionPoint(name);
+			ExtensionPoint point = new ExtensionPoint();
 			foreach (XElement extension in extensions)
 			{
 				Type type = Type.GetType((string)extension.Attribute("Type"), true);
@@ -100,13 +100,10 @@ namespace Hmg.Core.Components.Fragments.Config
 {
 	public class ExtensionPoint
 	{
-		public ExtensionPoint(string name)
+		public ExtensionPoint()
 		{
-			Name = name;
 			Extenders = new List<object>();
 		}
-
-		public string Name { get; private set; }
 
 		public IList<object> Extenders { get; private set; }
 	}

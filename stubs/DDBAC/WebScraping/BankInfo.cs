@@ -1,7 +1,7 @@
 // Stand-in for DDBAC.Net's bank directory and options as the screen-scraping proxy (008) uses them:
 // BACBankInfo (a bank by its code, with its web-scraping access), the access's contact parameters, and
 // BACConfig (the library's options). A bank's web-scraping access is written in the bank file as
-//   <Bank Code="..." Name="..."> <Webscraping Id="WebScraping.Musterbank">
+//   <Bank Code="..." Name="..." Country="280"> <Webscraping Id="WebScraping.Musterbank">
 //       <Parameter Id="UserID" Label="Anmeldename" MinLength="3" MaxLength="20" Mandatory="true"/> ...
 //   </Webscraping> ... </Bank>
 using System;
@@ -15,11 +15,10 @@ namespace DDBAC.Net
 	{
 		private BACBankInfo(XElement bank)
 		{
-			BankCode = BankFile.Text(bank, "Code");
 			Bankname = BankFile.Text(bank, "Name");
 			var webscraping = bank.Element("Webscraping");
 			if (webscraping != null)
-				WebscrapingConnection = new BACWebscrapingConnection(BankCode, Bankname, webscraping);
+				WebscrapingConnection = new BACWebscrapingConnection(webscraping);
 		}
 
 		/// <summary>The bank with this bank code, or null when the bank file does not list it.</summary>
@@ -28,8 +27,6 @@ namespace DDBAC.Net
 			var bank = BankFile.FindBank(BankFile.Load(), bankCode);
 			return bank == null ? null : new BACBankInfo(bank);
 		}
-
-		public string BankCode { get; }
 
 		public string Bankname { get; }
 
@@ -40,16 +37,19 @@ namespace DDBAC.Net
 	/// <summary>An access to a bank with the parameters that a contact for it needs.</summary>
 	public class BACBankConnection
 	{
-		internal BACBankConnection(string bankCode, string bankName, XElement connection)
+		internal BACBankConnection(XElement connection)
 		{
-			BankCode = bankCode;
-			BankName = bankName;
+			BankCode = BankFile.Text(connection.Parent, "Code");
+			BankName = BankFile.Text(connection.Parent, "Name");
+			CountryCode = int.Parse(BankFile.Text(connection.Parent, "Country", "280"));
 			Parameters = connection.Elements("Parameter").Select(parameter => new BACContactParameter(parameter)).ToList();
 		}
 
 		internal string BankCode { get; }
 
 		internal string BankName { get; }
+
+		internal int CountryCode { get; }
 
 		public IEnumerable<BACContactParameter> Parameters { get; }
 
@@ -65,16 +65,17 @@ namespace DDBAC.Net
 			{
 				BankCode = BankCode,
 				Name = BankName,
-				CountryCode = 280,
+				CountryCode = CountryCode,
 				UserID = userId,
-				CustomerID = string.IsNullOrEmpty(Value("CustomerID")) ? userId : Value("CustomerID")
+				CustomerID = string.IsNullOrEmpty(Value("CustomerID")) ? userId : Value("CustomerID"),
+				IsWebScraping = true
 			};
 		}
 	}
 
 	public class BACWebscrapingConnection : BACBankConnection
 	{
-		internal BACWebscrapingConnection(string bankCode, string bankName, XElement webscraping) : base(bankCode, bankName, webscraping)
+		internal BACWebscrapingConnection(XElement webscraping) : base(webscraping)
 		{
 			SecurityMediaDetailID = BankFile.Text(webscraping, "Id");
 		}

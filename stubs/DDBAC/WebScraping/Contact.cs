@@ -8,6 +8,9 @@ namespace DDBAC.Net
 {
 	public partial class BACContact
 	{
+		/// <summary>A contact of a web-scraping access: its scraper signs it on (IDialog.Connect), not AuthenticateUI.</summary>
+		internal bool IsWebScraping { get; set; }
+
 		public string this[string name]
 		{
 			set => SetField(name, value);

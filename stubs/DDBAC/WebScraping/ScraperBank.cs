@@ -9,10 +9,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Numerics;
 using System.Xml.Linq;
 using DDBAC.Net;
 using DDBAC.Net.FinTS.SEPA;
+using DDBAC.Net.IbanKonverter;
 using DDBAC.Net.UI;
 
 namespace DDBAC.Web.Scraper
@@ -215,7 +215,7 @@ namespace DDBAC.Web.Scraper
 				receiver.ToAccount = new BACAccount
 				{
 					NameEins = segment["EmpfaengerNameEins1", "1"] as string,
-					IBAN = bankCode.Length == 8 ? GermanIban(bankCode, segment["EmpfaengerKontoverbindung1", "Kontonummer1"] as string) : "",
+					IBAN = bankCode.Length == 8 ? BACIbanKonverter.GermanIban(bankCode, segment["EmpfaengerKontoverbindung1", "Kontonummer1"] as string ?? "") : "",
 					BIC = BankFile.Text(BankFile.FindBank(BankFile.Load(), bankCode) ?? new XElement("Bank"), "Bic", "")
 				};
 				message.ExecutionDate = segment["Ausfuehrungsdatum1", "1"] as DateTime? ?? DateTime.Today;
@@ -273,14 +273,6 @@ namespace DDBAC.Web.Scraper
 				answer.Transactions[0].ResponseSegments.Add(segment);
 			}
 			return answer;
-		}
-
-		/// <summary>The German IBAN of a domestic account: DE, check digits (ISO 7064 mod 97-10), bank code, account number of ten digits.</summary>
-		private static string GermanIban(string bankCode, string accountNumber)
-		{
-			var bban = bankCode + (accountNumber ?? "").PadLeft(10, '0');
-			var check = 98 - (int)(BigInteger.Parse(bban + "131400") % 97);
-			return "DE" + check.ToString("00", CultureInfo.InvariantCulture) + bban;
 		}
 
 		private static DateTime Date(string yyyyMMdd) => DateTime.ParseExact(yyyyMMdd, "yyyyMMdd", CultureInfo.InvariantCulture);
