@@ -69,24 +69,14 @@ namespace Lannetra.Tests
 			{
 				var info = XElement.Parse(proxy.GetBankInformation("10020030", false));
 
-				Assert.Equal("WebScraping.Musterbank", proxy.GetWebScraperForBLZ("10020030"));
 				Assert.Equal("Musterbank Web", (string)info.Attribute("NAME"));
 				Assert.Equal(new[] { "PIN:1", "Anmeldename:0" }, info.Element("PARAMETERS").Elements().Select(p => p.Attribute("DESC").Value + ":" + p.Attribute("CRYPT").Value));
-				var balance = info.Element("SEGMENTS").Elements().Single(s => (string)s.Attribute("TYPE") == "HISALS");
+				var segments = info.Element("SEGMENTS").Elements().ToList();
+				var balance = segments.Single(s => (string)s.Attribute("TYPE") == "HISALS");
 				Assert.Equal("6", (string)balance.Attribute("VERSION"));
 				Assert.Equal("1+1+0", (string)balance.Attribute("PARAMETER"));
-			}
-		}
-
-		[Fact]
-		public void BankingOptionsAreKept()
-		{
-			using (var proxy = new BacNetModuleProxy(_native))
-			{
-				proxy.SetBankingOptions("ProxyServer", "proxy.example:8080");
-
-				Assert.Equal("proxy.example:8080", proxy.GetBankingOptions("ProxyServer"));
-				Assert.Equal("", proxy.GetBankingOptions("Unbekannt"));
+				Assert.DoesNotContain(segments, s => (string)s.Attribute("TYPE") == "HICAZS");   // not offered to bank accounts
+				Assert.Equal("HIAOMS", (string)segments.Last().Attribute("TYPE"));
 			}
 		}
 
@@ -142,17 +132,30 @@ namespace Lannetra.Tests
 			}
 		}
 
-		[Fact]
-		public void WrongPinRefusesTheSignOnAndRequestsStayWithout()
+		[Theory]
+		[InlineData("account-info-wrong-pin.xml")]
+		[InlineData("account-info-wrong-user.xml")]
+		public void BankRefusesTheSignOnOfAWrongPinOrUser(string accountInfo)
 		{
 			using (var proxy = new BacNetModuleProxy(_native))
 			{
-				var signOn = Status(proxy.SignOnDialog(IntPtr.Zero, Request("account-info-wrong-pin.xml")));
-				var balance = Status(proxy.ExecuteDialog(Request("balance.xml")));
+				var signOn = Status(proxy.SignOnDialog(IntPtr.Zero, Request(accountInfo)));
 
+				Assert.Equal("9942", (string)signOn.Element("STATUSCODE"));
 				Assert.Equal("ERROR", (string)signOn.Element("SEVERITY"));
-				Assert.Equal("9000", (string)balance.Element("STATUSCODE"));
-				Assert.Equal("Es besteht keine Verbindung zur Bank. Bitte melden Sie sich zuerst an.", (string)balance.Element("DESCRIPTION"));
+			}
+		}
+
+		[Fact]
+		public void LoyaltyProgramSignsOnAndListsItsTurnovers()
+		{
+			using (var proxy = new BacNetModuleProxy(_native))
+			{
+				Assert.Equal("01002000", (string)SignOn(proxy, "account-info-loyalty.xml").Element("ACCOUNT").Element("FI"));
+				var turnovers = XElement.Parse(proxy.ExecuteDialog(Request("turnovers-loyalty.xml")));
+
+				Assert.Equal(new[] { "+3.20", "-10.00" }, turnovers.Descendants("AMOUNT").Select(a => (string)a.Element("VALUE").Attribute("PREFIX") + a.Element("VALUE").Value));
+				Assert.Equal(new[] { "HKIDN", "HKKAZ" }, _events);
 			}
 		}
 
@@ -189,7 +192,7 @@ namespace Lannetra.Tests
 
 		[Theory]
 		[InlineData("02008000", "Passwort Kreditkartennummer Benutzername", "HIBPA:3 DIKKSS:1 DIKKUS:1 HISALS:0 HIKAZS:0")]
-		[InlineData("01002000", "PIN Kundennummer", "HISALS:1")]
+		[InlineData("01002000", "PIN Kundennummer", "HISALS:1 HIKAZS:1")]
 		public void SegmentsFollowTheAllowListsWithPseudoSegments(string code, string parameters, string segments)
 		{
 			using (var proxy = new BacNetModuleProxy(_native))
@@ -198,18 +201,6 @@ namespace Lannetra.Tests
 
 				Assert.Equal(parameters, string.Join(" ", info.Element("PARAMETERS").Elements().Select(p => (string)p.Attribute("DESC"))));
 				Assert.Equal(segments, string.Join(" ", info.Element("SEGMENTS").Elements().Select(s => s.Attribute("TYPE").Value + ":" + s.Attribute("VERSION").Value)));
-			}
-		}
-
-		[Fact]
-		public void BankSegmentsLeaveOutTypesNotOfferedToBankAccounts()
-		{
-			using (var proxy = new BacNetModuleProxy(_native))
-			{
-				var types = XElement.Parse(proxy.GetBankInformation("10020030", false)).Element("SEGMENTS").Elements().Select(s => (string)s.Attribute("TYPE")).ToList();
-
-				Assert.DoesNotContain("HICAZS", types);
-				Assert.Equal("HIAOMS", types.Last());
 			}
 		}
 

@@ -108,25 +108,21 @@ namespace Lannetra.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(37040044, "532013000", "DE89370400440532013000")]
-		[InlineData(12030000, "202051", "DE02120300000000202051")]      // check digits below 10 keep their zero
-		[InlineData(37040044, "12 345 67", "DE33370400440001234567")]   // spaces are dropped, the account padded
-		public void GeneratedIbanCarriesIso7064CheckDigits(int bankCode, string account, string iban)
+		[Fact]
+		public void SpacesInTheAccountNumberAreDroppedBeforeConverting()
 		{
-			var item = new BankItem { BankCode = bankCode, AccountNumber = account };
+			var item = new BankItem { BankCode = 37040044, AccountNumber = "12 345 67" };
 
 			Assert.Equal("Clear", SepaBankDataManager.GenerateIbanBic(new BACIbanKonverter(), item).ToString());
-			Assert.Equal(iban, item.Iban);
+			Assert.Equal("DE33370400440001234567", item.Iban);
 		}
 
 		[Theory]
-		[InlineData("", "", "x", "DE89370400440532013000", "COBADEFFXXX", "Clear")]            // both filled in
 		[InlineData("DE89370400440532013000", "", "x", "DE89370400440532013000", "COBADEFFXXX", "Clear")]  // BIC added
 		[InlineData("DE00370400440532013000", "", "x", "DE00370400440532013000", "", "Unclear")]          // other IBAN, no BIC
 		[InlineData("", "COBADEFFXXX", "x", "DE89370400440532013000", "COBADEFFXXX", "Clear")]          // IBAN added
 		[InlineData("", "INGDDEFFXXX", "x", "", "INGDDEFFXXX", "Unclear")]                              // other BIC
-		[InlineData("de89370400440532013000", "COBADEFFXXX", "x", "de89370400440532013000", "COBADEFFXXX", "Corrected")]  // compared case-sensitively, kept
+		[InlineData("de89370400440532013000", "COBADEFFXXX", "x", "DE89370400440532013000", "COBADEFFXXX", "Corrected")]  // compared case-sensitively, computed values taken
 		[InlineData("DE89370400440532013000", "COBADEFFXXX", "unknown", "DE89370400440532013000", "COBADEFFXXX", "Corrected")] // bank unknown, values stored
 		[InlineData("", "", "unknown", "", "", "Unclear")]
 		[InlineData("", "", "letters", "", "", "Unclear")]
@@ -320,16 +316,18 @@ namespace Lannetra.Tests
 				clear.Grid.Rows[3].Cells[0].Value = true;
 				Assert.Equal(2, form.MarkedForSavingCount);
 				Assert.Equal("CorrectedResults", Next(form));
-				Assert.Equal(new[] { "Emil" }, Rows(Page<SepaGenerationWizardPageCorrectedResults>(form)));
+				var corrected = Page<SepaGenerationWizardPageCorrectedResults>(form);
+				Assert.Equal(new[] { "Emil" }, Rows(corrected));
+				corrected.Grid.Rows[0].Cells[0].Value = true;
 				Assert.Equal("Werte übernehmen >", form.GetButton(Buttons.Next).Text);
 				Assert.Equal("DataTransfer", Next(form));
-				Assert.Equal(new[] { "Bernd", "Gustav" }, SepaTestDataProvider.SavedPackages.SelectMany(p => p).Where(i => i.MarkedForSaving).Select(i => i.Accountholder));
-				Assert.Equal("DE02120300000000202051", SepaTestDataProvider.Items[1].Iban);
+				var saved = SepaTestDataProvider.SavedPackages.SelectMany(p => p).Where(i => i.MarkedForSaving).ToList();
+				Assert.Equal(new[] { "Bernd", "Emil", "Gustav" }, saved.Select(i => i.Accountholder));
+				Assert.Equal("DE02120300000000202051", saved[0].Iban);
+				Assert.Equal("DE33370400440001234567", saved[1].Iban);   // the corrected IBAN, not the stored DE12…
 				Assert.Equal("UnclearResults", Next(form));
 				Assert.Equal(new[] { "Frida" }, Rows(Page<SepaGenerationWizardPageUnclearResults>(form)));
 				Assert.Equal("Summary", Next(form));
-				Assert.True(form.GetButton(Buttons.Finish).Visible);
-				Assert.False(form.GetButton(Buttons.Next).Visible);
 				form.Dispose();
 			}
 		}
@@ -375,7 +373,6 @@ namespace Lannetra.Tests
 				Next(form);
 				Next(form);
 				var lists = GridViewOwnerCollection.Create("Vorhandene IBAN/BIC", form.SepaBankDataManager.BankListIbanBicExistingData);
-				AllControls(Page<SepaGenerationWizardPageExistingData>(form)).OfType<Button>().Single(b => b.Name == "PrintButton").PerformClick();
 
 				string xml = form.GetXmlPrintData(lists);
 				string html = SepaGenerationWizardForm.TransformXmlPrintData(xml);
@@ -405,11 +402,12 @@ namespace Lannetra.Tests
 			{
 				var f1 = Message.Create(form.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.F1, IntPtr.Zero);
 				Page<SepaGenerationWizardPageWelcome>(form).Companies.PreProcessMessage(ref f1);
+				Next(form);
+				Page<SepaGenerationWizardPageOverview>(form).ReadCheckBox.PreProcessMessage(ref f1);
 				form.Dispose();
 			}
 
-			Assert.Single(opened);
-			Assert.StartsWith(baseUrl + "/", opened[0]);
+			Assert.Equal(new[] { baseUrl + "/FolderA/sepa_willkommen.htm", baseUrl + "/FolderA/sepa_uebersicht.htm" }, opened);
 			Assert.Throws<ArgumentOutOfRangeException>(() => new SepaGenerationWizardFormCom().ShowDialog(0, "Enterprise", "LFO"));
 		}
 

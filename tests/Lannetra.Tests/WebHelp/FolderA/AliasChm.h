@@ -1,2 +1,11 @@
 IDH_START = start.htm
 IDH_KONTEN = konten.htm
+IDH_SEPA_WILLKOMMEN = sepa_willkommen.htm
+IDH_SEPA_UEBERSICHT = sepa_uebersicht.htm
+IDH_SEPA_GENERIEREN = sepa_generieren.htm
+IDH_SEPA_VORHANDEN = sepa_vorhanden.htm
+IDH_SEPA_NEU = sepa_neu.htm
+IDH_SEPA_UEBERNAHME = sepa_uebernahme.htm
+IDH_SEPA_NICHT_UMSETZBAR = sepa_nicht_umsetzbar.htm
+IDH_SEPA_ZUSAMMENFASSUNG = sepa_zusammenfassung.htm
+IDH_SEPA_ABWEICHUNGEN = sepa_abweichungen.htm
