@@ -14,12 +14,12 @@ namespace Lannetra.Components.AVVApprovement
     }
 
     /// <summary>
-    /// Approvals under HKCU SOFTWARE\Tallatix\AVVApprovement: one value per contract id holding the
-    /// approval time.
+    /// Approvals under HKCU SOFTWARE\Tallatix\AVVApprovement\Approvements, apart from the settings in
+    /// SOFTWARE\Tallatix\AVVApprovement: one value per contract id holding the approval time.
     /// </summary>
     public class ApprovementPersistenceRegistry
     {
-        private const string AvvKeyPath = @"SOFTWARE\Tallatix\AVVApprovement";
+        private const string AvvKeyPath = @"SOFTWARE\Tallatix\AVVApprovement\Approvements";
 
         public ApprovementPersistenceRegistry(IRegistryProvider registry)
         {
@@ -34,7 +34,6 @@ namespace Lannetra.Components.AVVApprovement
                 {
                     return approvements;
                 }
-                // The key also holds settings (UrlOverride, ...); only values holding a time are approvals.
                 foreach (var name in avvKey.GetValueNames())
                 {
                     if (DateTime.TryParse(avvKey.GetValue(name) as string, out var timestamp))

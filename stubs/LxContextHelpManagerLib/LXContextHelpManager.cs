@@ -2,6 +2,7 @@
 // The host is not part of this project and Mono has no COM activation: `new LXContextHelpManager()`
 // creates the plain managed class below (via [CoClass]), which answers the application values from
 // the running program's appSettings (e.g. Host.exe.config: <add key="MaterialNr" value="..."/>).
+using System.Collections.Generic;
 using System.Configuration;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
@@ -16,7 +17,7 @@ namespace LxContextHelpManagerLib
 		[DispId(1)]
 		string GetApplicationValue(string key);
 
-		/// <summary>Replaces each tag "#name#" (the closing '#' may be missing at the end) with the application value "name".</summary>
+		/// <summary>Replaces each tag "#name#" (the closing '#' may be missing at the end) with the application value "name" (#product#, #version#, #application#, #components#: MaterialNr, Version, ApplicationNr, Components).</summary>
 		[DispId(2)]
 		string ReplaceTags(string text);
 	}
@@ -31,14 +32,22 @@ namespace LxContextHelpManagerLib
 	[ClassInterface(ClassInterfaceType.None)]
 	public class LXContextHelpManagerClass : LXContextHelpManager
 	{
+		// The host fills the smart-link tags with its product values.
+		private static readonly Dictionary<string, string> TagKeys = new Dictionary<string, string>
+		{
+			["product"] = "MaterialNr", ["version"] = "Version", ["application"] = "ApplicationNr", ["components"] = "Components"
+		};
+
 		public string GetApplicationValue(string key)
 		{
-			return ConfigurationManager.AppSettings[key] ?? string.Empty;
+			// Read from the file: under Mono, System.Web (HttpUtility, used by 001) swaps the configuration
+			// system, after which ConfigurationManager.AppSettings is empty.
+			return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value ?? string.Empty;
 		}
 
 		public string ReplaceTags(string text)
 		{
-			return Regex.Replace(text, @"#(\w+)#?", m => GetApplicationValue(m.Groups[1].Value));
+			return Regex.Replace(text, @"#(\w+)#?", m => GetApplicationValue(TagKeys.TryGetValue(m.Groups[1].Value, out var key) ? key : m.Groups[1].Value));
 		}
 	}
 }
