@@ -15,7 +15,8 @@ namespace Lannetra.Tests
 {
 	/// <summary>
 	/// Service pages served on 127.0.0.1 by the test; the registry value UrlOverride turns the
-	/// component's https URL back to http. Approvals go to a temporary data folder.
+	/// component's https URL back to http. Approvals go to a temporary data folder, or, without one, to
+	/// HKCU (the values set are put back afterwards).
 	/// </summary>
 	public class AVVApprovementTests : IDisposable
 	{
@@ -114,6 +115,25 @@ namespace Lannetra.Tests
 
 			avv.DeleteApproval();
 			Assert.Equal(ApprovalStates.NotApproved, Approvement("v1.html").GetApprovalState2());
+		}
+
+		[Fact]
+		public void WithoutDataPathApprovalsGoToTheRegistryApartFromTheSettings()
+		{
+			// No HKLM "Daten" path for the product: the registry storage, as `avv` uses it by default.
+			registry.Set(Registry.CurrentUser, AvvKey, "AvvRequiredFromDateOverride", "2020-01-01")
+				.Set(Registry.CurrentUser, AvvKey + @"\Approvements", "Bank/Version1", null);
+			var avv = new AVVApprovement { ProductName = "Lannetra.Tests.OhneDaten" };
+			avv.PushUrl(Server + "/v1.html");
+
+			avv.SetApproval();
+			Assert.Equal(ApprovalStates.Approved, avv.GetApprovalState2());
+			var approved = new ApprovementPersistence().GetAllApprovements().Select(a => a.Id).ToList();
+			Assert.Contains("Bank/Version1", approved);
+			Assert.DoesNotContain("AvvRequiredFromDateOverride", approved);
+
+			avv.DeleteApproval();
+			Assert.Equal(ApprovalStates.NotApproved, avv.GetApprovalState2());
 		}
 
 		[Fact]

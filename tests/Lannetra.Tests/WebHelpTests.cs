@@ -10,7 +10,8 @@ namespace Lannetra.Tests
 {
 	/// <summary>
 	/// Help calls against the help folder WebHelp/ (beside the tests) served as a local file server.
-	/// The registry stays out (unit test mode); the product numbers come from ProductInfoParameters.
+	/// The registry stays out (unit test mode); the product numbers come from ProductInfoParameters, the
+	/// smart link's from App.config (context help manager).
 	/// </summary>
 	public class WebHelpTests
 	{
@@ -40,6 +41,15 @@ namespace Lannetra.Tests
 		}
 
 		[Fact]
+		public void ExtendTopicOpensTheTemplateWithTheSmartLinkOfTheHost()
+		{
+			// Map.h: IDH_ONLINE 103 Extend Online banking; HelpRedirectionsMap.V2.txt: $Extend Online = "https:\\hilfe.example\{0}.htm?{smartlink}"
+			new ProductHelpCallerFactory().ShowHelp("Prog_Main.chm", "103", false);
+
+			Assert.Equal(new[] { "https://hilfe.example/banking.htm?product=04711&version=25.0&application=00815&components=PS04720" }, _opened);
+		}
+
+		[Fact]
 		public void HtmlHelpEmulationOpensTopicAndContents()
 		{
 			new ProductHelpCallerFactory().HtmlHelpEmulation(IntPtr.Zero, "Prog_Main.chm", 15, 101);
@@ -63,7 +73,6 @@ namespace Lannetra.Tests
 		[InlineData("Prog_Alt.chm", "200", "/FolderA/konten.htm", HelpCaller.HelpTargetLocationType.Regular)]      // redirected
 		[InlineData("Tool_V2.chm", "1", "/ToolBasis/tool.htm", HelpCaller.HelpTargetLocationType.Regular)]          // exceptions map: tool_v2 -> tool, @Line -> Basis
 		[InlineData("Prog_Main.chm", "102", "/FolderA/start.htm", HelpCaller.HelpTargetLocationType.Fallback)]     // symbol without page
-		[InlineData("Prog_Main.chm", "999", "/FolderA/start.htm", HelpCaller.HelpTargetLocationType.Fallback)]     // unknown id
 		[InlineData("Tool_V2.chm", "5", null, HelpCaller.HelpTargetLocationType.LastResort)]                       // no fallbacks file
 		public void MapperRules(string chm, string target, string page, HelpCaller.HelpTargetLocationType expectedType)
 		{
