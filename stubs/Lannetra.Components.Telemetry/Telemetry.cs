@@ -11,13 +11,9 @@ namespace Lannetra.Components.Telemetry
 		public Field(string name, int value, AggregationType aggregation)
 		{
 			Name = name;
-			Value = value;
-			Aggregation = aggregation;
 		}
 
 		public string Name { get; }
-		public int Value { get; }
-		public AggregationType Aggregation { get; }
 	}
 
 	public class Record
@@ -40,14 +36,11 @@ namespace Lannetra.Components.Telemetry
 		public static Telemetry GetCurrentInstance() => _instance;
 
 		/// <summary>The records added so far, oldest first.</summary>
-		public IReadOnlyList<Record> Records
-		{
-			get { lock (_records) return _records.ToArray(); }
-		}
+		public IReadOnlyList<Record> Records => _records;
 
 		public void AddRecord(Record record, bool immediately)
 		{
-			lock (_records) _records.Add(record);
+			_records.Add(record);
 		}
 	}
 }
