@@ -5,9 +5,9 @@ namespace Lannetra.Components.EBanking.Model
 	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
 	public class STANDING_ORDERSSTANDING_ORDERAMOUNT {
 		
-		private STANDING_ORDERSSTANDING_ORDERAMOUNTVALUE vALUEField;
+		private SEPADEBITSSEPADEBITAMOUNTVALUE vALUEField;
 		
-		public STANDING_ORDERSSTANDING_ORDERAMOUNTVALUE VALUE {
+		public SEPADEBITSSEPADEBITAMOUNTVALUE VALUE {
 			get {
 				return this.vALUEField;
 			}

@@ -5,9 +5,9 @@ namespace Lannetra.Components.EBanking.Model
 	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
 	public class TRANSACTIONAMOUNT {
 		
-		private TRANSACTIONAMOUNTVALUE vALUEField;
+		private SEPADEBITSSEPADEBITAMOUNTVALUE vALUEField;
 		
-		public TRANSACTIONAMOUNTVALUE VALUE {
+		public SEPADEBITSSEPADEBITAMOUNTVALUE VALUE {
 			get {
 				return this.vALUEField;
 			}

@@ -5,9 +5,9 @@ namespace Lannetra.Components.EBanking.Model
 	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
 	public class TRANSACTIONSTRANSACTIONAMOUNT {
 		
-		private TRANSACTIONSTRANSACTIONAMOUNTVALUE vALUEField;
+		private SEPADEBITSSEPADEBITAMOUNTVALUE vALUEField;
 		
-		public TRANSACTIONSTRANSACTIONAMOUNTVALUE VALUE {
+		public SEPADEBITSSEPADEBITAMOUNTVALUE VALUE {
 			get {
 				return this.vALUEField;
 			}
