@@ -6,8 +6,8 @@ namespace Lannetra.Components.BalloonControls
     public class PasswordBalloonTextBox : BalloonTextBox
     {
         public PasswordBalloonTextBox()
+            : base(typeof(PasswordBalloonUserControl))
         {
-            BalloonUserControlType = typeof(PasswordBalloonUserControl);
             UseSystemPasswordChar = true;
         }
 
@@ -26,8 +26,8 @@ namespace Lannetra.Components.BalloonControls
     public class PasswordRepeatBalloonTextBox : BalloonTextBox
     {
         public PasswordRepeatBalloonTextBox()
+            : base(typeof(PasswordRepeatBalloonUserControl))
         {
-            BalloonUserControlType = typeof(PasswordRepeatBalloonUserControl);
             UseSystemPasswordChar = true;
         }
 
