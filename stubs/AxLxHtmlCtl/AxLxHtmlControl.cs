@@ -153,10 +153,6 @@ namespace AxLxHtmlCtl
 			{
 				html = load.Result;
 			}
-			if (navigation != _navigation || IsDisposed)
-			{
-				return;
-			}
 
 			_address = url;
 			ShowDocument(new LxHtmlDocument(this, html));
