@@ -736,27 +736,12 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 		protected XmlNode AddParameterElem(ParameterInfo paramInfo, 
 			                                      XmlElement xmlElemParent)
 		{
-			// create xml element
-			string sParamElemName = "PARAMETER";
-			XmlElement xmlElemParameter = xmlElemParent.OwnerDocument.CreateElement(sParamElemName);
-			
-			// Scraper parameters (PIN, PIN2) report TYPE 0 like contact parameters; CRYPT marks a
+			// Scraper parameters (PIN, PIN2) are listed like contact parameters; CRYPT marks a
 			// secret one.
-			xmlElemParameter.SetAttribute("DESC", paramInfo.Label);
-			xmlElemParameter.SetAttribute("TYPE", "0");
-			xmlElemParameter.SetAttribute("LENMIN", 
-				                          paramInfo.MinLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			xmlElemParameter.SetAttribute("LENMAX", 
-				                          paramInfo.MaxLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			XmlElement xmlElemParameter = (XmlElement)AddParameterElem((BACContactParameter)paramInfo, xmlElemParent);
 			xmlElemParameter.SetAttribute("CRYPT", paramInfo.IsSecret ? "1" : "0");
-			xmlElemParameter.SetAttribute("OPTIONAL", paramInfo.IsMandatory ? "0" : "1");
-				                          
-            XmlNode retVal = xmlElemParent.AppendChild(xmlElemParameter);
 
-			// This is important !!!
-			GC.KeepAlive(this);
-
-			return retVal;
+			return xmlElemParameter;
 		}
 		
 		protected XmlNode AddSegmentElem(TransactionInfo transInfo, 
