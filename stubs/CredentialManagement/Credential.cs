@@ -28,8 +28,6 @@ namespace CredentialManagement
 
         public bool Save()
         {
-            if (string.IsNullOrEmpty(Target))
-                throw new InvalidOperationException("Target must be specified to save a credential.");
             var store = Open();
             Find(store)?.Remove();
             store.Root.Add(new XElement("credential", new XAttribute("target", Target), new XAttribute("type", (int)PersistanceType),
@@ -51,8 +49,6 @@ namespace CredentialManagement
 
         public bool Delete()
         {
-            if (string.IsNullOrEmpty(Target))
-                throw new InvalidOperationException("Target must be specified to delete a credential.");
             var store = Open();
             var entry = Find(store);
             if (entry == null)
