@@ -64,18 +64,13 @@ namespace DDBAC.Net
 
 	public static partial class BACBanking
 	{
-		public static string ProductName { get; private set; }
-
-		public static string ProductVersion { get; private set; }
-
 		public static BACTicket Ticket { get; set; }
 
 		public static BACContactDataProvider ContactDataProvider { get; set; } = new BACContactDataProvider();
 
+		/// <summary>The banks behind the stand-in do not ask for the product.</summary>
 		public static void SetProductNameAndVersion(string productName, string productVersion)
 		{
-			ProductName = productName;
-			ProductVersion = productVersion;
 		}
 
 		/// <summary>

@@ -65,7 +65,7 @@ namespace DDBAC.Net
 
 		public string ErrorMessage { get; set; } = "";
 
-		public string WarningMessage { get; protected set; } = "";
+		public string WarningMessage { get; } = "";
 
 		public string SuccessMessage { get; protected set; } = "";
 
