@@ -19,11 +19,9 @@ namespace DDBAC.Net
 		public static string LeadTimeError(XElement account, string code, DateTime date, string sequence)
 		{
 			var type = code[0] + "I" + code.Substring(2) + "S";
-			var element = account.Parent.Parent.Elements("Segment").Where(s => (string)s.Attribute("Type") == type)
-				.OrderByDescending(s => (int)s.Attribute("Version")).FirstOrDefault();
-			if (element == null)
+			var segment = new BACBankData(account.Parent.Parent.Elements("Segment")).Segments.Find(type);
+			if (segment == null)
 				return null;
-			var segment = new BACSegment(element, 0);
 			var first = sequence == "FRST" || sequence == "OOFF" ? 2 : 0;
 			if (segment[5, first + 1] is int min && date < AddBankWorkdays(DateTime.Today, min))
 				return $"Das Ausführungsdatum {date:dd.MM.yyyy} unterschreitet die Mindestvorlaufzeit von {min} Bankarbeitstagen.";

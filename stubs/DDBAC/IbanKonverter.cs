@@ -37,11 +37,17 @@ namespace DDBAC.Net.IbanKonverter
 		{
 			string bban = bankCode + accountNumber.PadLeft(10, '0');
 			// the check digits make (bban + "DE" as 1314 + check digits) mod 97 equal 1
-			int remainder = 0;
-			foreach (char digit in bban + "131400")
-				remainder = (remainder * 10 + (digit - '0')) % 97;
-			int checkDigits = 98 - remainder;
+			int checkDigits = 98 - Mod97(bban + "131400");
 			return "DE" + checkDigits.ToString("00", CultureInfo.InvariantCulture) + bban;
+		}
+
+		/// <summary>The remainder of a number of any length, written in decimal digits, divided by 97.</summary>
+		internal static int Mod97(string digits)
+		{
+			int remainder = 0;
+			foreach (char digit in digits)
+				remainder = (remainder * 10 + (digit - '0')) % 97;
+			return remainder;
 		}
 
 		private class Response : IBACIbanKonverterResponse

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Numerics;
 
 namespace DDBAC.Net
 {
@@ -51,7 +50,7 @@ namespace DDBAC.Net
 			if (iban.Length < 5 || iban.Length > 34 || !iban.All(char.IsLetterOrDigit) || !char.IsLetter(iban[0]) || !char.IsLetter(iban[1]))
 				return false;
 			var digits = string.Concat((iban.Substring(4) + iban.Substring(0, 4)).Select(c => char.IsDigit(c) ? c.ToString() : (c - 'A' + 10).ToString()));
-			return BigInteger.Parse(digits) % 97 == 1;
+			return IbanKonverter.BACIbanKonverter.Mod97(digits) == 1;
 		}
 	}
 
