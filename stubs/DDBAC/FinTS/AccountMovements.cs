@@ -9,8 +9,8 @@ using DDBAC.Net.Swift;
 
 namespace DDBAC.Net.FinTS
 {
-	/// <summary>What the turnover orders for a period share.</summary>
-	public abstract class BACPeriodTransaction : BACTransactionBase
+	/// <summary>What the turnover orders for a period share: the period, and the bank's answer, the account's statement for it.</summary>
+	public abstract class BACPeriodTransaction<TResponse> : BACTransactionBase where TResponse : BACPeriodResponse, new()
 	{
 		internal BACPeriodTransaction(BACAccount account, string code) : base(account, code)
 		{
@@ -21,25 +21,45 @@ namespace DDBAC.Net.FinTS
 		public DateTime StartDate { get; set; }
 
 		public DateTime EndDate { get; set; }
+
+		public TResponse getResponse { get; private set; }
+
+		internal override void Execute(XDocument bankFile, XElement account)
+		{
+			getResponse = new TResponse { BookedTrans = BankFile.Statement(account, StartDate, EndDate) };
+			Accept("Umsätze übermittelt.");
+		}
 	}
 
-	public class AcctMvmtsSpecifiedPeriod : BACPeriodTransaction
+	/// <summary>The answer to a turnover order for a period.</summary>
+	public class BACPeriodResponse
+	{
+		public BACSwiftStatement BookedTrans { get; internal set; }
+	}
+
+	/// <summary>A list of an order's entries (camt or pain formats asked for), each added through New.</summary>
+	public class BACEntryList<T> : List<T> where T : new()
+	{
+		/// <summary>Adds an entry and returns it.</summary>
+		public T New
+		{
+			get
+			{
+				var item = new T();
+				Add(item);
+				return item;
+			}
+		}
+	}
+
+	public class AcctMvmtsSpecifiedPeriod : BACPeriodTransaction<AcctMvmtsSpecifiedPeriod.Response>
 	{
 		public AcctMvmtsSpecifiedPeriod(BACAccount account) : base(account, Parameter.HBCICode)
 		{
 		}
 
-		public Response getResponse { get; private set; }
-
-		internal override void Execute(XDocument bankFile, XElement account)
+		public class Response : BACPeriodResponse
 		{
-			getResponse = new Response { BookedTrans = BankFile.Statement(account, StartDate, EndDate) };
-			Accept("Umsätze übermittelt.");
-		}
-
-		public class Response
-		{
-			public BACSwiftStatement BookedTrans { get; internal set; }
 		}
 
 		public static class Parameter
@@ -48,40 +68,17 @@ namespace DDBAC.Net.FinTS
 		}
 	}
 
-	public class AcctMvmtsSpecifiedPeriodCamt : BACPeriodTransaction
+	public class AcctMvmtsSpecifiedPeriodCamt : BACPeriodTransaction<AcctMvmtsSpecifiedPeriodCamt.Response>
 	{
 		public AcctMvmtsSpecifiedPeriodCamt(BACAccount account) : base(account, Parameter.HBCICode)
 		{
 		}
 
 		/// <summary>The camt formats asked for.</summary>
-		public CamtDescriptorList CamtDescriptors { get; } = new CamtDescriptorList();
+		public BACEntryList<CamtDescriptorItem> CamtDescriptors { get; } = new BACEntryList<CamtDescriptorItem>();
 
-		public Response getResponse { get; private set; }
-
-		internal override void Execute(XDocument bankFile, XElement account)
+		public class Response : BACPeriodResponse
 		{
-			getResponse = new Response { BookedTrans = BankFile.Statement(account, StartDate, EndDate) };
-			Accept("Umsätze übermittelt.");
-		}
-
-		public class Response
-		{
-			public BACSwiftStatement BookedTrans { get; internal set; }
-		}
-
-		public class CamtDescriptorList : List<CamtDescriptorItem>
-		{
-			/// <summary>Adds an entry and returns it.</summary>
-			public CamtDescriptorItem New
-			{
-				get
-				{
-					var item = new CamtDescriptorItem();
-					Add(item);
-					return item;
-				}
-			}
 		}
 
 		public class CamtDescriptorItem

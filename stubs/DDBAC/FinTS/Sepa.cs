@@ -220,7 +220,7 @@ namespace DDBAC.Net.FinTS.SEPA
 		public BACAccount ExecutingAccount { get; }
 
 		/// <summary>The pain formats the caller can read.</summary>
-		public DescriptorList SEPAPainMsg_Supported { get; } = new DescriptorList();
+		public BACEntryList<DescriptorItem> SEPAPainMsg_Supported { get; } = new BACEntryList<DescriptorItem>();
 
 		public IEnumerator<Response> GetEnumerator() => _responses.GetEnumerator();
 
@@ -233,20 +233,6 @@ namespace DDBAC.Net.FinTS.SEPA
 			public BACSepaMessage SEPAPainMessage { get; internal set; }
 
 			public BACStandingOrderDetails StandingOrder_Details { get; internal set; }
-		}
-
-		public class DescriptorList : List<DescriptorItem>
-		{
-			/// <summary>Adds an entry and returns it.</summary>
-			public DescriptorItem New
-			{
-				get
-				{
-					var item = new DescriptorItem();
-					Add(item);
-					return item;
-				}
-			}
 		}
 
 		public class DescriptorItem
