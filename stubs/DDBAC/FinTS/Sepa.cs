@@ -1,9 +1,10 @@
 // Stand-in for DDBAC.Net.FinTS.SEPA's order types: SEPA transfers (single, multiple, dated, instant),
 // direct debits (core and B2B) and standing orders. Each carries its pain message (SEPAPainMessage);
-// the bank's side of each is in SepaBank.cs.
+// the bank books transfers and debits through Submit and keeps standing orders (SepaBank.cs).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace DDBAC.Net.FinTS.SEPA
 {
@@ -25,28 +26,36 @@ namespace DDBAC.Net.FinTS.SEPA
 		public string Currency { get; set; }
 	}
 
-	public partial class SEPASingRemitt : BACSepaTransaction
+	public class SEPASingRemitt : BACSepaTransaction
 	{
 		public SEPASingRemitt(BACAccount account) : base(account, "HKCCS") { }
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false);
 	}
 
-	public partial class InstantSingRemitt : BACSepaTransaction
+	public class InstantSingRemitt : BACSepaTransaction
 	{
 		public InstantSingRemitt(BACAccount account) : base(account, "HKIPZ") { }
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true);
 	}
 
-	public partial class SubmitPostdatedSEPASingRemitt : BACSepaTransaction
+	public class SubmitPostdatedSEPASingRemitt : BACSepaTransaction
 	{
 		public SubmitPostdatedSEPASingRemitt(BACAccount account) : base(account, "HKCSE") { }
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
 	}
 
 	/// <summary>A dated instant transfer.</summary>
-	public partial class InstantSingRemittRecipient : BACSepaTransaction
+	public class InstantSingRemittRecipient : BACSepaTransaction
 	{
 		public InstantSingRemittRecipient(BACAccount account) : base(account, "HKIPE") { }
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true);
 	}
 
-	public partial class SEPAMultRemitt : BACSepaTransaction
+	public class SEPAMultRemitt : BACSepaTransaction
 	{
 		public SEPAMultRemitt(BACAccount account) : base(account, "HKCCM") { }
 
@@ -55,9 +64,11 @@ namespace DDBAC.Net.FinTS.SEPA
 		public bool SingleBooking_Desired { get; set; }
 
 		public BACTotalsField TotalsField { get; } = new BACTotalsField();
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false, SingleBooking_Desired, OptOut);
 	}
 
-	public partial class SubmitPostdatedSEPAMultRemitt : BACSepaTransaction
+	public class SubmitPostdatedSEPAMultRemitt : BACSepaTransaction
 	{
 		public SubmitPostdatedSEPAMultRemitt(BACAccount account) : base(account, "HKCME") { }
 
@@ -66,43 +77,55 @@ namespace DDBAC.Net.FinTS.SEPA
 		public bool SingleBooking_Desired { get; set; }
 
 		public BACTotalsField TotalsField { get; } = new BACTotalsField();
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingleBooking_Desired, OptOut);
 	}
 
-	public partial class InstantMultiRemitt : BACSepaTransaction
+	public class InstantMultiRemitt : BACSepaTransaction
 	{
 		public InstantMultiRemitt(BACAccount account) : base(account, "HKIPM") { }
 
 		public bool OptOut { get; set; }
 
 		public BACTotalsField TotalsField { get; } = new BACTotalsField();
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true, !SEPAPainMessage.BtchBookg, OptOut);
 	}
 
-	public partial class InstantPostdatedMultiRemitt : BACSepaTransaction
+	public class InstantPostdatedMultiRemitt : BACSepaTransaction
 	{
 		public InstantPostdatedMultiRemitt(BACAccount account) : base(account, "HKIPM") { }
 
 		public bool OptOut { get; set; }
 
 		public BACTotalsField TotalsField { get; } = new BACTotalsField();
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true, !SEPAPainMessage.BtchBookg, OptOut);
 	}
 
-	public partial class SubmitPostdatedSEPASingDirDeb : BACSepaTransaction
+	public class SubmitPostdatedSEPASingDirDeb : BACSepaTransaction
 	{
 		public SubmitPostdatedSEPASingDirDeb(BACAccount account) : base(account, "HKDSE") { }
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
 	}
 
-	public partial class SubmitPostdatedSEPAB2BSingDirDeb : BACSepaTransaction
+	public class SubmitPostdatedSEPAB2BSingDirDeb : BACSepaTransaction
 	{
 		public SubmitPostdatedSEPAB2BSingDirDeb(BACAccount account) : base(account, "HKBSE") { }
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
 	}
 
-	public partial class SubmitPostdatedSEPAMultDirDeb : BACSepaTransaction
+	public class SubmitPostdatedSEPAMultDirDeb : BACSepaTransaction
 	{
 		public SubmitPostdatedSEPAMultDirDeb(BACAccount account) : base(account, Parameter.HBCICode) { }
 
 		public bool SingBooking_Desired { get; set; }
 
 		public BACTotalsField TotalsField { get; } = new BACTotalsField();
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingBooking_Desired);
 
 		/// <summary>The bank's parameters for core direct debits with several debits (HIDMES).</summary>
 		public class Parameter
@@ -118,13 +141,15 @@ namespace DDBAC.Net.FinTS.SEPA
 		}
 	}
 
-	public partial class SubmitPostdatedSEPAB2BMultDirDeb : BACSepaTransaction
+	public class SubmitPostdatedSEPAB2BMultDirDeb : BACSepaTransaction
 	{
 		public SubmitPostdatedSEPAB2BMultDirDeb(BACAccount account) : base(account, Parameter.HBCICode) { }
 
 		public bool SingBooking_Desired { get; set; }
 
 		public BACTotalsField TotalsField { get; } = new BACTotalsField();
+
+		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingBooking_Desired);
 
 		/// <summary>The bank's parameters for B2B direct debits with several debits (HIBMES).</summary>
 		public class Parameter

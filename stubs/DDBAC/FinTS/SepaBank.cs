@@ -58,66 +58,6 @@ namespace DDBAC.Net.FinTS.SEPA
 		}
 	}
 
-	public partial class SEPASingRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false);
-	}
-
-	public partial class InstantSingRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true);
-	}
-
-	public partial class SubmitPostdatedSEPASingRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
-	}
-
-	public partial class InstantSingRemittRecipient
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true);
-	}
-
-	public partial class SEPAMultRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, false, SingleBooking_Desired, OptOut);
-	}
-
-	public partial class SubmitPostdatedSEPAMultRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingleBooking_Desired, OptOut);
-	}
-
-	public partial class InstantMultiRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, false, true, !SEPAPainMessage.BtchBookg, OptOut);
-	}
-
-	public partial class InstantPostdatedMultiRemitt
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, true, !SEPAPainMessage.BtchBookg, OptOut);
-	}
-
-	public partial class SubmitPostdatedSEPASingDirDeb
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
-	}
-
-	public partial class SubmitPostdatedSEPAB2BSingDirDeb
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false);
-	}
-
-	public partial class SubmitPostdatedSEPAMultDirDeb
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingBooking_Desired);
-	}
-
-	public partial class SubmitPostdatedSEPAB2BMultDirDeb
-	{
-		internal override void Execute(XDocument bankFile, XElement account) => Submit(bankFile, account, true, false, SingBooking_Desired);
-	}
-
 	public partial class SetupSEPAStandingOrder
 	{
 		internal override void Execute(XDocument bankFile, XElement account)
