@@ -24,6 +24,8 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 
 		private Color _backColor = Color.White;
 
+		private Control _parent;
+
 		[Description("The  current value of the progress bar in the range between 0 and the specified maximum value.")]
 		[DefaultValue(20)]
 		public float Value
@@ -62,9 +64,11 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 			set
 			{
 				// Non-positive maximums are ignored, which keeps the divisor in OnPaint non-zero.
+				// A maximum below the current value lowers the value to it.
 				if (value > 0 && value != _maxValue)
 				{
 					_maxValue = value;
+					Value = Math.Min(_value, value);
 					Invalidate();
 				}
 			}
@@ -270,6 +274,11 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 
 		private void ColoredProgressBar_ParentChanged(object sender, EventArgs e)
 		{
+			if (_parent != null)
+			{
+				_parent.BackColorChanged -= Parent_BackColorChanged;
+			}
+			_parent = Parent;
 			if (Parent != null)
 			{
 				base.BackColor = Parent.BackColor;

@@ -22,6 +22,7 @@ namespace Lannetra.Components.BalloonControls
         private bool _parentFormActivated;
         private bool _assumeMFCEnvironment;
         private bool _parentFormMinimized;
+        private bool _noFadeIn;
         private Form _parentForm;
         private ArrowSide _previousArrowSide;
         private BalloonForm _balloonForm;
@@ -72,6 +73,12 @@ namespace Lannetra.Components.BalloonControls
         /// </summary>
         private void BalloonTextBox_ParentChanged(object sender, EventArgs e)
         {
+            if (_parentForm != null)
+            {
+                _parentForm.Activated -= ParentForm_Activated;
+                _parentForm.Deactivate -= ParentForm_Deactivate;
+            }
+
             //check if textbox is inside a form
             _parentForm = FindForm();
             if (_parentForm != null)
@@ -89,15 +96,18 @@ namespace Lannetra.Components.BalloonControls
                 return;
             }
 
+            Parent.ParentChanged -= BalloonTextBox_ParentChanged;
             Parent.ParentChanged += BalloonTextBox_ParentChanged;
             if (Parent.Parent == null)
             {
                 return;
             }
 
+            Parent.Parent.ParentChanged -= BalloonTextBox_ParentChanged;
             Parent.Parent.ParentChanged += BalloonTextBox_ParentChanged;
             if (Parent.Parent.Parent != null)
             {
+                Parent.Parent.Parent.ParentChanged -= BalloonTextBox_ParentChanged;
                 Parent.Parent.Parent.ParentChanged += BalloonTextBox_ParentChanged;
             }
         }
@@ -137,17 +147,17 @@ namespace Lannetra.Components.BalloonControls
             }
 
             // The balloon appears without fading on the first focus before the parent form was
-            // activated, or on any focus while that form is minimized. BalloonFadeInTime is
-            // reassigned on every focus, to 0 or 150.
+            // activated, or on any focus while that form is minimized; otherwise it fades in
+            // over BalloonFadeInTime.
             if ((!_parentFormActivated && !_assumeMFCEnvironment) ||
                 _parentFormMinimized)
             {
-                BalloonFadeInTime = 0;
+                _noFadeIn = true;
                 _parentFormActivated = true;
             }
             else
             {
-                BalloonFadeInTime = _defaultBalloonFadeInTime;
+                _noFadeIn = false;
             }
 
             OpenBalloon();
@@ -212,7 +222,7 @@ namespace Lannetra.Components.BalloonControls
 
             Balloon = (BalloonUserControl)Activator.CreateInstance(BalloonUserControlType);
 
-            Balloon.FadingTime = BalloonFadeInTime;
+            Balloon.FadingTime = _noFadeIn ? 0 : BalloonFadeInTime;
             Balloon.Font = Font;
 
             // Color.Empty means the property was never set, so the control keeps its own default.

@@ -25,13 +25,12 @@ namespace Lannetra.Components.BalloonControls
 
         public BalloonUserControl()
         {
-            SetPadding();
-
             BorderColor = _defaultBorderColor;
             FadingTime = _defaultFadingTime;
             CornerRadius = _defaultCornerRadius;
 
             ArrowHeight = 10;
+            SetPadding();
 
             // This call is required by the Windows.Forms Designer.
             InitializeComponent();
@@ -71,7 +70,7 @@ namespace Lannetra.Components.BalloonControls
         [Category("Behaviour"),
         Description("If set to true the ArrowSide changes when the Balloon is offscreen."),
         DefaultValue(true)]
-        public bool CheckBalloonVisibility { get; set; }
+        public bool CheckBalloonVisibility { get; set; } = true;
 
         [Category("Appearance"),
         Description("The duration of the fade-in animation in milliseconds."),
@@ -310,6 +309,7 @@ namespace Lannetra.Components.BalloonControls
 
         public void CreateGraphicsGraph()
         {
+            _graphicsPath?.Dispose();
             _graphicsPath = CreateBalloonShape(Width, Height, CornerRadius, ArrowHeight, ArrowSide);
             if (Parent != null && !DesignMode)
             {
@@ -526,7 +526,7 @@ namespace Lannetra.Components.BalloonControls
         {
             if (disposing)
             {
-                _graphicsPath.Dispose();
+                _graphicsPath?.Dispose();
                 VisibleChanged -= BalloonUserControl_VisibleChanged;
 
                 if (components != null)

@@ -37,9 +37,8 @@ namespace Lannetra.Components.BalloonControls
             var balloon =  Balloon as MarkdownBalloonUserControl;
             if (balloon != null)
             {
-                // Runs after OpenBalloon has passed the typed text, so this fixed sample string is
-                // what shows on opening until the next text change.
-                balloon.MarkdownText = "Beispiel-Text: *Fett* _kursiv_ \n#Titel";
+                // The balloon opens with the typed text; later changes follow through TextChanged.
+                balloon.MarkdownText = Text;
                 balloon.Visible = true;
             }
         }

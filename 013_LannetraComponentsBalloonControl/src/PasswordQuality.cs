@@ -103,7 +103,7 @@ namespace Lannetra.Components.BalloonControls
                     (Math.Log(overallDifferentPossiblePasswordsAmount)
                     //The highest possible overall password combinations with a 12 letter password as normalization value: Max. score is 65
                     / Math.Log(Math.Pow(overallAmount, 12))) * 65 +
-                    ((Math.Pow((1.2 + (actualAmount / overallAmount) * 0.1), password.Length) / Math.Pow(1.3, 12)) * 35)
+                    ((Math.Pow((1.2 + ((double)actualAmount / overallAmount) * 0.1), password.Length) / Math.Pow(1.3, 12)) * 35)
                 );
             //Additionally repeated characters reduce the overall quality by a third, capped at 50
             if (RepeatedCharacters.ToBeChecked)
@@ -141,8 +141,8 @@ namespace Lannetra.Components.BalloonControls
         }
 
         /// <summary>
-        /// Letters count once whatever their case, so at least 8 characters plus two of the three
-        /// groups are needed.
+        /// Letters count once whatever their case, so at least MinLength characters plus two of
+        /// the three groups are needed.
         /// </summary>
         private bool AreLannetraRequirementsMet()
         {
@@ -151,7 +151,7 @@ namespace Lannetra.Components.BalloonControls
             if (Digits.Contained) charTypeAmount++;
             if (SpecialCharacters.Contained) charTypeAmount++;
 
-            return Length >= 8 && charTypeAmount >= 2;
+            return Length >= MinLength && charTypeAmount >= 2;
         }
 
         private void SetQualityLabelAndColor(QualityStage _qualityStage)

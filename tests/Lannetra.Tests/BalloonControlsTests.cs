@@ -44,11 +44,52 @@ namespace Lannetra.Tests
 		[InlineData("abc", "schlecht")]
 		[InlineData("abc12345", "mittel")]
 		[InlineData("Abc!12345xyz", "gut")]
+		[InlineData("Abcdefghi", "mittel")]     // letters of both cases weigh 60 of the 100 characters
 		public void PasswordQualityLevels(string password, string label)
 		{
 			var quality = new PasswordQuality();
 			quality.Calculate(password);
 			Assert.Equal(label, quality.QualityLabel);
+		}
+
+		[Fact]
+		public void BalloonKeepsItsContentOffTheArrowAndFlipsOffScreen()
+		{
+			using (var form = new BalloonForm())
+			{
+				var balloon = new BalloonUserControl();
+				Assert.Equal(new Padding(11, 1, 11, 1), balloon.Padding);
+				form.Controls.Add(balloon);
+				form.Location = new Point(Screen.AllScreens.Max(screen => screen.Bounds.Right), 100);
+				Assert.Equal(ArrowSide.Right, balloon.ArrowSide);
+			}
+		}
+
+		[Fact]
+		public void MarkdownBalloonOpensWithTheTextTypedBefore()
+		{
+			using (var form = new Form())
+			{
+				var box = new OpenableMarkdownBox { Text = "*fett*" };
+				form.Controls.Add(box);
+				form.Show();
+				box.Open();
+
+				Assert.Equal("*fett*" + Environment.NewLine, All(box.Balloon).OfType<MarkdownLabel>().Single().MarkdownText);
+			}
+		}
+
+		[Fact]
+		public void ProgressBarLetsGoOfItsFormerParent()
+		{
+			using (var form = new Form())
+			{
+				var bar = new Lannetra.Components.BalloonControls.ColoredProgressBar.ColoredProgressBar();
+				form.Controls.Add(bar);
+				form.Controls.Remove(bar);
+				form.BackColor = Color.Red;
+				Assert.NotEqual(Color.Red, bar.BackColor);
+			}
 		}
 
 		private class OpenablePasswordBox : PasswordBalloonTextBox
