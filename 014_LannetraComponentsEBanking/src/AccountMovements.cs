@@ -160,14 +160,15 @@ namespace Lannetra.Components.EBanking
 
         /// <summary>
         /// The credit-card response carries no opening balance, so it is written as zero, dated
-        /// with the previous statement date.
+        /// with the previous statement date (the default date for a card's first statement). The
+        /// booked amounts are in the account's currency.
         /// </summary>
         internal static string GetAccountMovementsXml(DKKKU.Response response)
         {
             var accountMovementsResponse = new AccountMovementsResponse
             {
                 OpeningBalanceAmount = 0,
-                OpeningBalanceDate = ParseStringToDate(response.VorsAbrechnungsdatum),
+                OpeningBalanceDate = string.IsNullOrEmpty(response.VorsAbrechnungsdatum) ? DateTime.MinValue : ParseStringToDate(response.VorsAbrechnungsdatum),
             };
 
             // The closing balance stays zero when the bank sends no value; a debit mark "D" flips
@@ -223,7 +224,7 @@ namespace Lannetra.Components.EBanking
                 {
                     entry.Amount = -entry.Amount;
                 }  
-                entry.CurrencyCode = transaction.OriginalbetragWaehrung;
+                entry.CurrencyCode = EBanking.CurrentBacAccount.Currency;
                 // Without an original amount the booked amount is used, already carrying its sign.
                 entry.OriginalAmount = transaction.OriginalbetragWert ?? entry.Amount;
                 entry.OriginalCurrencyCode = transaction.OriginalbetragWaehrung;

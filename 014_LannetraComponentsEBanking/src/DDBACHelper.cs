@@ -40,10 +40,6 @@ namespace Lannetra.Components.EBanking
             catch (Exception exc)
             {
                 error = exc.Message;
-                // Keeps an error already set by the dialog; the exception text fills it only when
-                // it is empty.
-                if (string.IsNullOrEmpty(order.ErrorMessage))
-                    order.ErrorMessage = error;
                 var exc2 = exc as BACException;
                 if (exc2 != null)
                 {
@@ -53,6 +49,10 @@ namespace Lannetra.Components.EBanking
                         error += exc2.ErrorCustomerText;
                     }
                 }
+                // Keeps an error already set by the dialog; the exception text, with the customer
+                // text, fills it only when it is empty.
+                if (string.IsNullOrEmpty(order.ErrorMessage))
+                    order.ErrorMessage = error;
             }
             if (result == false && string.IsNullOrEmpty(error) == false)
             {

@@ -510,7 +510,7 @@ namespace Lannetra.Components.EBanking
         /// </summary>
         public static void LogoffCurrentContact()
         {
-            Log.Info("logoff current contact with name: " + CurrentBacContact.Name);
+            Log.Info("logoff current contact with name: " + CurrentBacContact?.Name);
             // reset properties
             CurrentBacContact = null;
             Iban = null;
@@ -1379,9 +1379,19 @@ namespace Lannetra.Components.EBanking
                 return result;
             }
 
-            // The segment name must match a segment in the contact's bank data. The limits below
-            // are read from it without any null check.
+            // The segment name must match a segment in the contact's bank data.
             var segment = CurrentBacContact.BankData.Segments.Find(segmentName);
+            if (segment == null)
+            {
+                var result = new ReturnBool
+                {
+                    Success = false,
+                    ErrorType = ErrorLevel.Error,
+                    Message = $"Segment '{segmentName}' nicht gefunden"
+                };
+                LogResult(result);
+                return result;
+            }
             // Data element group 5 holds the lead times in bank workdays: element 1 is the minimum
             // and element 2 is the maximum.
             var minVorlaufDays = (int)segment[5, 1]; // Vorausfrist_min, data element
@@ -1459,6 +1469,17 @@ namespace Lannetra.Components.EBanking
             }
 
             var segment = CurrentBacContact.BankData.Segments.Find(segmentName);
+            if (segment == null)
+            {
+                var result = new ReturnBool
+                {
+                    Success = false,
+                    ErrorType = ErrorLevel.Error,
+                    Message = $"Segment '{segmentName}' nicht gefunden"
+                };
+                LogResult(result);
+                return result;
+            }
             int minVorlaufDays = 0;
             int maxVorlaufDays = 0;
             // The position of the lead times depends on the segment version. Versions other than 1

@@ -167,10 +167,10 @@ public static class EBankingHelper
     /// <returns>Maximum direct debit days.</returns>
     public static int GetMaxDirectDebitDaysOfSegmentV2(string segmentStr, string sequenceName, bool cor1FromCore)
     {
-        // Items come in groups of three. An incomplete last group throws IndexOutOfRangeException
-        // through items[i + 1] or items[i + 2].
+        // Items come in groups of three. A trailing incomplete group is ignored, and an empty
+        // string gives 0.
         var items = segmentStr.Split(';');
-        for (int i = 0; i < items.Length; i += 3)
+        for (int i = 0; i + 2 < items.Length; i += 3)
         {
             DirectDebitType directDebitType = (DirectDebitType)int.Parse(items[i]);
             DirectDebitSequenceType directDebitSequenceType = (DirectDebitSequenceType)int.Parse(items[i + 1]);

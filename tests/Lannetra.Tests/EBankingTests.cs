@@ -120,6 +120,7 @@ namespace Lannetra.Tests
 			var xml = EBanking.GetContactsXml();
 			Assert.True(EBanking.FindContactByName("Beispielbank Nord"));
 
+			_banking.LogoffCurrentContact();
 			EBanking.RemoveAllContacts();
 			EBanking.LoadContacts();
 			Assert.Equal("", EBanking.GetContactsXml());
@@ -234,6 +235,7 @@ namespace Lannetra.Tests
 			Assert.Contains("Min. Vorlaufzeit von 1", _banking.CheckExecutionDateTransaction("HICSES", today).Message);
 			Assert.True(_banking.CheckExecutionDateTransaction("HICSES", today.AddWorkdays(1)).Success);
 			Assert.Contains("Max. Vorlaufzeit von 90", _banking.CheckExecutionDateTransaction("HICSES", today.AddWorkdays(91)).Message);
+			Assert.Equal("Segment 'HIXXXS' nicht gefunden", _banking.CheckExecutionDateTransaction("HIXXXS", today).Message);
 			Assert.False(_banking.CheckExecutionDateSepaDebit("HIDSES", "FRST", today.AddWorkdays(4)).Success);
 			Assert.True(_banking.CheckExecutionDateSepaDebit("HIDSES", "FRST", today.AddWorkdays(5)).Success);
 			Assert.True(_banking.CheckExecutionDateSepaDebit("HIDSES", "RCUR", today.AddWorkdays(2)).Success);
@@ -408,6 +410,7 @@ namespace Lannetra.Tests
 			Assert.Equal(2, EBankingHelper.GetMinDirectDebitDaysOfSegmentV2(min, "FRST", true));
 			Assert.Equal(30, EBankingHelper.GetMaxDirectDebitDaysOfSegmentV2("0;1;60;0;2;30", "OOFF", false));
 			Assert.Equal(0, EBankingHelper.GetMaxDirectDebitDaysOfSegmentV2("1;0;60", "OOFF", false));
+			Assert.Equal(0, EBankingHelper.GetMaxDirectDebitDaysOfSegmentV2("", "OOFF", false));
 		}
 
 		[Fact]
@@ -440,7 +443,7 @@ namespace Lannetra.Tests
 			{
 				AccountElement(bankFile, Giro).SetAttributeValue("Transactions", "HKCAZ");
 				AccountElement(bankFile, Tagesgeld).SetAttributeValue("Transactions", "DKKKU");
-				AccountElement(bankFile, Tagesgeld).Add(new XElement("Turnover", new XAttribute("EntryDate", "2025-02-10"), new XAttribute("Amount", "-12000.00"),
+				AccountElement(bankFile, Tagesgeld).Add(new XElement("Turnover", new XAttribute("EntryDate", "2025-02-10"), new XAttribute("Amount", "-12000.00"), new XAttribute("OriginalCurrency", "USD"),
 					new XElement("Purpose", "Karte 1"), new XElement("Purpose", "Reise")));
 				bankFile.Root.Element("Bank").Add(new XElement("Segment", new XAttribute("Type", "DIKKUS"), new XAttribute("Version", "2")));
 			});
@@ -463,6 +466,7 @@ namespace Lannetra.Tests
 			Assert.Equal("-1987.66", Value(card, "CLOSING_BALANCE"));
 			var line = card.Element("TRANSACTIONS").Element("TRANSACTION");
 			Assert.Equal("-12000.00", Value(line, "AMOUNT"));
+			Assert.Equal(("EUR", "USD"), ((string)line.Element("AMOUNT").Element("VALUE").Attribute("CURRENCY"), (string)line.Element("ORIGINAL_AMOUNT").Element("VALUE").Attribute("CURRENCY")));
 			Assert.Equal(new[] { "Karte 1", "Reise", "", "" }, line.Element("PURPOSE").Elements("TEXT").Select(t => t.Value));
 		}
 	}
