@@ -172,11 +172,15 @@ namespace Lannetra.Common.Sepa.GenerationWizard
 
         /// <summary>
         /// Loads every applicable provider. Only providers that return at least one item are kept;
-        /// the others are disposed straight away. BankItemTotalCount is the sum over the kept lists
-        /// and serves as the total for generation progress.
+        /// the others, and those kept by an earlier load, are disposed. BankItemTotalCount is the
+        /// sum over the kept lists and serves as the total for generation progress.
         /// </summary>
         public void LoadAllData(String currentCompanyName)
         {
+            foreach (ILannetraCommonSepaDataProvider dataProvider in _dataProviderDictionary.Keys)
+            {
+                DisposeSepaDataProvider(dataProvider);
+            }
             _dataProviderDictionary.Clear();
             this.BankItemTotalCount = 0;
             List<ILannetraCommonSepaDataProvider> dataProviderList = CollectDataProvider(currentCompanyName);
@@ -192,8 +196,10 @@ namespace Lannetra.Common.Sepa.GenerationWizard
                 }
                 catch (Exception ex)
                 {
-                    // The first provider that fails aborts the whole load. Providers already kept
-                    // stay in the dictionary until Dispose.
+                    // The first provider that fails aborts the whole load; it and the providers
+                    // after it are disposed. Providers already kept stay in the dictionary until
+                    // Dispose.
+                    dataProviderList.GetRange(count, dataProviderList.Count - count).ForEach(DisposeSepaDataProvider);
                     throw new UserException(String.Format(CultureInfo.CurrentCulture, "Fehler beim Laden der Sepa-Daten von '{0}'", dataProvider.ApplicationName), ex);
                 }
                 if (list != null && list.Count > 0)
@@ -319,8 +325,9 @@ namespace Lannetra.Common.Sepa.GenerationWizard
         private void GenerateIbanBicForAllBankItems(IBACIbanKonverter converter)
         {
             // The four result lists are rebuilt on every run, so running the generation twice does
-            // not duplicate entries. Items filled in during an earlier run are then classified as
-            // AlreadyExists.
+            // not duplicate entries, and the saved/not-saved split of the earlier run is dropped.
+            // Items filled in during an earlier run are then classified as AlreadyExists.
+            ResetSavedAndNotSavedLists();
             _bankListIbanBicExistingData = new EnumerableBankList();
             _bankListIbanBicClearResults = new EnumerableBankList();
             _bankListIbanBicUnclearResults = new EnumerableBankList();

@@ -384,14 +384,16 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
       }
 
       public void Show(IWin32Window owner) {
-         // The handler is attached only while the form is being shown and is always detached in
-         // the finally block. This keeps handlers from piling up across repeated openings.
+         // Show returns at once, so the handler stays attached while the form is open and is
+         // detached when it closes, or at once when showing fails.
          Application.ThreadException += HandleThreadException;
+         FormClosed += (sender, e) => Application.ThreadException -= HandleThreadException;
          try {
             base.Show(owner);
          }
-         finally {
+         catch {
             Application.ThreadException -= HandleThreadException;
+            throw;
          }
       }
 
