@@ -37,7 +37,7 @@ namespace Lannetra.Common.WebHelp
             {
                 readOk = true;
                 var matchesLine = _rxLine.Match(line);
-                if (matchesLine == null)
+                if (!matchesLine.Success)
                 {
                     HmgLogger.Error("Malformatted line in {0}:\n{1} ", fileName, line);
                     continue;

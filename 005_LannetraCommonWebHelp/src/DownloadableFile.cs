@@ -38,7 +38,7 @@ namespace Lannetra.Common.WebHelp
                         fileRelativePath, localFilePath);
                     yield break;
                 }
-                stream = File.Open(localFilePath, FileMode.Open);
+                stream = File.Open(localFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 HmgLogger.Info("Reading file {0} from local file {1}\ndue to registry setting",
                     fileRelativePath, localFilePath);
             }

@@ -135,7 +135,7 @@ namespace Lannetra.Common.WebHelp
                 }
                 else
                 {
-                    StaticConfiguration.ApplicationHelpPath = Assembly.GetCallingAssembly().Location;
+                    StaticConfiguration.ApplicationHelpPath = Path.GetDirectoryName(Assembly.GetCallingAssembly().Location);
                 }
 
                 var mapper = new WebTargetPageMapper();

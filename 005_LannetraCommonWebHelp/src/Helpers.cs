@@ -9,8 +9,8 @@ namespace Lannetra.Common.WebHelp
     {
         /// <summary>
         /// Accepts up to 10 decimal digits, or "0x" with up to 8 hex digits, and returns the value
-        /// in decimal. For example, "0x1F" gives "31". A 10-digit value above 4294967295 passes the
-        /// pattern, but Convert.ToUInt32 throws.
+        /// in decimal. For example, "0x1F" gives "31". A 10-digit value above 4294967295 is no
+        /// numeric string.
         /// </summary>
         public static bool NormalizeIfNumericString(string s, out string normalizedNumeric)
         {
@@ -26,7 +26,7 @@ namespace Lannetra.Common.WebHelp
                 fromBase = 10;
                 pattern = @"^\s*\d{1,10}\s*$";
             }
-            if (Regex.IsMatch(s, pattern, RegexOptions.IgnoreCase))
+            if (Regex.IsMatch(s, pattern, RegexOptions.IgnoreCase) && (fromBase == 16 || ulong.Parse(s) <= uint.MaxValue))
             {
                 normalizedNumeric = Convert.ToUInt32(s, fromBase).ToString();
                 return true;

@@ -46,7 +46,7 @@ namespace Lannetra.Common.WebHelp
             {
                 mapHReadOk = true;
                 var matchedLine = _rxLine.Match(line);
-                if (matchedLine == null)
+                if (!matchedLine.Success)
                 {
                     throw new FormatException("Invalid line format in 'Map.h': '" + line + "'");
                 }

@@ -267,7 +267,10 @@ namespace Lannetra.Common.WebHelp
                 // if not found. try wildcard '*' for help id
                 if (_redirectDict.TryGetValue(MakeKey(attempt, chmFileName, "*", matNo), out value))
                 {
-                    chmFileName = value.Item1;
+                    if (value.Item1 != "$SAME$")
+                    {
+                        chmFileName = value.Item1;
+                    }
                     if (value.Item2 != "$SAME$")
                     {
                         helpId = value.Item2;

@@ -75,10 +75,9 @@ namespace Lannetra.Common.WebHelp
 
         public static string GetEffectiveBaseUrl()
         {
-            // HelpSourceMode is evaluated twice, and each read may query the registry and keyboard
-            // again. Only the first read is passed to the switch.
+            // HelpSourceMode is read once, as each read may query the registry and keyboard again.
             var helpSourceMode = HelpSourceMode;
-            if (HelpSourceMode == HelpSourceModes.LocalChm)
+            if (helpSourceMode == HelpSourceModes.LocalChm)
             {
                 throw new InvalidOperationException("Cannot return base URL for local help source mode");
             }

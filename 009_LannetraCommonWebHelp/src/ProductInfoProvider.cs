@@ -55,6 +55,6 @@ namespace Lannetra.Common.WebHelp
             return $"{materialNr}:{appNr}";
         }
 
-        public string GetSmartLinkText() => ContextHelp.ReplaceTags("product=#product#&version=#version#&application=#application#&components=#components");
+        public string GetSmartLinkText() => ContextHelp.ReplaceTags("product=#product#&version=#version#&application=#application#&components=#components#");
     }
 }

@@ -17,7 +17,7 @@ namespace LxContextHelpManagerLib
 		[DispId(1)]
 		string GetApplicationValue(string key);
 
-		/// <summary>Replaces each tag "#name#" (the closing '#' may be missing at the end) with the application value "name" (#product#, #version#, #application#, #components#: MaterialNr, Version, ApplicationNr, Components).</summary>
+		/// <summary>Replaces each tag "#name#" with the application value "name" (#product#, #version#, #application#, #components#: MaterialNr, Version, ApplicationNr, Components).</summary>
 		[DispId(2)]
 		string ReplaceTags(string text);
 	}
@@ -47,7 +47,7 @@ namespace LxContextHelpManagerLib
 
 		public string ReplaceTags(string text)
 		{
-			return Regex.Replace(text, @"#(\w+)#?", m => GetApplicationValue(TagKeys.TryGetValue(m.Groups[1].Value, out var key) ? key : m.Groups[1].Value));
+			return Regex.Replace(text, @"#(\w+)#", m => GetApplicationValue(TagKeys.TryGetValue(m.Groups[1].Value, out var key) ? key : m.Groups[1].Value));
 		}
 	}
 }

@@ -50,6 +50,14 @@ namespace Lannetra.Tests
 		}
 
 		[Fact]
+		public void BareChmNameTakesTheCallersFolderAsHelpPath()
+		{
+			HelpCaller.Instance.ShowHelp("Prog_Main.chm", "100", false, out _);
+
+			Assert.Equal(Path.GetDirectoryName(typeof(WebHelpTests).Assembly.Location), StaticConfiguration.ApplicationHelpPath);
+		}
+
+		[Fact]
 		public void HtmlHelpEmulationOpensTopicAndContents()
 		{
 			new ProductHelpCallerFactory().HtmlHelpEmulation(IntPtr.Zero, "Prog_Main.chm", 15, 101);
