@@ -97,6 +97,8 @@ namespace Lannetra.Components.NetigateUserVoice
                 // not added twice.
                 if (!Equals(value, ParentForm))
                 {
+                    // The ParentFormChanged handlers take their handlers off the previous form.
+                    _previousParentForm = _parentForm;
                     _parentForm = value;
                     ParentFormChanged?.Invoke(this, EventArgs.Empty);
                 }
@@ -192,6 +194,17 @@ namespace Lannetra.Components.NetigateUserVoice
 
         void ActivateSurveyBalloonComponent_ParentFormChanged1(object sender, EventArgs e)
         {
+            if (_previousParentForm != null)
+            {
+                _previousParentForm.VisibleChanged -= ParentForm_VisibleChanged;
+            }
+            // Without a form there is nothing to show the balloon beside, so it closes.
+            if (ParentForm == null)
+            {
+                _parentFormVisible = false;
+                CloseBalloon();
+                return;
+            }
             // A disposed parent can never be shown again, so the component disposes itself instead
             // of subscribing.
             if (ParentForm.IsDisposed)
@@ -261,13 +274,20 @@ namespace Lannetra.Components.NetigateUserVoice
 
                 StartAdaptingBalloonLocation();
 
+                // Taken off first, so a balloon built again adds no second handler.
+                ParentFormChanged -= ActivateSurveyBalloonComponent_ParentFormChanged;
                 ParentFormChanged += ActivateSurveyBalloonComponent_ParentFormChanged;
             }
         }
 
         void ShowBalloon()
         {
-            if (ParentForm != null)
+            if (_balloonForm.Visible)
+            {
+                // Show throws on a form already shown; a shown balloon only takes the current owner.
+                _balloonForm.Owner = ParentForm;
+            }
+            else if (ParentForm != null)
             {
                 // Owned by the parent form, the balloon stays in front of it and is minimized with
                 // it.
@@ -292,7 +312,11 @@ namespace Lannetra.Components.NetigateUserVoice
 
             StartAdaptingBalloonLocation();
 
-            _balloonForm.Owner = ParentForm;
+            // The balloon may have been closed since this handler was added.
+            if (_balloonForm != null)
+            {
+                _balloonForm.Owner = ParentForm;
+            }
 
             _previousParentForm = ParentForm;
         }
@@ -301,6 +325,8 @@ namespace Lannetra.Components.NetigateUserVoice
         {
             if (ParentForm != null)
             {
+                ParentForm.SizeChanged -= ParentForm_SizeOrLocationChanged;
+                ParentForm.LocationChanged -= ParentForm_SizeOrLocationChanged;
                 ParentForm.SizeChanged += ParentForm_SizeOrLocationChanged;
                 ParentForm.LocationChanged += ParentForm_SizeOrLocationChanged;
 
@@ -337,6 +363,12 @@ namespace Lannetra.Components.NetigateUserVoice
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                // Leaving the form closes the balloon and takes the handlers off it.
+                ParentForm = null;
+                _activateSurveyButtonBalloonUserControl.Dispose();
             }
             base.Dispose(disposing);
         }

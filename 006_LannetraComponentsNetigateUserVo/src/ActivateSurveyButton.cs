@@ -15,6 +15,7 @@ namespace Lannetra.Components.NetigateUserVoice
     {
         ButtonSize _buttonSize;
         IContainer _components;
+        Form _containingForm;
 
         public ActivateSurveyButton()
         {
@@ -115,10 +116,16 @@ namespace Lannetra.Components.NetigateUserVoice
 
         void ActivateSurveyButton_ParentChanged(object sender, EventArgs e)
         {
-            if (FindForm() != null)
+            // The form left behind (or left on Dispose) no longer moves the balloon.
+            if (_containingForm != null)
+            {
+                _containingForm.LocationChanged -= ActivateSurveyButton_LocationChanged;
+            }
+            _containingForm = FindForm();
+            if (_containingForm != null)
             {
                 // Moving the containing form keeps an open survey balloon beside the button.
-                FindForm().LocationChanged += ActivateSurveyButton_LocationChanged;
+                _containingForm.LocationChanged += ActivateSurveyButton_LocationChanged;
             }
         }
 

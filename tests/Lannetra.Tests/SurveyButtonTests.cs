@@ -86,6 +86,28 @@ namespace Lannetra.Tests
 		}
 
 		[Fact]
+		public void BalloonFollowsParentFormToAnotherFormAndClosesWithoutOne()
+		{
+			using (var form = new Form())
+			using (var other = new Form())
+			{
+				var others = Application.OpenForms.OfType<BalloonForm>().ToList();
+				Func<BalloonForm[]> balloons = () => Application.OpenForms.OfType<BalloonForm>().Except(others).ToArray();
+				var component = new ActivateSurveyBalloonComponent { StartUrl = _surveyPage, SurveyID = "4711", UserName = "Anna", ContainerControl = form };
+				form.Show();
+				form.Hide();
+
+				// The balloon was closed with the hidden form; the next form shows a new one.
+				component.ParentForm = other;
+				other.Show();
+				Assert.True(balloons().Single().Visible);
+
+				component.ParentForm = null;
+				Assert.Empty(balloons());
+			}
+		}
+
+		[Fact]
 		public void ClickOpensTheSurveyAndCompletingItHidesTheButton()
 		{
 			using (var form = new Form())
