@@ -33,6 +33,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 		} ;
 		private static string[] _arrCCardTransaction = { "HIBPA", "HISALS", "HIKAZS", "DIKKSS", "DIKKUS" } ;
 		private static string[] _arrLoyaltyProgTransaction = { "HIBPA", "HISALS", "HIKAZS" } ;
+		private static readonly object _providerLock = new object();
 		
 		public enum DialogAccountType
 		{
@@ -168,7 +169,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 		/// found, and PARAMETERS and SEGMENTS appear only when a scraper dialog exists for its
 		/// media detail id.
 		/// </summary>
-		public string GetBankInformation(string sBankCode, ValueType bResult)
+		public string GetBankInformation(string sBankCode, ref bool bResult)
 		{
 			BankCodeMapper bcodeMapper = null;
 			XmlDocument xmlDoc=new XmlDocument();
@@ -505,17 +506,21 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 								// The library's data provider is process-wide, so it is swapped in
 								// only for this Execute call and always restored in the finally
 								// block, even if Execute throws. That way, TAN prompts during this
-								// request reach this module's QueryForTan subscribers.
-								BACDialogDataProvider prevProvider = BACBanking.DialogDataProvider;
-								BACBanking.DialogDataProvider = m_dialogDataProvider;
+								// request reach this module's QueryForTan subscribers; the lock keeps
+								// other modules from swapping theirs in meanwhile.
 								BACMessage bacMessage = null;
-								try
+								lock(_providerLock)
 								{
-									bacMessage = m_iDialog.Execute(bacSegment);
-								}
-								finally
-								{
-									BACBanking.DialogDataProvider = prevProvider;
+									BACDialogDataProvider prevProvider = BACBanking.DialogDataProvider;
+									BACBanking.DialogDataProvider = m_dialogDataProvider;
+									try
+									{
+										bacMessage = m_iDialog.Execute(bacSegment);
+									}
+									finally
+									{
+										BACBanking.DialogDataProvider = prevProvider;
+									}
 								}
 								// This must run after Execute, because IsTanUsedHandler can change
 								// m_bIsTanUsed while the request is running.

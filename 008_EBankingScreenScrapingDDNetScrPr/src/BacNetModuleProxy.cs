@@ -72,11 +72,11 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         }
 
         /// <summary>
-        /// The ValueType parameter is passed to the module as received.
+        /// bResult is set to true when the module finds a scraper dialog for the bank.
         /// </summary>
-        public string GetBankInformation(string sBankCode, ValueType bResult)
+        public string GetBankInformation(string sBankCode, ref bool bResult)
         {
-            return m_bacNetModule.GetBankInformation(sBankCode, bResult);
+            return m_bacNetModule.GetBankInformation(sBankCode, ref bResult);
         }
 
         public string SignOnDialog(IntPtr iParentWnd, string sXmlAccountInfo)

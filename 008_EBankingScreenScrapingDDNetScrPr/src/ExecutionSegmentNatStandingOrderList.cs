@@ -114,31 +114,31 @@ namespace EBanking.ScreenScraping.DDNetScrProxy {
                                 XmlDataHelper.SetNodeInt32(pStandingOrderProto, s3, pResSeg.GetDEInteger("Textschluesselergaenzung", 1));
                             }
                             text3 = "Kreditinstitutcode";
-                            // The segment's ordering account is written to RECEIVER, and its
-                            // receiver account and name below are written to SENDER; the XML side
-                            // is the reverse of the segment side.
-                            text2 = "RECEIVER/ACCOUNT/FI";
+                            // The segment's ordering account is written to SENDER, and its receiver
+                            // account and name below are written to RECEIVER, as a new order reads
+                            // them.
+                            text2 = "SENDER/ACCOUNT/FI";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, text2, pResSeg.GetGDString(pResSeg.FindDEGPos("AuftraggeberKontoverbindung", 1), text3, 1));
                             text = "Kontonummer";
-                            s3 = "RECEIVER/ACCOUNT/ACCOUNTID";
+                            s3 = "SENDER/ACCOUNT/ACCOUNTID";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, s3, pResSeg.GetGDString(pResSeg.FindDEGPos("AuftraggeberKontoverbindung", 1), text, 1));
                             text = "Waehrung";
-                            s3 = "RECEIVER/ACCOUNT/ACCOUNTID/@CURRENCY";
+                            s3 = "SENDER/ACCOUNT/ACCOUNTID/@CURRENCY";
                             // Both account currencies are taken from the payment amount's
                             // currency, because the account groups are read without one.
                             XmlDataHelper.SetNodeText(pStandingOrderProto, s3, pResSeg.GetGDString(pResSeg.FindDEGPos("Zahlungsbetrag", 1), text, 1));
-                            s3 = "SENDER/ADDRESS/NAME";
+                            s3 = "RECEIVER/ADDRESS/NAME";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, s3, pResSeg.GetDEString("EmpfaengerNameEins", 1));
                             text = "Kreditinstitutcode";
-                            s3 = "SENDER/ACCOUNT/FI";
+                            s3 = "RECEIVER/ACCOUNT/FI";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, s3, pResSeg.GetGDString(pResSeg.FindDEGPos("EmpfaengerKontoverbindung", 1), text, 1));
-                            s3 = "SENDER/ACCOUNT/ACCOUNTHOLDER";
+                            s3 = "RECEIVER/ACCOUNT/ACCOUNTHOLDER";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, s3, pResSeg.GetDEString("EmpfaengerNameEins", 1));
                             s3 = "Kontonummer";
-                            text = "SENDER/ACCOUNT/ACCOUNTID";
+                            text = "RECEIVER/ACCOUNT/ACCOUNTID";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, text, pResSeg.GetGDString(pResSeg.FindDEGPos("EmpfaengerKontoverbindung", 1), s3, 1));
                             s3 = "Waehrung";
-                            text = "SENDER/ACCOUNT/ACCOUNTID/@CURRENCY";
+                            text = "RECEIVER/ACCOUNT/ACCOUNTID/@CURRENCY";
                             XmlDataHelper.SetNodeText(pStandingOrderProto, text, pResSeg.GetGDString(pResSeg.FindDEGPos("Zahlungsbetrag", 1), s3, 1));
                             s3 = "ErstmalsAusfuehrenAm";
                             dttm = pResSeg.GetGDDate(pResSeg.FindDEGPos("Dauerauftragdetails", 1), s3, 1);

@@ -26,9 +26,8 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 		/// <RETURNS>A string containing the type of the result.</RETURNS>
 		public sealed override string GetResponseTypeAttr()
 		{
-			// The type attribute reads "BALANCE", but ProcessResultMessage loads a template whose
-			// TYPE is TRANSACTION_LIST.
-			return "BALANCE";
+			// The same TYPE as the template that ProcessResultMessage loads.
+			return "TRANSACTION_LIST";
 		}
 
 
@@ -49,10 +48,13 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			{
 				bacSegment.InsertOrderingAccount(bacSenderAccount);
 				bacSegment["Kreditkartennummer1", "1"] = bacSenderAccount.AccountNumber;
-				// new DateTime(0) is the "no date" marker. The from date is sent even when it is
-				// missing, while the to date is only set when present.
-				bacSegment["DatumVon1", "1"] =
-					XmlDataHelper.GetNodeDate(XmlRequest.DocumentElement, "//TRANSACTION/FROM/DATE", new DateTime(0));
+				// new DateTime(0) is the "no date" marker. The from and to dates are only set when
+				// present.
+				DateTime dtFrom = XmlDataHelper.GetNodeDate(XmlRequest.DocumentElement, "//TRANSACTION/FROM/DATE", new DateTime(0));
+				if (dtFrom != new DateTime(0))
+				{
+					bacSegment["DatumVon1", "1"] = dtFrom;
+				}
 				DateTime dt = XmlDataHelper.GetNodeDate(XmlRequest.DocumentElement, "//TRANSACTION/TO/DATE", new DateTime(0));
 				DateTime dtNullVal = new DateTime(0);
 				if (dt != dtNullVal)

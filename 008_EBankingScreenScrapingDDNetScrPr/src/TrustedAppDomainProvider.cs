@@ -11,7 +11,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 {
     /// <summary>
     /// All instances share one trusted domain. The first constructor creates it and the last
-    /// Dispose unloads it, so every instance must be disposed exactly once.
+    /// Dispose unloads it, so every instance must be disposed; a second Dispose does nothing.
     /// </summary>
     public class TrustedAppDomainProvider : IDisposable
     {
@@ -20,6 +20,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         protected static AppDomain _appDomain = null;
         private static int _iRefCount = 0;
+        private bool _bDisposed = false;
 
         public TrustedAppDomainProvider()
         {
@@ -79,6 +80,12 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
         public void Dispose()
         {
+            // A second call does nothing, so each instance releases the domain once.
+            if (_bDisposed)
+            {
+                return;
+            }
+            _bDisposed = true;
             Dispose(true);
             GC.SuppressFinalize(this);
         }

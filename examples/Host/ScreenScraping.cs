@@ -39,7 +39,8 @@ namespace Host
 				{
 					case "info":
 						Console.WriteLine("Web-Scraper: " + proxy.GetWebScraperForBLZ(args[1]));
-						Print(proxy.GetBankInformation(args[1], false));
+						bool found = false;
+						Print(proxy.GetBankInformation(args[1], ref found));
 						break;
 					case "run":
 						Print(proxy.SignOnDialog(IntPtr.Zero, File.ReadAllText(files[0])));

@@ -67,8 +67,10 @@ namespace Lannetra.Tests
 		{
 			using (var proxy = new BacNetModuleProxy(_native))
 			{
-				var info = XElement.Parse(proxy.GetBankInformation("10020030", false));
+				bool found = false;
+				var info = XElement.Parse(proxy.GetBankInformation("10020030", ref found));
 
+				Assert.True(found);
 				Assert.Equal("Musterbank Web", (string)info.Attribute("NAME"));
 				Assert.Equal(new[] { "PIN:1", "Anmeldename:0" }, info.Element("PARAMETERS").Elements().Select(p => p.Attribute("DESC").Value + ":" + p.Attribute("CRYPT").Value));
 				var segments = info.Element("SEGMENTS").Elements().ToList();
@@ -197,7 +199,8 @@ namespace Lannetra.Tests
 		{
 			using (var proxy = new BacNetModuleProxy(_native))
 			{
-				var info = XElement.Parse(proxy.GetBankInformation(code, false));
+				bool found = false;
+				var info = XElement.Parse(proxy.GetBankInformation(code, ref found));
 
 				Assert.Equal(parameters, string.Join(" ", info.Element("PARAMETERS").Elements().Select(p => (string)p.Attribute("DESC"))));
 				Assert.Equal(segments, string.Join(" ", info.Element("SEGMENTS").Elements().Select(s => s.Attribute("TYPE").Value + ":" + s.Attribute("VERSION").Value)));
@@ -228,6 +231,34 @@ namespace Lannetra.Tests
 		}
 
 		[Fact]
+		public void NationalStandingOrderListNamesTheOwnAccountAsSender()
+		{
+			using (var proxy = new BacNetModuleProxy(_native))
+			{
+				SignOn(proxy);
+				var order = XElement.Parse(proxy.ExecuteDialog("<TRANSACTION TYPE='STANDING_ORDERS'><ACCOUNT><ACCOUNTID CURRENCY='EUR'>4711001</ACCOUNTID><FI>10020030</FI></ACCOUNT></TRANSACTION>"))
+					.Element("STANDING_ORDERS").Element("STANDING_ORDER");
+
+				Assert.Equal("4711001", (string)order.Element("SENDER").Element("ACCOUNT").Element("ACCOUNTID"));
+				Assert.Equal("8888888", (string)order.Element("RECEIVER").Element("ACCOUNT").Element("ACCOUNTID"));
+				Assert.Equal("Vermieter Muster", (string)order.Element("RECEIVER").Element("ACCOUNT").Element("ACCOUNTHOLDER"));
+			}
+		}
+
+		[Fact]
+		public void SecondDisposeOfAProxyLeavesTheDomainToTheOthers()
+		{
+			using (var other = new BacNetModuleProxy(_native))
+			{
+				var proxy = new BacNetModuleProxy(_native);
+				proxy.Dispose();
+				proxy.Dispose();
+
+				Assert.Equal("WebScraping.Musterbank", other.GetWebScraperForBLZ("10020030"));
+			}
+		}
+
+		[Fact]
 		public void CreditCardRequestsFindTheMaskedCardAccount()
 		{
 			var accountInfo = Path.Combine(_dir, "card.xml");
@@ -240,6 +271,11 @@ namespace Lannetra.Tests
 
 				Assert.Equal("-59.90", (string)balance.Attribute("PREFIX") + balance.Value);
 				Assert.Equal("DKKKS", _events.Last());
+
+				// Another card's turnovers: refused, and still answered as a transaction list.
+				var turnovers = XElement.Parse(proxy.ExecuteDialog("<TRANSACTION TYPE='TRANSACTION_LIST'><ACCOUNT><ACCOUNTID>4930999999999999</ACCOUNTID><FI>02008000</FI></ACCOUNT></TRANSACTION>"));
+				Assert.Equal("TRANSACTION_LIST", (string)turnovers.Attribute("TYPE"));
+				Assert.Equal("ERROR", (string)Status(turnovers.ToString()).Element("SEVERITY"));
 			}
 		}
 	}
