@@ -57,10 +57,13 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
 				// Get the dates
 				DateTime dateBefore = new DateTime(0);
-				// A missing FROM date yields DateTime(0), which is still written into the segment
-				// as the start date.
+				// A missing FROM date yields DateTime(0), so no start date is written into the
+				// segment.
 				DateTime dateStart = XmlDataHelper.GetNodeDate(XmlRequest.DocumentElement, "//TRANSACTION/FROM/DATE", dateBefore);
-				bacSegment["DatumVon1", "1"] = dateStart;
+				if (dateStart != dateBefore)
+				{
+					bacSegment["DatumVon1", "1"] = dateStart;
+				}
 				DateTime dateAfter = new DateTime(0);
 				// DateTime(0) serves as a marker for a missing TO date, so the comparison below
 				// can tell whether one was given.
