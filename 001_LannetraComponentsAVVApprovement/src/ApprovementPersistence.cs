@@ -156,11 +156,11 @@ namespace Lannetra.Components.AVVApprovement
         {
             string backupFilePath = this.FilePath + ".bak";
 
-            // The backup copy lets a failed write be rolled back; File.Copy throws if an old .bak
-            // still exists.
+            // The backup copy lets a failed write be rolled back; it replaces a .bak left from an
+            // earlier interrupted save.
             if (File.Exists(this.FilePath))
             {
-                File.Copy(this.FilePath, backupFilePath);
+                File.Copy(this.FilePath, backupFilePath, true);
                 File.Delete(this.FilePath);
             }
 
@@ -178,6 +178,8 @@ namespace Lannetra.Components.AVVApprovement
                 // A failed write is swallowed after restoring the backup, so callers see no error.
                 if (File.Exists(backupFilePath))
                 {
+                    // The stream may already have created a partial file, which the backup replaces.
+                    File.Delete(this.FilePath);
                     File.Move(backupFilePath, this.FilePath);
                 }
             }

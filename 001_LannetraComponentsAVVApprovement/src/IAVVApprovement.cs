@@ -240,6 +240,8 @@ namespace Lannetra.Components.AVVApprovement
             url = url.Replace("http://", "https://");
 
             Uri = new Uri(url);
+            // The page and contract of a former URI are read again from the new one.
+            _downloadedHtmlText = null;
 
             // Persistence depends on DataPath and ProductName, so those must be set before Init or
             // PushUrl to take effect.
@@ -283,8 +285,7 @@ namespace Lannetra.Components.AVVApprovement
         {
             try
             {
-                // Once downloaded, the page and contract stay fixed for this instance even if
-                // PushUrl changes the URI later.
+                // Once downloaded, the page and contract stay fixed until PushUrl sets a new URI.
                 if (_downloadedHtmlText != null)
                 {
                     return;
@@ -481,7 +482,7 @@ namespace Lannetra.Components.AVVApprovement
             var now = GetOverrideableDateTime();
             // RequiredFrom is DateTime.MinValue when the tag is missing or unparsable, so such a
             // contract is always due.
-            if (contract.RequiredFrom >= now)
+            if (contract.RequiredFrom > now)
             {
                 return ApprovalStates.NotRequiredYet;
             }
@@ -582,6 +583,8 @@ namespace Lannetra.Components.AVVApprovement
                 Timeout = TimeSpan.FromSeconds(12)
             };
             var response = client.GetAsync(url).Result;
+            // An error status (not found, server error) is a failed download, not the contract page.
+            response.EnsureSuccessStatusCode();
             // These headers are added to the received response, not the request, so they do not
             // affect the download.
             response.Headers.Add("CacheControl", "no-cache, no-store, must-revalidate");

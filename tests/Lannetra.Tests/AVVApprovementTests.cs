@@ -83,6 +83,8 @@ namespace Lannetra.Tests
 			else
 			{
 				context.Response.StatusCode = 404;
+				var bytes = Encoding.UTF8.GetBytes("<html><head><title>Nicht gefunden</title></head><body>404</body></html>");
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			}
 			context.Response.Close();
 		}
@@ -115,6 +117,22 @@ namespace Lannetra.Tests
 
 			avv.DeleteApproval();
 			Assert.Equal(ApprovalStates.NotApproved, Approvement("v1.html").GetApprovalState2());
+		}
+
+		[Fact]
+		public void ApprovalIsSavedOverABackupLeftFromAnInterruptedSave()
+		{
+			Approvement("v1.html").SetApproval();
+			File.WriteAllText(AVVApprovement.GetPersistenceFilePath(dataPath) + ".bak", "");
+
+			Approvement("v2.html").SetApproval();
+			Assert.Equal(ApprovalStates.Approved, Approvement("v2.html").GetApprovalState2());
+		}
+
+		[Fact]
+		public void AnErrorPageOfTheServerIsNoContract()
+		{
+			Assert.Throws<InvalidOperationException>(() => Approvement("fehlt.html").GetApprovalState2());
 		}
 
 		[Fact]
