@@ -43,6 +43,8 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
         /// <exception>no exceptions</exception>
         public MarkdownLabel()
         {
+            // The designer's fixed size comes first, so the size fitted by the first render stays.
+            InitializeComponent();
             // Subscribed before the properties below are set, because each of them renders and can
             // raise ContentsResized, so the first size requests are already handled.
             ContentsResized += new ContentsResizedEventHandler(MarkdownControl_ContentsResized);
@@ -53,7 +55,6 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
             // The field starts at Dash, so this value differs and renders the text a second time
             // with the medium dot.
             UnsortedListBulletStyle = MarkdownToRtf.UnsortedListBulletStyles.MediumDot;
-            InitializeComponent();
         }
 
 

@@ -250,14 +250,15 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
                         {
                             // override some markdown characters with backslash
                             _sb.Append(ch);
+                            _isEscapedChar = false;
                         }
                         else
                         {
                             processNormalCharacter(ch);
                         }
                     }
-                    // The escape flag lasts until a character other than a backslash has been
-                    // handled.
+                    // The escape flag set by a backslash lasts for the one character behind it, so
+                    // "\\" gives one literal backslash.
                     _prefixProcessed = true;
                     if (ch != '\\')
                     {
@@ -325,6 +326,10 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
 						{
 							endBold();
 						}
+						// "**" toggles bold once: the check after the switch must not toggle it again,
+						// and the body starts behind both asterisks.
+						lastCharWasAsterisk = _thisCharAsterisk = false;
+						_prefixEffectiveIdx = Math.Max(_prefixEffectiveIdx, idx + 1);
                     }
                     break;
 
@@ -346,7 +351,13 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
                 case '8':
                 case '9':
                     // Digits alone do not move the body start. "2024 was" stays plain text,
-                    // because only a '.' marks a numbered item.
+                    // because only a '.' marks a numbered item. A digit behind the '.' makes a
+                    // decimal number, so "3.5 l" is plain text too and the body starts at the number.
+                    if (_isSortedList)
+                    {
+                        _isSortedList = false;
+                        _prefixEffectiveIdx = idx - _listItemNumber.Length;
+                    }
                     _listItemNumber.Append(ch);
                     break;
 
@@ -377,6 +388,8 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
 					{
 						endItalic();
 					}
+					// The body starts behind the underscore, so it is not handled a second time.
+					_prefixEffectiveIdx = Math.Max(_prefixEffectiveIdx, idx + 1);
                     break;
 
                 default:
@@ -430,6 +443,9 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
         /// <summary>Handler for non formatting chars</summary>
         private void processNormalCharacter(char ch)
         {
+            // "**" counts as one asterisk, so it toggles bold once.
+            bool lastCharWasAsterisk = _thisCharAsterisk;
+            _thisCharAsterisk = ch == '*';
             switch (ch)
             {
                 case ' ':
@@ -442,7 +458,11 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
                         _sb.Append(ch);
                         break;
                     }
-					// Each unescaped '*' toggles bold.
+                    if (lastCharWasAsterisk)
+                    {
+                        break;
+                    }
+					// Each unescaped '*', or "**", toggles bold.
 					if (_boldLevel == 0)
 					{
 						startBold();
@@ -530,8 +550,13 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
         {
             _italicLevel = 0; 
             TextArea area = _italicAreas[_italicAreas.Count - 1];
-			// Empty italic areas stay with End below Begin and are skipped in
-			// AddFormatToFormattingAreas.
+			// An empty area is removed: at the line start its End would be -1, which reads as an
+			// area still open.
+			if (_sb.Length - 1 < area.Begin)
+			{
+				_italicAreas.RemoveAt(_italicAreas.Count - 1);
+				return;
+			}
 			_italicAreas[_italicAreas.Count - 1] = new TextArea
 			{
 				Begin = area.Begin,

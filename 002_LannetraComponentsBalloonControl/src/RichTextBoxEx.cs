@@ -18,6 +18,11 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
 
 		private bool _labelMode;
 
+		/// <summary>
+		/// The parent whose back color the control follows in label mode
+		/// </summary>
+		private Control _backColorParent;
+
 		public RichTextBoxEx()
 			: base()
 		{
@@ -72,12 +77,16 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
 						if (Parent != null)
 						{
 							BackColor = Parent.BackColor;
+							// Removed first, so setting label mode again adds no second handler.
+							Parent.BackColorChanged -= new EventHandler(Parent_BackColorChanged);
 							Parent.BackColorChanged += new EventHandler(Parent_BackColorChanged);
+							_backColorParent = Parent;
 						}
 						else
 						{
 							BackColor = SystemColors.Control;
 						}
+						ParentChanged -= new EventHandler(RichTextBoxEx_ParentChanged);
 						ParentChanged += new EventHandler(RichTextBoxEx_ParentChanged);
 					}
 					else
@@ -104,9 +113,17 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
 
 		private void RichTextBoxEx_ParentChanged(object sender, EventArgs e)
 		{
+			// The former parent no longer colors the control; a new parent gives it its color.
+			if (_backColorParent != null)
+			{
+				_backColorParent.BackColorChanged -= new EventHandler(Parent_BackColorChanged);
+				_backColorParent = null;
+			}
 			if (LabelMode && Parent != null)
 			{
+				BackColor = Parent.BackColor;
 				Parent.BackColorChanged += new EventHandler(Parent_BackColorChanged);
+				_backColorParent = Parent;
 			}
 		}
 

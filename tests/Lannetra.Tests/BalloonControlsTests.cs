@@ -25,6 +25,29 @@ namespace Lannetra.Tests
 			Assert.Contains("1.\\tab Erster", rtf);
 		}
 
+		[Theory]
+		[InlineData("_kursiv_ und mehr", "\\fs20 {\\i kursiv} und mehr\\par")]
+		[InlineData("**fett** und mehr", "\\fs20 {\\b fett} und mehr\\par")]
+		[InlineData("3.5 Liter Milch", "\\fs20 3.5 Liter Milch\\par")]
+		public void MarkdownToRtfTakesOnlyTheMarkupAtTheLineStart(string line, string expected)
+		{
+			Assert.Contains(expected, new MarkdownToRtf().ToRtf(new[] { line }, new Font("Arial", 10)));
+		}
+
+		[Fact]
+		public void MarkdownLabelTakenFromItsParentNoLongerFollowsItsBackColor()
+		{
+			using (var panel = new Panel())
+			using (var label = new MarkdownLabel())
+			{
+				panel.Controls.Add(label);
+				panel.Controls.Remove(label);
+
+				panel.BackColor = Color.Red;
+				Assert.NotEqual(Color.Red, label.BackColor);
+			}
+		}
+
 		[Fact]
 		public void ProgressBarAcceptsValuesUpToMaxValueOnly()
 		{
