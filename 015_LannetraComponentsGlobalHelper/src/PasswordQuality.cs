@@ -114,7 +114,7 @@ namespace Lannetra.Components.GlobalHelper
             // password over the full alphabet. For example, 8 lowercase letters give 8·ln30 /
             // (12·ln100) · 65 ≈ 32. The second term, worth 35%, grows exponentially with length,
             // which is why the total is capped at 100 below.
-            _quality = (float) ((Math.Log(bruteMethodCount) / Math.Log(Math.Pow(charMax, 12))) * 65 + (Math.Pow((1.2 + (charCount / charMax) * 0.1), password.Length) / Math.Pow(1.3, 12))*35);
+            _quality = (float) ((Math.Log(bruteMethodCount) / Math.Log(Math.Pow(charMax, 12))) * 65 + (Math.Pow((1.2 + ((double)charCount / charMax) * 0.1), password.Length) / Math.Pow(1.3, 12))*35);
 
             if (RepeatedCharacters.ToBeChecked)
             {
@@ -125,16 +125,6 @@ namespace Lannetra.Components.GlobalHelper
             if (_quality > 100)
             {
                 _quality = 100;
-            }
-
-            // The requirement check runs before Violator is reset. So it sees the Violator left
-            // over from the previous Calculate call, and a stale violator makes it fail once.
-            LannetraMinimumRequirementsMet = AreLannetraRequirementsMet();
-            // If the minimum requirements are not met, the score is capped at 67. That keeps it
-            // out of the High stage.
-            if (!LannetraMinimumRequirementsMet && _quality > (int)ePasswordQuality.High)
-            {
-                _quality = (int)ePasswordQuality.High - 1;
             }
 
             Violator = string.Empty;
@@ -152,6 +142,16 @@ namespace Lannetra.Components.GlobalHelper
                         break;
                     }
                 }
+            }
+
+            // The requirement check runs after Violator is set for this password, so a disallowed
+            // character fails it and an earlier call's violator does not.
+            LannetraMinimumRequirementsMet = AreLannetraRequirementsMet();
+            // If the minimum requirements are not met, the score is capped at 67. That keeps it
+            // out of the High stage.
+            if (!LannetraMinimumRequirementsMet && _quality > (int)ePasswordQuality.High)
+            {
+                _quality = (int)ePasswordQuality.High - 1;
             }
 
             SetQualityStage(_quality);
@@ -193,7 +193,7 @@ namespace Lannetra.Components.GlobalHelper
 
             // Letters of either case count as one class. The normal mode needs 2 of the 3 classes
             // (letters, digits, special characters), and restricted mode needs all 3.
-            return Length >= 8 && charTypesCount >= (Restricted ? 3 : 2);
+            return Length >= MinLength && charTypesCount >= (Restricted ? 3 : 2);
         }
 
         private void SetQualityLabelAndColor(QualityStage qualityStage)

@@ -49,14 +49,13 @@ namespace Lannetra.Components.GlobalHelper
             return AllowList.Any(subject => VerifySignature(cert, subject));      
         }
 
-        private static bool VerifySignature(X509Certificate cert, string subject)
+        private static bool VerifySignature(X509Certificate2 cert, string subject)
         {
             subject = subject.ToUpperInvariant().Trim('"');
-            var certSubject = cert.Subject.ToUpperInvariant();
-            // The subject match is a case-insensitive substring test on the CN. Both an unquoted
-            // CN and a quoted CN are accepted, because names that contain commas are written with
-            // quotes.
-            return certSubject.Contains("CN=" + subject) || certSubject.Contains("CN=\"" + subject + "\"");
+            var certSubject = cert.GetNameInfo(X509NameType.SimpleName, false).ToUpperInvariant();
+            // The subject match is a case-insensitive comparison of the whole CN, read from the
+            // certificate without the quotes that names containing commas are written with.
+            return certSubject == subject;
         }
     }
 }

@@ -57,9 +57,13 @@ namespace Lannetra.Components.GlobalHelper.WPF.Controls
 
     private void Popup_Loaded(object sender, RoutedEventArgs e)
     {
-      var container = Window.GetWindow(this.ConfirmationPasswordBox);
-      container.LocationChanged += this.Window_LocationChanged;
-      container.SizeChanged += this.Window_LocationChanged;
+      // Without a confirmation box, or outside a WPF window, there is no window to follow.
+      var container = this.ConfirmationPasswordBox != null ? Window.GetWindow(this.ConfirmationPasswordBox) : null;
+      if (container != null)
+      {
+        container.LocationChanged += this.Window_LocationChanged;
+        container.SizeChanged += this.Window_LocationChanged;
+      }
       // Both boxes are hooked, so an edit in either one refreshes the match state.
       RegisterEvents(this.ConfirmationPasswordBox);
       RegisterEvents(this.MainPasswordBox);
@@ -68,7 +72,7 @@ namespace Lannetra.Components.GlobalHelper.WPF.Controls
 
     private void Popup_Unloaded(object sender, RoutedEventArgs e)
     {
-      var container = Window.GetWindow(this.ConfirmationPasswordBox);
+      var container = this.ConfirmationPasswordBox != null ? Window.GetWindow(this.ConfirmationPasswordBox) : null;
       if (container != null)
       {
         container.LocationChanged -= this.Window_LocationChanged;

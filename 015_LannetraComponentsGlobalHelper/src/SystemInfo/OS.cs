@@ -20,7 +20,7 @@ namespace Lannetra.Components.GlobalHelper.SystemInfo
         /// <summary>
         /// This is a Windows Server Operating System that tis <see cref="RealProductName"/> contains 'Server'
         /// </summary>
-        public static bool IsServer => string.Equals(Registry.InstallationType, "Server", StringComparison.OrdinalIgnoreCase);
+        public static bool IsServer => Registry.InstallationType?.IndexOf("Server", StringComparison.OrdinalIgnoreCase) >= 0;
 
         /// <summary>
         /// The Service Pack Version of this OS, otherwise it is null or empty

@@ -86,11 +86,14 @@ namespace Lannetra.Components.GlobalHelper.SystemInfo
                         string.Format("select * from Win32_ServerFeature WHERE ID = {0}",
                         terminalServicesFlag));
 
-                System.Management.ManagementObjectSearcher searcher =
-                    new System.Management.ManagementObjectSearcher(scope, query);
-                // This returns true only when a matching feature exists. On client editions the
-                // WMI class is absent, the query throws, and the result is false.
-                return searcher.Get().Count > 0;
+                using (System.Management.ManagementObjectSearcher searcher =
+                    new System.Management.ManagementObjectSearcher(scope, query))
+                using (var features = searcher.Get())
+                {
+                    // This returns true only when a matching feature exists. On client editions the
+                    // WMI class is absent, the query throws, and the result is false.
+                    return features.Count > 0;
+                }
             }
             catch (System.Management.ManagementException)
             {
