@@ -40,7 +40,7 @@ namespace LxContextHelpManagerLib
 
 		public string GetApplicationValue(string key)
 		{
-			// Read from the file: under Mono, System.Web (HttpUtility, used by 001) swaps the configuration
+			// Read from the file: under Mono, System.Web (HttpUtility, used by the AVV approval) swaps the configuration
 			// system, after which ConfigurationManager.AppSettings is empty.
 			return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value ?? string.Empty;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for DDBAC.Net's bank directory and options as the screen-scraping proxy (008) uses them:
+// Stand-in for DDBAC.Net's bank directory and options as the screen-scraping proxy uses them:
 // BACBankInfo (a bank by its code, with its web-scraping access), the access's contact parameters, and
 // BACConfig (the library's options). A bank's web-scraping access is written in the bank file as
 //   <Bank Code="..." Name="..." Country="280"> <Webscraping Id="WebScraping.Musterbank">

@@ -1,4 +1,4 @@
-// Stand-in for DDBAC.Net's contact, account and bank data members that the screen-scraping proxy (008)
+// Stand-in for DDBAC.Net's contact, account and bank data members that the screen-scraping proxy
 // calls: a contact's fields by index (PIN, TAN), the bank's best parameter segment, and an account found
 // by its number or IBAN.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for DDBAC.Net's segments as the screen-scraping proxy (008) builds and reads them: a new
+// Stand-in for DDBAC.Net's segments as the screen-scraping proxy builds and reads them: a new
 // order segment, its data elements by name ("Zahlungsbetrag1", "Wert1": group Zahlungsbetrag, element
 // Wert, first of each; "1" alone: the group's one element), the bank's answer (BACMessage with its
 // transactions and their response segments) and the data objects in them (turnovers, pain messages).

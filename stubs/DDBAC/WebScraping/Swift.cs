@@ -1,4 +1,4 @@
-// Stand-in for DDBAC.Net.Swift's parts that the screen-scraping proxy (008) reads: the balances'
+// Stand-in for DDBAC.Net.Swift's parts that the screen-scraping proxy reads: the balances'
 // currencies of a statement, the interim report (unbooked lines, MT942) and a line's domestic account
 // (taken from a German IBAN).
 using System.Collections.Generic;
