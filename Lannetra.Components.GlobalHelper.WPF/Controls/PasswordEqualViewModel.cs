@@ -28,11 +28,11 @@ namespace Lannetra.Components.GlobalHelper.WPF.Controls
 
     #endregion
 
-    public void Update(String p1, String p2)
+    public void Update(String password, String confirmationPassword)
     {
       // This is ordinal string equality. Two nulls count as equal, but null and an empty string do
       // not.
-      this.IsPasswordEqual = p1 == p2;
+      this.IsPasswordEqual = password == confirmationPassword;
     }
   }
 }
