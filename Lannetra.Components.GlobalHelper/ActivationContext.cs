@@ -24,7 +24,7 @@ namespace Lannetra.Components.GlobalHelper
             ActCtx.ACTCTX initActCtx = ActCtx.ACTCTX.Create();
             // The first attempt reads the manifest embedded as a resource with resourceID in the
             // module named by moduleName.
-            initActCtx.dwFlags = ActCtx.ACTCTX_FLAG_RESOURE_NAME_VALID | ActCtx.ACTCTX_FLAG_APPLICATION_NAME_VALID; // we're going to specify the resource identifier
+            initActCtx.dwFlags = ActCtx.ACTCTX_FLAG_RESOURCE_NAME_VALID | ActCtx.ACTCTX_FLAG_APPLICATION_NAME_VALID; // we're going to specify the resource identifier
             initActCtx.lpResourceName = resourceID;
             initActCtx.lpSource = GetModulePath(moduleName, assembly);
 
@@ -35,7 +35,7 @@ namespace Lannetra.Components.GlobalHelper
             if(_hActCtx == ActCtx.INVALID_HANDLE_VALUE)
             {
                 // we use assembly manifest fallback (*.exe.manifest)
-                initActCtx.dwFlags = ActCtx.ACTCTX_FLAG_APPLICATION_NAME_VALID; // unset ACTCTX_FLAG_RESOURE_NAME_VALID
+                initActCtx.dwFlags = ActCtx.ACTCTX_FLAG_APPLICATION_NAME_VALID; // unset ACTCTX_FLAG_RESOURCE_NAME_VALID
                 // The resource ID is cleared because it is no longer used for the file-based
                 // attempt.
                 initActCtx.lpResourceName = 0;
