@@ -12,7 +12,7 @@ namespace Lannetra.Components.GlobalHelper.SystemInfo
         /// Win32_ServerFeature ID 18 is checked to see whether the terminal services role is
         /// installed.
         /// </summary>
-        private const uint terminalServicesFlag = 18;
+        private const uint terminalServicesFeatureId = 18;
 
         /// <summary>
         /// Checks if the application runs within a Windows terminal service on
@@ -84,7 +84,7 @@ namespace Lannetra.Components.GlobalHelper.SystemInfo
                 var query =
                     new System.Management.ObjectQuery(
                         string.Format("select * from Win32_ServerFeature WHERE ID = {0}",
-                        terminalServicesFlag));
+                        terminalServicesFeatureId));
 
                 using (System.Management.ManagementObjectSearcher searcher =
                     new System.Management.ManagementObjectSearcher(scope, query))
