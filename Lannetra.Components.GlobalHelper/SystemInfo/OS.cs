@@ -7,8 +7,8 @@ namespace Lannetra.Components.GlobalHelper.SystemInfo
     public class OS
     {
         /// <summary>
-        /// Windows Product Name like 'Windows 10' or 'Windows 7' and so on. I
-        /// f the OS is a <see cref="IsServer"/>, then it contains 'Server' in name like 'Windows Server 2016 / 2019' or 'Windows Server 2012 R2'
+        /// Windows Product Name like 'Windows 10' or 'Windows 7' and so on.
+        /// If the OS is a <see cref="IsServer"/>, then it contains 'Server' in name like 'Windows Server 2016 / 2019' or 'Windows Server 2012 R2'
         /// </summary>
         public static string RealProductName => GetRealProductName();
 
