@@ -40,9 +40,8 @@ namespace Lannetra.Components.AVVApprovement
             try
             {
                 // The class is created anew each call, so no registration state is held here.
-                var clsid = new LXContextHelpManager();
+                var cm = new LXContextHelpManager();
                 
-                var cm = (LxContextHelpManagerLib.LXContextHelpManager)clsid;
                 return cm.GetApplicationValue(key);
             }
             catch (System.Runtime.InteropServices.COMException)
