@@ -27,10 +27,10 @@ namespace Lannetra.Components.AVVApprovement
 
         public static string GetUsername()
         {
-            var productName = GetValue("ActiveUserName");
-            if (!string.IsNullOrEmpty(productName))
+            var userName = GetValue("ActiveUserName");
+            if (!string.IsNullOrEmpty(userName))
             {
-                return productName;
+                return userName;
             }
             return null;
         }
