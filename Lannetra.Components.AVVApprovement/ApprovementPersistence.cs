@@ -71,7 +71,7 @@ namespace Lannetra.Components.AVVApprovement
             {
                 // Example: "x/Version3" yields "x/Version3", "x/Version2", "x/Version1";
                 // "x/Version0" yields nothing.
-                int versionNumber = int.Parse(match.Groups[1].Value); ;
+                int versionNumber = int.Parse(match.Groups[1].Value);
                 while (versionNumber > 0)
                 {
                     yield return avvId.Substring(0, match.Groups[1].Index) + versionNumber;
