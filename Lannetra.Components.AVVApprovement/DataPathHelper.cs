@@ -22,9 +22,8 @@ namespace Lannetra.Components.AVVApprovement
         /// </summary>
         private static string createPathRegKey(string productName)
         {
-            var registryKeyProduct = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Tallatix\\"
+            return "HKEY_LOCAL_MACHINE\\SOFTWARE\\Tallatix\\"
                         + productName + "\\Verzeichnisse";
-            return registryKeyProduct;
         }
     }
 }
