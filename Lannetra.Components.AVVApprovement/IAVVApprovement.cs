@@ -139,7 +139,7 @@ namespace Lannetra.Components.AVVApprovement
         /// </summary>
         private static HtmlPageCache _pageCache = new HtmlPageCache();
 
-        static bool _useUiDesign = true;
+        static bool _useUi2Design = true;
 
         private Uri _uri;
 
@@ -149,16 +149,16 @@ namespace Lannetra.Components.AVVApprovement
         /// </summary>
         public static bool UseUi2Design
         {
-            get { return _useUiDesign; }
+            get { return _useUi2Design; }
             set
             {
                 // Cached pages were stored under the old URL form, so switching design clears the
                 // cache before the flag changes.
-                if (_useUiDesign != value)
+                if (_useUi2Design != value)
                 {
                     _pageCache?.Clear();
 
-                    _useUiDesign = value;
+                    _useUi2Design = value;
                 }
             }
         }
