@@ -27,10 +27,10 @@ namespace Lannetra.Components.AVVApprovement
 
         public static string GetUsername()
         {
-            var productName = GetValue("ActiveUserName");
-            if (!string.IsNullOrEmpty(productName))
+            var userName = GetValue("ActiveUserName");
+            if (!string.IsNullOrEmpty(userName))
             {
-                return productName;
+                return userName;
             }
             return null;
         }
@@ -40,9 +40,8 @@ namespace Lannetra.Components.AVVApprovement
             try
             {
                 // The class is created anew each call, so no registration state is held here.
-                var clsid = new LXContextHelpManager();
+                var cm = new LXContextHelpManager();
                 
-                var cm = (LxContextHelpManagerLib.LXContextHelpManager)clsid;
                 return cm.GetApplicationValue(key);
             }
             catch (System.Runtime.InteropServices.COMException)
