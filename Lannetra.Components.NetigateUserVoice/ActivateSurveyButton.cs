@@ -173,7 +173,7 @@ namespace Lannetra.Components.NetigateUserVoice
             return pnt;
         }
 
-        public Form GetCotainingFrom()
+        public Form GetContainingForm()
         {
             return FindForm();
         }
