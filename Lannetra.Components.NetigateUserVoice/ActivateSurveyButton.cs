@@ -183,7 +183,7 @@ namespace Lannetra.Components.NetigateUserVoice
             Cursor = cursor;
         }
 
-        public void showBallonForm(BalloonForm balloonForm)
+        public void ShowBalloonForm(BalloonForm balloonForm)
         {
             if (FindForm() != null)
             {

@@ -15,6 +15,6 @@ namespace Lannetra.Components.NetigateUserVoice
 
         void SetCursor(Cursor cursor);
 
-        void showBallonForm(BalloonForm balloonForm);
+        void ShowBalloonForm(BalloonForm balloonForm);
     }
 }

@@ -119,7 +119,7 @@ namespace Lannetra.Components.NetigateUserVoice
             BalloonForm.Deactivate += BalloonForm_Deactivate;
 
             SurveyOpen = true;
-            _button.showBallonForm(BalloonForm);
+            _button.ShowBalloonForm(BalloonForm);
         }
 
         void SurveyBalloon_LoadingEnded(object sender, EventArgs e)
