@@ -30,7 +30,7 @@ namespace Lannetra.Components.NetigateUserVoice
             // component or show a balloon.
             if (LicenseManager.UsageMode == LicenseUsageMode.Runtime)
             {
-                ParentFormChanged += ActivateSurveyBalloonComponent_ParentFormChanged1;
+                ParentFormChanged += FollowParentFormVisibility;
             }
 
             InitializeComponent();
@@ -192,7 +192,7 @@ namespace Lannetra.Components.NetigateUserVoice
             SetVisibilityOfFeedbackButton();
         }
 
-        void ActivateSurveyBalloonComponent_ParentFormChanged1(object sender, EventArgs e)
+        void FollowParentFormVisibility(object sender, EventArgs e)
         {
             if (_previousParentForm != null)
             {
