@@ -58,12 +58,10 @@ namespace Lannetra.Components.NetigateUserVoice
                 throw new ArgumentOutOfRangeException("probability");
             }
 
-            Random random = new Random();
-
             // Next(100) yields 0 to 99, so 0 always collapses, 100 always expands, and 30 expands
             // for 30 of the 100 values. Only the image changes; ButtonSize keeps its previous
             // value.
-            if (random.Next(100) < probability)
+            if (new Random().Next(100) < probability)
             {
                 ChangeButtonSize(ButtonSize.Expanded);
             }
