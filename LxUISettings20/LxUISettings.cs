@@ -250,12 +250,11 @@ namespace UnmanagedHelpers
         {
             string innerExceptionString = InnerException != null ? InnerException.ToString() : string.Empty;
             string nestedExceptionString = NestedException != null ? NestedException.ToString() : string.Empty;
-            string str = string.Format(formatString, 
+            return string.Format(formatString, 
                 new object[] {
 					this.GetType(), (Message != null ? Message : string.Empty),
 					innerExceptionString != null ? innerExceptionString : string.Empty,
 					nestedExceptionString != null ? nestedExceptionString : string.Empty});
-			return str;
 		}
 		[SecurityCritical]
 		public override void GetObjectData(
