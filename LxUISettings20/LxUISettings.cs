@@ -330,8 +330,7 @@ namespace UnmanagedHelpers
 				// The lock is the one AddHandler uses, so no handler can be pushed while the stack
 				// is being enumerated.
 				Monitor.Enter(@lock, ref lockTaken);
-				System.Collections.IEnumerator enumerator;
-				enumerator = this.GetEnumerator();
+				System.Collections.IEnumerator enumerator = this.GetEnumerator();
 				try
 				{
 					// If a handler throws, the remaining handlers are skipped. The finally blocks
