@@ -28,7 +28,7 @@ namespace GlobalInterfaces.WindowMessages
         /// <summary>
         /// The return value reports whether the window was found and brought to the front.
         /// </summary>
-        bool BringToFront(int whid);
+        bool BringToFront(int hWnd);
         bool BringToFrontByTitle(string title);
     }
 }
