@@ -250,12 +250,11 @@ namespace UnmanagedHelpers
         {
             string innerExceptionString = InnerException != null ? InnerException.ToString() : string.Empty;
             string nestedExceptionString = NestedException != null ? NestedException.ToString() : string.Empty;
-            string str = string.Format(formatString, 
+            return string.Format(formatString, 
                 new object[] {
 					this.GetType(), (Message != null ? Message : string.Empty),
 					innerExceptionString != null ? innerExceptionString : string.Empty,
 					nestedExceptionString != null ? nestedExceptionString : string.Empty});
-			return str;
 		}
 		[SecurityCritical]
 		public override void GetObjectData(
@@ -331,8 +330,7 @@ namespace UnmanagedHelpers
 				// The lock is the one AddHandler uses, so no handler can be pushed while the stack
 				// is being enumerated.
 				Monitor.Enter(@lock, ref lockTaken);
-				System.Collections.IEnumerator enumerator;
-				enumerator = this.GetEnumerator();
+				System.Collections.IEnumerator enumerator = this.GetEnumerator();
 				try
 				{
 					// If a handler throws, the remaining handlers are skipped. The finally blocks
