@@ -36,7 +36,7 @@ namespace Lannetra.Components.AnimateControl
         /// The int result is ignored, so a failed animation is not reported to the caller.
         /// </summary>
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        private static extern int AnimateWindow(IntPtr hwand, int dwTime, int dwFlags);
+        private static extern int AnimateWindow(IntPtr hwnd, int dwTime, int dwFlags);
 
         [DllImport("user32.dll", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
