@@ -107,35 +107,35 @@ namespace Lannetra.Components.AnimateControl
             /// <summary>
             /// Von links nach rechts anzeigen
             /// </summary>
-            RollInFromLeft = 0x1, //HOR_POSITIVE
+            RollInFromLeft = AW_HOR_POSITIVE,
             /// <summary>
             /// Von rechts nach links anzeigen
             /// </summary>
-            RollInFromRight = 0x2, //HOR_NEGATIVE
+            RollInFromRight = AW_HOR_NEGATIVE,
             /// <summary>
             /// Leinwandartig von links nach rechts anzeigen
             /// </summary>
-            SlideInFromLeft = AW_SLIDE + 1,
+            SlideInFromLeft = AW_SLIDE + AW_HOR_POSITIVE,
             /// <summary>
             /// Leinwandartig von rechts nach links anzeigen
             /// </summary>
-            SlideInFromRight = AW_SLIDE + 0x2, //HOR_NEGATIVE
+            SlideInFromRight = AW_SLIDE + AW_HOR_NEGATIVE,
             /// <summary>
             /// Von oben nach unten anzeigen
             /// </summary>
-            RollInFromTop = 0x4, //VER_POSITIVE
+            RollInFromTop = AW_VER_POSITIVE,
             /// <summary>
             /// Von unten nach oben anzeigen
             /// </summary>
-            RollInFromBottom = 0x8,  //VER_NEGATIVE
+            RollInFromBottom = AW_VER_NEGATIVE,
             /// <summary>
             /// Leinwandartig von oben nach unten anzeigen
             /// </summary>
-            SlideInFromTop = AW_SLIDE + 0x4,
+            SlideInFromTop = AW_SLIDE + AW_VER_POSITIVE,
             /// <summary>
             /// Leinwandartig von unten nach oben anzeigen
             /// </summary>
-            SlideInFromBottom = AW_SLIDE + 0x8, //VER_NEGATIVE
+            SlideInFromBottom = AW_SLIDE + AW_VER_NEGATIVE,
             /// <summary>
             /// Einblenden
             /// </summary>
@@ -143,39 +143,39 @@ namespace Lannetra.Components.AnimateControl
             /// <summary>
             /// Vom Zentrum aus nach außen in beide Richtungen wachsend anzeigen
             /// </summary>
-            ExpandFromCenter = 0x10, //CENTER
+            ExpandFromCenter = AW_CENTER,
             /// <summary>
             /// Von links nach rechts ausblenden
             /// </summary>
-            RollOutToRight = AW_HIDE + 0x1, //HOR_POSITIVE
+            RollOutToRight = AW_HIDE + AW_HOR_POSITIVE,
             /// <summary>
             /// Von rechts nach links ausblenden
             /// </summary>
-            RollOutToLeft = AW_HIDE + 0x2, //HOR_NEGATIVE
+            RollOutToLeft = AW_HIDE + AW_HOR_NEGATIVE,
             /// <summary>
             /// Leinwandartig von links nach rechts ausblenden
             /// </summary>
-            SlideOutToRight = AW_HIDE + AW_SLIDE + 0x1,
+            SlideOutToRight = AW_HIDE + AW_SLIDE + AW_HOR_POSITIVE,
             /// <summary>
             /// Leinwandartig von rechts nach links ausblenden
             /// </summary>
-            SlideOutToLeft = AW_HIDE + AW_SLIDE + 0x2, //HOR_NEGATIVE
+            SlideOutToLeft = AW_HIDE + AW_SLIDE + AW_HOR_NEGATIVE,
             /// <summary>
             /// Von oben nach unten ausblenden
             /// </summary>
-            RollOutToBottom = AW_HIDE + 0x4, //VER_POSITIVE
+            RollOutToBottom = AW_HIDE + AW_VER_POSITIVE,
             /// <summary>
             /// Von unten nach oben ausblenden
             /// </summary>
-            RollOutToTop = AW_HIDE + 0x8,  //VER_NEGATIVE
+            RollOutToTop = AW_HIDE + AW_VER_NEGATIVE,
             /// <summary>
             /// Leinwandartig von oben nach unten ausblenden
             /// </summary>
-            SlideOutToBottom = AW_HIDE + AW_SLIDE + 0x4,
+            SlideOutToBottom = AW_HIDE + AW_SLIDE + AW_VER_POSITIVE,
             /// <summary>
             /// Leinwandartig von unten nach oben ausblenden
             /// </summary>
-            SlideOutToTop = AW_HIDE + AW_SLIDE + 0x8, //VER_NEGATIVE
+            SlideOutToTop = AW_HIDE + AW_SLIDE + AW_VER_NEGATIVE,
             /// <summary>
             /// Ausblenden
             /// </summary>
@@ -183,7 +183,7 @@ namespace Lannetra.Components.AnimateControl
             /// <summary>
             /// Vom äußeren zum Zentrum in beide Richtungen schrumpfend ausblenden
             /// </summary>
-            CollapseToCenter = AW_HIDE + 0x10, //CENTER
+            CollapseToCenter = AW_HIDE + AW_CENTER,
         }
     }
 
