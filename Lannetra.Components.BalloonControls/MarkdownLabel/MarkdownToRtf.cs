@@ -289,7 +289,7 @@ namespace Lannetra.Components.BalloonControls.MarkdownLabel
 
             par.setText(_sb.ToString());
             // Position 0 holds the bullet, or the tab when the line began with a blank.
-            if (_isUnsortedList && UnsortedListBulletStyle != 0)  // only if is style is defined
+            if (_isUnsortedList && UnsortedListBulletStyle != UnsortedListBulletStyles.Dash)  // only if is style is defined
             {
                 par.addCharFormat(0, 0).Font = doc.createFont(UnsortedListBulletStyle == UnsortedListBulletStyles.ArialUnicode ? "Arial Unicode MS" : "Wingdings 2");
             }
