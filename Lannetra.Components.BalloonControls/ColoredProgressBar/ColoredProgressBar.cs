@@ -38,7 +38,7 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 			{
 				// Values outside 0 to MaxValue throw. Setting the current value again raises no
 				// event.
-				if (value <= (float)MaxValue && value >= 0f)
+				if (value <= MaxValue && value >= 0f)
 				{
 					if (value != _value)
 					{
@@ -204,12 +204,12 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 		{
 			// Offsetting by half the border width keeps the centred border stroke inside the
 			// control; with BorderWidth 3 the outline starts at 1 and is Width - 3 wide.
-			RectangleF outerRect = new RectangleF(new PointF((float)(BorderWidth - 1) / 2f, (float)(BorderWidth - 1) / 2f), new Size(Width - BorderWidth, Height - BorderWidth));
-			float innerOffset = (float)BorderWidth - 0.5f;
-			RectangleF innerRect = new RectangleF(new PointF(innerOffset, innerOffset), new SizeF((float)(Size.Width - 2 * BorderWidth), Size.Height - 2 * BorderWidth));
+			RectangleF outerRect = new RectangleF(new PointF((BorderWidth - 1) / 2f, (BorderWidth - 1) / 2f), new Size(Width - BorderWidth, Height - BorderWidth));
+			float innerOffset = BorderWidth - 0.5f;
+			RectangleF innerRect = new RectangleF(new PointF(innerOffset, innerOffset), new SizeF(Size.Width - 2 * BorderWidth, Size.Height - 2 * BorderWidth));
 			// Bar width is proportional to Value; an inner width of 200 with Value 20 and MaxValue
 			// 100 gives 40. MaxValue is kept above zero, so the division is defined.
-			RectangleF barRect = new RectangleF(innerRect.Location, new SizeF(innerRect.Width * Value / (float)MaxValue, innerRect.Height));
+			RectangleF barRect = new RectangleF(innerRect.Location, new SizeF(innerRect.Width * Value / MaxValue, innerRect.Height));
 			RectangleF textRect = new RectangleF(innerRect.Location, innerRect.Size);
 			if (!base.DesignMode)
 			{
