@@ -259,13 +259,13 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 				StringFormat stringFormat = new StringFormat();
 				stringFormat.Alignment = StringAlignment.Center;
 				stringFormat.LineAlignment = StringAlignment.Center;
-				using (StringFormat sF = stringFormat)
+				using (stringFormat)
 				{
 					using (SolidBrush textBrush = new SolidBrush(ForeColor))
 					{
 						// Uses the parent's font, so text can only be drawn while the control has
 						// a parent.
-						e.Graphics.DrawString(_text, Parent.Font, textBrush, textRect, sF);
+						e.Graphics.DrawString(_text, Parent.Font, textBrush, textRect, stringFormat);
 					}
 				}
 			}
