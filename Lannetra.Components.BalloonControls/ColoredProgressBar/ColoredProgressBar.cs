@@ -240,10 +240,10 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 							{
 								barRect.Width = innerRect.Height;
 							}
-							using (GraphicsPath backgroundPath = _createRoundedRectangle(outerRect))
+							using (GraphicsPath backgroundPath = CreateRoundedRectangle(outerRect))
 							{
 								e.Graphics.FillPath(backBrush, backgroundPath);
-								using (GraphicsPath barPath = _createRoundedRectangle(barRect))
+								using (GraphicsPath barPath = CreateRoundedRectangle(barRect))
 								{
 									e.Graphics.FillPath(barBrush, barPath);
 								}
@@ -296,7 +296,7 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 			Invalidate();
 		}
 
-		private GraphicsPath _createRoundedRectangle(RectangleF rectangle)
+		private GraphicsPath CreateRoundedRectangle(RectangleF rectangle)
 		{
 			float width = rectangle.Width;
 			float height = rectangle.Height;
