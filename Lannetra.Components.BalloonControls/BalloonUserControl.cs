@@ -326,14 +326,14 @@ namespace Lannetra.Components.BalloonControls
         /// that, matching the padding at both ends. Example: 268x87 with a Left arrow and
         /// arrowHeight 10 gives a 248x87 body starting at x 10.
         /// </summary>
-        private GraphicsPath CreateBalloonShape(int width, int height, int cornerRadius, int arrowHeight, ArrowSide ArrowSide)
+        private GraphicsPath CreateBalloonShape(int width, int height, int cornerRadius, int arrowHeight, ArrowSide arrowSide)
         {
             int radiusDiameter = cornerRadius * 2;
             Size cornerSize = new Size(radiusDiameter, radiusDiameter);
 
             Point offset;
             Size arrowBoundingRec;
-            switch (ArrowSide)
+            switch (arrowSide)
             {
                 case ArrowSide.Left:
                 case ArrowSide.Right:
@@ -366,7 +366,7 @@ namespace Lannetra.Components.BalloonControls
             }
 
             //top right corner
-            if (ArrowSide == ArrowSide.Top)
+            if (arrowSide == ArrowSide.Top)
             {
                 // The arrow base spans arrowHeight*0.66 either side of the centre, about 13 px
                 // wide for arrowHeight 10. The tip at -arrowHeight lands on y 0 once the offset is
@@ -401,7 +401,7 @@ namespace Lannetra.Components.BalloonControls
             }
 
             //bottom right corner
-            if (ArrowSide == ArrowSide.Right)
+            if (arrowSide == ArrowSide.Right)
             {
                 List<Point> listOfPoints = new List<Point>()
                 {
@@ -431,7 +431,7 @@ namespace Lannetra.Components.BalloonControls
             }
 
             //bottom left corner
-            if (ArrowSide == ArrowSide.Bottom)
+            if (arrowSide == ArrowSide.Bottom)
             {
                 List<Point> listOfPoints = new List<Point>()
                 {
@@ -460,7 +460,7 @@ namespace Lannetra.Components.BalloonControls
                 bubblePath.AddArc(new Rectangle(locationBottomLeft, cornerSize), 90, 90);
             }
 
-            if (ArrowSide == ArrowSide.Left)
+            if (arrowSide == ArrowSide.Left)
             {
                 // Drawn directly rather than through AddPointsToPath because these coordinates
                 // already include the arrowHeight offset. The tip sits at x 0, 2 px above
