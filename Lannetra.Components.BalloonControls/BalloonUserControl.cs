@@ -520,7 +520,7 @@ namespace Lannetra.Components.BalloonControls
         /// Called with the text box text when the balloon opens and on every change; the base class
         /// shows nothing.
         /// </summary>
-        public virtual void UpdateContent(string Text) { }
+        public virtual void UpdateContent(string text) { }
 
         protected override void Dispose(bool disposing)
         {

@@ -99,9 +99,9 @@ namespace Lannetra.Components.BalloonControls
         /// Recomputes the whole rating on each call, so the checklist always reflects the full
         /// current text.
         /// </summary>
-        public override void UpdateContent(string Text)
+        public override void UpdateContent(string text)
         {
-            passwordQuality.Calculate(Text);
+            passwordQuality.Calculate(text);
             UpdateQuality(passwordQuality);
         }
 

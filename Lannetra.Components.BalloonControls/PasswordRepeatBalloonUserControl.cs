@@ -22,13 +22,13 @@ namespace Lannetra.Components.BalloonControls
         /// <summary>
         /// Without a reference box nothing is updated, and PasswordsAreEqual keeps its last value.
         /// </summary>
-        public override void UpdateContent(string Text)
+        public override void UpdateContent(string text)
         {
             if (TextboxToCheckAgainst != null)
             {
                 // Exact, case-sensitive string equality, so an empty repeat only matches an empty
                 // first entry.
-                PasswordsAreEqual = TextboxToCheckAgainst.Password == Text;
+                PasswordsAreEqual = TextboxToCheckAgainst.Password == text;
                 if (PasswordsAreEqual)
                 {
                     // ContentName is used as the plural noun of the sentence. A null value leaves
