@@ -465,7 +465,7 @@ namespace Lannetra.Components.BalloonControls
                 // Drawn directly rather than through AddPointsToPath because these coordinates
                 // already include the arrowHeight offset. The tip sits at x 0, 2 px above
                 // mid-height.
-                bubblePath.AddLine((float)arrowHeight, height - cornerRadius, arrowHeight, height / 2 - 2 + arrowHeight * 0.66f);
+                bubblePath.AddLine(arrowHeight, height - cornerRadius, arrowHeight, height / 2 - 2 + arrowHeight * 0.66f);
                 bubblePath.AddLine(arrowHeight, height / 2 - 2 + arrowHeight * 0.66f, 0, height / 2 - 2);
                 bubblePath.AddLine(0, height / 2 - 2, arrowHeight, height / 2 - arrowHeight * 0.66f - 2);
                 bubblePath.AddLine(arrowHeight, height / 2 - arrowHeight * 0.66f - 2, arrowHeight, cornerRadius);
