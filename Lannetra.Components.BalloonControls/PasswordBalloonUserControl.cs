@@ -14,7 +14,7 @@ namespace Lannetra.Components.BalloonControls
         public PasswordQuality passwordQuality;
         private string _passwordName = "Passwort";
         private string _passwordNamePlural = "Passwörter";
-        private bool _minimumQualityOligatory;
+        private bool _minimumQualityObligatory;
 
         public PasswordBalloonUserControl()
         {
@@ -64,10 +64,10 @@ namespace Lannetra.Components.BalloonControls
         /// </summary>
         public bool MinimumQualityObligatory
         {
-            get { return _minimumQualityOligatory; }
+            get { return _minimumQualityObligatory; }
             set
             {
-                _minimumQualityOligatory = value;
+                _minimumQualityObligatory = value;
                 AdoptTextChanges();
             }
         }
