@@ -154,9 +154,9 @@ namespace Lannetra.Components.BalloonControls
             return Length >= MinLength && charTypeAmount >= 2;
         }
 
-        private void SetQualityLabelAndColor(QualityStage _qualityStage)
+        private void SetQualityLabelAndColor(QualityStage qualityStage)
         {
-            switch (_qualityStage)
+            switch (qualityStage)
             {
                 case QualityStage.Schlecht:
                     QualityLabel = "schlecht";
