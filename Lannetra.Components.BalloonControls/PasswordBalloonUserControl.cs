@@ -14,7 +14,7 @@ namespace Lannetra.Components.BalloonControls
         public PasswordQuality passwordQuality;
         private string _passwordName = "Passwort";
         private string _passwordNamePlural = "Passwörter";
-        private bool _minimumQualityOligatory;
+        private bool _minimumQualityObligatory;
 
         public PasswordBalloonUserControl()
         {
@@ -64,10 +64,10 @@ namespace Lannetra.Components.BalloonControls
         /// </summary>
         public bool MinimumQualityObligatory
         {
-            get { return _minimumQualityOligatory; }
+            get { return _minimumQualityObligatory; }
             set
             {
-                _minimumQualityOligatory = value;
+                _minimumQualityObligatory = value;
                 AdoptTextChanges();
             }
         }
@@ -99,9 +99,9 @@ namespace Lannetra.Components.BalloonControls
         /// Recomputes the whole rating on each call, so the checklist always reflects the full
         /// current text.
         /// </summary>
-        public override void UpdateContent(string Text)
+        public override void UpdateContent(string text)
         {
-            passwordQuality.Calculate(Text);
+            passwordQuality.Calculate(text);
             UpdateQuality(passwordQuality);
         }
 

@@ -38,7 +38,7 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 			{
 				// Values outside 0 to MaxValue throw. Setting the current value again raises no
 				// event.
-				if (value <= (float)MaxValue && value >= 0f)
+				if (value <= MaxValue && value >= 0f)
 				{
 					if (value != _value)
 					{
@@ -204,12 +204,12 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 		{
 			// Offsetting by half the border width keeps the centred border stroke inside the
 			// control; with BorderWidth 3 the outline starts at 1 and is Width - 3 wide.
-			RectangleF outerRect = new RectangleF(new PointF((float)(BorderWidth - 1) / 2f, (float)(BorderWidth - 1) / 2f), new Size(Width - BorderWidth, Height - BorderWidth));
-			float innerOffset = (float)BorderWidth - 0.5f;
-			RectangleF innerRect = new RectangleF(new PointF(innerOffset, innerOffset), new SizeF((float)(Size.Width - 2 * BorderWidth), Size.Height - 2 * BorderWidth));
+			RectangleF outerRect = new RectangleF(new PointF((BorderWidth - 1) / 2f, (BorderWidth - 1) / 2f), new Size(Width - BorderWidth, Height - BorderWidth));
+			float innerOffset = BorderWidth - 0.5f;
+			RectangleF innerRect = new RectangleF(new PointF(innerOffset, innerOffset), new SizeF(Size.Width - 2 * BorderWidth, Size.Height - 2 * BorderWidth));
 			// Bar width is proportional to Value; an inner width of 200 with Value 20 and MaxValue
 			// 100 gives 40. MaxValue is kept above zero, so the division is defined.
-			RectangleF barRect = new RectangleF(innerRect.Location, new SizeF(innerRect.Width * Value / (float)MaxValue, innerRect.Height));
+			RectangleF barRect = new RectangleF(innerRect.Location, new SizeF(innerRect.Width * Value / MaxValue, innerRect.Height));
 			RectangleF textRect = new RectangleF(innerRect.Location, innerRect.Size);
 			if (!base.DesignMode)
 			{
@@ -240,10 +240,10 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 							{
 								barRect.Width = innerRect.Height;
 							}
-							using (GraphicsPath backgroundPath = _createRoundedRectangle(outerRect))
+							using (GraphicsPath backgroundPath = CreateRoundedRectangle(outerRect))
 							{
 								e.Graphics.FillPath(backBrush, backgroundPath);
-								using (GraphicsPath barPath = _createRoundedRectangle(barRect))
+								using (GraphicsPath barPath = CreateRoundedRectangle(barRect))
 								{
 									e.Graphics.FillPath(barBrush, barPath);
 								}
@@ -259,13 +259,13 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 				StringFormat stringFormat = new StringFormat();
 				stringFormat.Alignment = StringAlignment.Center;
 				stringFormat.LineAlignment = StringAlignment.Center;
-				using (StringFormat sF = stringFormat)
+				using (stringFormat)
 				{
 					using (SolidBrush textBrush = new SolidBrush(ForeColor))
 					{
 						// Uses the parent's font, so text can only be drawn while the control has
 						// a parent.
-						e.Graphics.DrawString(_text, Parent.Font, textBrush, textRect, sF);
+						e.Graphics.DrawString(_text, Parent.Font, textBrush, textRect, stringFormat);
 					}
 				}
 			}
@@ -296,7 +296,7 @@ namespace Lannetra.Components.BalloonControls.ColoredProgressBar
 			Invalidate();
 		}
 
-		private GraphicsPath _createRoundedRectangle(RectangleF rectangle)
+		private GraphicsPath CreateRoundedRectangle(RectangleF rectangle)
 		{
 			float width = rectangle.Width;
 			float height = rectangle.Height;
