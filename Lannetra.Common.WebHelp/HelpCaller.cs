@@ -197,14 +197,14 @@ namespace Lannetra.Common.WebHelp
             {
                 return pageUrl;
             }
-            var szErrorTopf = Helpers.GetRegValue("DebugRedirectTopf") as string;
-            if (szErrorTopf == null || string.IsNullOrEmpty(szErrorTopf))
+            var redirectTopf = Helpers.GetRegValue("DebugRedirectTopf") as string;
+            if (redirectTopf == null || string.IsNullOrEmpty(redirectTopf))
             {
                 return pageUrl;
             }
 
-            var szPathUltimatePdf = Helpers.GetRegValue("DebugRedirectTargetPath") as string;
-            if (szPathUltimatePdf == null || string.IsNullOrEmpty(szPathUltimatePdf))
+            var redirectTargetPath = Helpers.GetRegValue("DebugRedirectTargetPath") as string;
+            if (redirectTargetPath == null || string.IsNullOrEmpty(redirectTargetPath))
             {
                 return pageUrl;
             }
@@ -212,12 +212,12 @@ namespace Lannetra.Common.WebHelp
             // For example, a page URL ending "/Proj/page.htm?x=1" with DebugRedirectTopf "Proj"
             // becomes DebugRedirectTargetPath combined with "page.htm".
             var parts = pageUrl.Split(new[] { '/', '\\', });
-            if (parts[parts.Length - 2] != szErrorTopf)
+            if (parts[parts.Length - 2] != redirectTopf)
             {
                 return pageUrl;
             }
             var htmFile = parts.Last().Split(new[] {'?',})[0];
-            pageUrl = Path.Combine(szPathUltimatePdf, htmFile);
+            pageUrl = Path.Combine(redirectTargetPath, htmFile);
         return pageUrl;
         }
 
