@@ -128,20 +128,20 @@ namespace Lannetra.Common.WebHelp
 
             try
             {
-                var tmpHelpSourceMode = _helpSourceModeRaw;
+                var applicationHelpSourceMode = _helpSourceModeRaw;
 
                 // The SHIFT+CONTROL override works only when the registry value is the integer 1.
                 if(Helpers.GetRegValue("KeyboardSwitchToLocal") is int forceLocalValue &&
                     forceLocalValue == 1)
                 {
                     // The high bit of GetKeyState means that the key is currently held down.
-                    var shit = (NativeMethods.GetKeyState(NativeMethods.VirtualKeyStates.VK_SHIFT)  & 0x8000) != 0;
+                    var shift = (NativeMethods.GetKeyState(NativeMethods.VirtualKeyStates.VK_SHIFT)  & 0x8000) != 0;
                     var ctrl = (NativeMethods.GetKeyState(NativeMethods.VirtualKeyStates.VK_CONTROL) & 0x8000) != 0;
 
-                    if (shit && ctrl)
+                    if (shift && ctrl)
                     {
                         // ReSharper disable once AccessToModifiedClosure
-                        LogOnce(() => HmgLogger.Info("Help source mode {0} overridden to \"Local CHMs\" by SHIFT+CONTROL keys pressed", tmpHelpSourceMode));
+                        LogOnce(() => HmgLogger.Info("Help source mode {0} overridden to \"Local CHMs\" by SHIFT+CONTROL keys pressed", applicationHelpSourceMode));
                         _alreadyLogged = true;
                         return HelpSourceModes.LocalChm;
                     }
@@ -160,8 +160,8 @@ namespace Lannetra.Common.WebHelp
                     }
                 }
 
-                LogOnce(() => HmgLogger.Info("helpSource mode is {0}", tmpHelpSourceMode));
-                return tmpHelpSourceMode;
+                LogOnce(() => HmgLogger.Info("helpSource mode is {0}", applicationHelpSourceMode));
+                return applicationHelpSourceMode;
             }
             finally
             {
