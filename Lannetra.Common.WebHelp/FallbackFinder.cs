@@ -17,13 +17,13 @@ namespace Lannetra.Common.WebHelp
             HmgLogger.Warn("Trying to find fallback information for topf '{0}', chm File '{1}'", helpFolder.MainProjectName, chmFileName);
 
             var webRepository =  StaticConfiguration.GetEffectiveBaseUrl();
-            var errorManagementFileName = helpFolder.MainProjectName + ".fallbacks.txt";
-            var errorManagementFileRelativePath = new Uri(System.IO.Path.Combine(webRepository, "~fallbacks", errorManagementFileName), UriKind.RelativeOrAbsolute);
+            var fallbacksFileName = helpFolder.MainProjectName + ".fallbacks.txt";
+            var fallbacksFileUri = new Uri(System.IO.Path.Combine(webRepository, "~fallbacks", fallbacksFileName), UriKind.RelativeOrAbsolute);
 
             string fallbackPendingSymbol = null;
             string fallbackSymbol = null;
 
-            var lines = new HelpConfigurationFile(isFileMandatory: false).ReadAllLines(errorManagementFileRelativePath.ToString());
+            var lines = new HelpConfigurationFile(isFileMandatory: false).ReadAllLines(fallbacksFileUri.ToString());
             foreach (var pline in lines)
             {
                 var line = pline.TrimStart();
@@ -47,24 +47,24 @@ namespace Lannetra.Common.WebHelp
                     HmgLogger.Error("Malformed line in fallback configuration: '{0}'", line);
                     continue;
                 }
-                var mplProject = match.Groups["tpf"].Value.Trim();
-                var mplChm = match.Groups["chm"].Value.Trim();
-                var mplDestination = match.Groups["tgt"].Value.Trim();
+                var lineProject = match.Groups["tpf"].Value.Trim();
+                var lineChm = match.Groups["chm"].Value.Trim();
+                var lineTarget = match.Groups["tgt"].Value.Trim();
 
                 // A line for another project stops the search. Targets from earlier lines still
                 // count.
-                if (!helpFolder.MainProjectName.Equals(mplProject, StringComparison.OrdinalIgnoreCase))
+                if (!helpFolder.MainProjectName.Equals(lineProject, StringComparison.OrdinalIgnoreCase))
                 {
-                    HmgLogger.Error("Name of topf in fallback configuration file '{0}' does not match config file name '{1}'", mplProject, errorManagementFileName);
+                    HmgLogger.Error("Name of topf in fallback configuration file '{0}' does not match config file name '{1}'", lineProject, fallbacksFileName);
                     break; // fallback File for wrong topf?! Error Processing should have found this!
                 }
                 // The first valid line's target becomes the default fallback when no line matches
                 // the chm file.
-                fallbackPendingSymbol = fallbackPendingSymbol ?? mplDestination;
-                if (mplChm.Equals(chmFileName, StringComparison.OrdinalIgnoreCase))
+                fallbackPendingSymbol = fallbackPendingSymbol ?? lineTarget;
+                if (lineChm.Equals(chmFileName, StringComparison.OrdinalIgnoreCase))
                 {
-                    HmgLogger.Error("Fallback exception for topf '{0}', chm '{1}' found: '{2}'", fallbackPendingSymbol, mplChm, mplDestination);
-                    fallbackSymbol = mplDestination;
+                    HmgLogger.Error("Fallback exception for topf '{0}', chm '{1}' found: '{2}'", fallbackPendingSymbol, lineChm, lineTarget);
+                    fallbackSymbol = lineTarget;
                     break;
                 }
             }
