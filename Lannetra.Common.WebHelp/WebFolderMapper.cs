@@ -158,16 +158,16 @@ namespace Lannetra.Common.WebHelp
             // -------------------- FUNCTIONS
             string getTargetFolderFromMatNo(string matNo)
             {
-                string tmp = null;
+                string folderName = null;
                 if (! string.IsNullOrEmpty(matNo))
                 {
                     // Strips one leading "prefix:" at a time until a match is found. For example,
                     // "a:b:c" tries "a:b:c", then "b:c", then "c".
                     while(true)
                     {
-                        if (MatNrToFolderNameMap.TryGetValue(1, matNo, out tmp))
+                        if (MatNrToFolderNameMap.TryGetValue(1, matNo, out folderName))
                         {
-                            HmgLogger.Info("From MatNo Table: Target folder name for Mat No {0} is {1}", matNo, tmp);
+                            HmgLogger.Info("From MatNo Table: Target folder name for Mat No {0} is {1}", matNo, folderName);
                             break;
                         }
 
@@ -180,14 +180,14 @@ namespace Lannetra.Common.WebHelp
                         HmgLogger.Info("Not found, use retry using {0} as fallback", matNo);
                     }
 
-                    if (tmp == null)
+                    if (folderName == null)
                     {
                         HmgLogger.Warn("From MatNo Table: Target folder name for Mat No not found, using local help",
                             matNo);
                     }
                 }
 
-                return tmp;
+                return folderName;
             }
 
             string AddAttributes(string targetFolderName_, string attributes)
