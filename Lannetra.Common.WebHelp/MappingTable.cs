@@ -35,10 +35,10 @@ namespace Lannetra.Common.WebHelp
         #endregion
 
         #region Construction
-        public MappingTable(string fileName, bool tolowerKey, bool toLowerColumn1, bool toLowerColumn2)
+        public MappingTable(string fileName, bool toLowerKey, bool toLowerColumn1, bool toLowerColumn2)
         {
             _fileName = fileName;
-            _toLowerKey = tolowerKey;
+            _toLowerKey = toLowerKey;
             _toLowerColumn1 = toLowerColumn1;
             _toLowerColumn2 = toLowerColumn2;
         }
