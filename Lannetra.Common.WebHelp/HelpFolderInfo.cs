@@ -8,13 +8,13 @@ namespace Lannetra.Common.WebHelp
     {
 
         public AliasHtable AliasHTable { get; }
-        public MapHtable ProductHTable { get; }
+        public MapHtable MapHTable { get; }
         public string MainProjectName { get; }
 
         public HelpFolderInfo(string projectName)
         {
             AliasHTable = new AliasHtable(projectName);
-            ProductHTable = new MapHtable(projectName);
+            MapHTable = new MapHtable(projectName);
             MainProjectName = projectName;
         }
     }

@@ -38,7 +38,7 @@ namespace Lannetra.Common.WebHelp
             }
 
             var helpFolder = HelpFolderProvider.GetHelpFolderInfo(folder.ProjectName);
-            if (helpFolder.ProductHTable.HelpIdToExtensionMap.TryGetValue(helpId, out var extension))
+            if (helpFolder.MapHTable.HelpIdToExtensionMap.TryGetValue(helpId, out var extension))
             {
                 var extensionUrl = new ExtensionHandler().GetUrlFromExtension(extension);
                 if (extensionUrl != null)
@@ -47,7 +47,7 @@ namespace Lannetra.Common.WebHelp
                 }
             }
 
-            if (helpFolder.ProductHTable.HelpIdToSymbolMap.TryGetValue(helpId, out var symbol)
+            if (helpFolder.MapHTable.HelpIdToSymbolMap.TryGetValue(helpId, out var symbol)
                 && helpFolder.AliasHTable.SymbolToTargetPageMap.TryGetValue(symbol, out var page))
             {
                 return (GetPageUrl(folder, page), HelpTargetLocation.Web, HelpTargetLocationType.Regular);
