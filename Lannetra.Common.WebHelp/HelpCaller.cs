@@ -91,16 +91,14 @@ namespace Lannetra.Common.WebHelp
             get => _sourceSettingGeneration;
             set
             {
-                var newValue = value;
-                MappingTable.SourceSettingGeneration = newValue;
-                _sourceSettingGeneration = newValue;
+                MappingTable.SourceSettingGeneration = value;
+                _sourceSettingGeneration = value;
             }
         }
 
         public HelpTargetLocation ShowHelp(string chmFilePath, string target, bool isTargetHelpPage)
         {
-            HelpTargetLocationType dummy;
-            return ShowHelp(chmFilePath, target, isTargetHelpPage, out dummy);
+            return ShowHelp(chmFilePath, target, isTargetHelpPage, out _);
         }
 
         /// <summary>
@@ -167,8 +165,7 @@ namespace Lannetra.Common.WebHelp
                 {
                     // Only the URL handed to the browser action is redirected.
                     // result.targetPageUrl is logged and kept as mapped.
-                    var testMap = DebugRedirectTopf(result.targetPageUrl);
-                    ShowHelpWebPageAction.Invoke(testMap);
+                    ShowHelpWebPageAction.Invoke(DebugRedirectTopf(result.targetPageUrl));
                 }
 
                 if (result.helpTargetLocation == HelpTargetLocation.Unknown)

@@ -92,8 +92,7 @@ namespace Lannetra.Common.WebHelp
                     throw new InvalidOperationException("attemt parapmeter must be 0, 1, or 2");
             }
 
-            var fullKey = $"{chmFileName.ToLower()}{key};{normalized}";
-            return fullKey;
+            return $"{chmFileName.ToLower()}{key};{normalized}";
         }
 
         private void ReadRedirectFile()
