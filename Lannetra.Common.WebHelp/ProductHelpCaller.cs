@@ -26,8 +26,7 @@ namespace Lannetra.Common.WebHelp
             // on the first call and reused after that.
             InitProductInfoProvider();
 
-            HelpCaller.HelpTargetLocationType locationType = default;
-            var result = (ProductHelpCallerFactory.HelpTargetLocation)HelpCaller.Instance.ShowHelp(chmFilePath, target, isTargetHelpPage, out locationType);
+            var result = (ProductHelpCallerFactory.HelpTargetLocation)HelpCaller.Instance.ShowHelp(chmFilePath, target, isTargetHelpPage, out _);
             // Success is a web result, i.e. a help page was opened. Every other outcome is recorded
             // as Fail.
             var success = result == ProductHelpCallerFactory.HelpTargetLocation.Web;
