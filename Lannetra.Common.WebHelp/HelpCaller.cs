@@ -91,16 +91,14 @@ namespace Lannetra.Common.WebHelp
             get => _sourceSettingGeneration;
             set
             {
-                var newValue = value;
-                MappingTable.SourceSettingGeneration = newValue;
-                _sourceSettingGeneration = newValue;
+                MappingTable.SourceSettingGeneration = value;
+                _sourceSettingGeneration = value;
             }
         }
 
         public HelpTargetLocation ShowHelp(string chmFilePath, string target, bool isTargetHelpPage)
         {
-            HelpTargetLocationType dummy;
-            return ShowHelp(chmFilePath, target, isTargetHelpPage, out dummy);
+            return ShowHelp(chmFilePath, target, isTargetHelpPage, out _);
         }
 
         /// <summary>
@@ -167,8 +165,7 @@ namespace Lannetra.Common.WebHelp
                 {
                     // Only the URL handed to the browser action is redirected.
                     // result.targetPageUrl is logged and kept as mapped.
-                    var testMap = DebugRedirectTopf(result.targetPageUrl);
-                    ShowHelpWebPageAction.Invoke(testMap);
+                    ShowHelpWebPageAction.Invoke(DebugRedirectTopf(result.targetPageUrl));
                 }
 
                 if (result.helpTargetLocation == HelpTargetLocation.Unknown)
@@ -197,14 +194,14 @@ namespace Lannetra.Common.WebHelp
             {
                 return pageUrl;
             }
-            var szErrorTopf = Helpers.GetRegValue("DebugRedirectTopf") as string;
-            if (szErrorTopf == null || string.IsNullOrEmpty(szErrorTopf))
+            var redirectTopf = Helpers.GetRegValue("DebugRedirectTopf") as string;
+            if (redirectTopf == null || string.IsNullOrEmpty(redirectTopf))
             {
                 return pageUrl;
             }
 
-            var szPathUltimatePdf = Helpers.GetRegValue("DebugRedirectTargetPath") as string;
-            if (szPathUltimatePdf == null || string.IsNullOrEmpty(szPathUltimatePdf))
+            var redirectTargetPath = Helpers.GetRegValue("DebugRedirectTargetPath") as string;
+            if (redirectTargetPath == null || string.IsNullOrEmpty(redirectTargetPath))
             {
                 return pageUrl;
             }
@@ -212,12 +209,12 @@ namespace Lannetra.Common.WebHelp
             // For example, a page URL ending "/Proj/page.htm?x=1" with DebugRedirectTopf "Proj"
             // becomes DebugRedirectTargetPath combined with "page.htm".
             var parts = pageUrl.Split(new[] { '/', '\\', });
-            if (parts[parts.Length - 2] != szErrorTopf)
+            if (parts[parts.Length - 2] != redirectTopf)
             {
                 return pageUrl;
             }
             var htmFile = parts.Last().Split(new[] {'?',})[0];
-            pageUrl = Path.Combine(szPathUltimatePdf, htmFile);
+            pageUrl = Path.Combine(redirectTargetPath, htmFile);
         return pageUrl;
         }
 
