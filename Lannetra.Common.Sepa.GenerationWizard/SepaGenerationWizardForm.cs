@@ -542,11 +542,11 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
             SetButtonText(Buttons.Next, Lannetra.Common.Sepa.GenerationWizard.Properties.Resources.NextButtonTextAcceptValues);
          }
 
-         // Despite its name, this flag controls the Cancel button. Cancel is disabled during
-         // generation, while a transfer is running, and on the summary page.
-         bool finishButtonState = !dataTransferIsInProgress && !(SelectedPage is SepaGenerationWizardPageGenerateData)
+         // Cancel is disabled during generation, while a transfer is running, and on the summary
+         // page.
+         bool cancelButtonState = !dataTransferIsInProgress && !(SelectedPage is SepaGenerationWizardPageGenerateData)
             && !(SelectedPage is SepaGenerationWizardPageSummary);
-         SetButtonState(Buttons.Cancel, finishButtonState);
+         SetButtonState(Buttons.Cancel, cancelButtonState);
 
          bool nextButtonState = !dataTransferIsInProgress && !(SelectedPage is SepaGenerationWizardPageGenerateData);
          SetButtonState(Buttons.Next, nextButtonState);
