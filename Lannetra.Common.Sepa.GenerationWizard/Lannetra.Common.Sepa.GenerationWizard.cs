@@ -220,8 +220,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard
 
         public void GenerateIbanBicForAllBankItems()
         {
-            IBACIbanKonverter converter = new BACIbanKonverter();
-            GenerateIbanBicForAllBankItems(converter);
+            GenerateIbanBicForAllBankItems(new BACIbanKonverter());
         }
 
         /// <summary>

@@ -433,8 +433,7 @@ namespace Lannetra.Common.Sepa.GenerationWizard {
 
          string html;
          using (new WaitCursor()) {
-            string printData = GetXmlPrintData(ownerListCollection);
-            html = TransformXmlPrintData(printData, includeDetails);
+            html = TransformXmlPrintData(GetXmlPrintData(ownerListCollection), includeDetails);
          }
          // The preview opens asynchronously from OnWebBrowserDocumentCompleted, not here.
          Browser.DocumentText = html;
