@@ -40,13 +40,13 @@ namespace Lannetra.Components.EBanking
             catch (Exception exc)
             {
                 error = exc.Message;
-                var exc2 = exc as BACException;
-                if (exc2 != null)
+                var bacException = exc as BACException;
+                if (bacException != null)
                 {
-                    if (string.IsNullOrEmpty(exc2.ErrorCustomerText) == false)
+                    if (string.IsNullOrEmpty(bacException.ErrorCustomerText) == false)
                     {
                         error += "\r\nErrorCustomerText:\r\n";
-                        error += exc2.ErrorCustomerText;
+                        error += bacException.ErrorCustomerText;
                     }
                 }
                 // Keeps an error already set by the dialog; the exception text, with the customer
