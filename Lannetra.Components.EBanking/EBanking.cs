@@ -992,7 +992,7 @@ namespace Lannetra.Components.EBanking
             // The input may come either bare or wrapped in TRANSACTIONS with exactly one element,
             // because it is deserialized as a single TRANSACTION.
             xmlTransaction = RemoveTransactionsTag(xmlTransaction);
-            return SubmitSepaRemitt(SerializeFromXml<TRANSACTION>(xmlTransaction), instantRemittance);
+            return SubmitSepaRemitt(DeserializeFromXml<TRANSACTION>(xmlTransaction), instantRemittance);
         }
 
         /// <summary>
@@ -1093,7 +1093,7 @@ namespace Lannetra.Components.EBanking
         public static ReturnBool SubmitSepaMultRemitt(string xmlTransactions, bool singleBooking, bool instantRemittance)
         {
             Log.Info($"sepa multi remittance xml received (singleBooking: {singleBooking}):\n {xmlTransactions.FormatXml()}");
-            return SubmitSepaMultRemitt(SerializeFromXml<TRANSACTIONS>(xmlTransactions), singleBooking, instantRemittance);
+            return SubmitSepaMultRemitt(DeserializeFromXml<TRANSACTIONS>(xmlTransactions), singleBooking, instantRemittance);
         }
 
         private static ReturnBool SubmitSingleSepaDebits(SEPADEBITSSEPADEBIT sepadebits)
@@ -1162,10 +1162,10 @@ namespace Lannetra.Components.EBanking
             {
                 Log.Info("single debit found. Add Tag for deserialization");
                 // for a single debit, add tag to match deserialization type
-                return SubmitSingleSepaDebits(SerializeFromXml<SEPADEBITS>("<SEPADEBITS>" + xmlDebits + "</SEPADEBITS>").SEPADEBIT.First());
+                return SubmitSingleSepaDebits(DeserializeFromXml<SEPADEBITS>("<SEPADEBITS>" + xmlDebits + "</SEPADEBITS>").SEPADEBIT.First());
             }
 
-            return SubmitSepaDebits(SerializeFromXml<SEPADEBITS>(xmlDebits), singleBooking);
+            return SubmitSepaDebits(DeserializeFromXml<SEPADEBITS>(xmlDebits), singleBooking);
         }
 
         /// <summary>
@@ -1280,7 +1280,7 @@ namespace Lannetra.Components.EBanking
                 Log.Info("wrap in <STANDING_ORDERS> Tag");
             }
 
-            return SubmitStandingOrders(SerializeFromXml<STANDING_ORDERS>(xmlstandingOrders));
+            return SubmitStandingOrders(DeserializeFromXml<STANDING_ORDERS>(xmlstandingOrders));
         }
 
         /// <summary>
@@ -1911,7 +1911,7 @@ namespace Lannetra.Components.EBanking
             }
         }
 
-        internal static T SerializeFromXml<T>(string xml)
+        internal static T DeserializeFromXml<T>(string xml)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
 
