@@ -1486,7 +1486,7 @@ namespace Lannetra.Components.EBanking
             // and 2 keep both limits at 0, which allows only dates up to today's limit.
             switch (segment.Version)
             {
-                case var v when v == 1:
+                case 1:
                     // In version 1, first ("FRST") and one-off ("OOFF") debits have their own pair
                     // of limits in elements 3 and 4. Every other sequence, including null, uses
                     // elements 1 and 2.
@@ -1501,7 +1501,7 @@ namespace Lannetra.Components.EBanking
                         maxVorlaufDays = (int)segment[5, 2];
                     }
                     break;
-                case var v when v == 2:
+                case 2:
                     // In version 2 the limits are text values that are parsed per sequence. The
                     // two listed segment names select the older encoding in the helper.
                     var oldSegment = segmentName is ("HIDMES2" or "HIDSES2");
@@ -1772,7 +1772,7 @@ namespace Lannetra.Components.EBanking
             if (type == BACFormatType.bacftYesNo)
             {
                 // Only "J" maps to "true". Any other value, including empty, becomes "false".
-                value = value == "J" ? "true" : value = "false";
+                value = value == "J" ? "true" : "false";
             }
 
             return value;
