@@ -1730,8 +1730,8 @@ namespace Lannetra.Components.EBanking
                         else
                         {
                             // GDs in segment
-                            var deg1 = syntaxElements[indexSyntaxElem];
-                            writer.WriteStartElement(deg1.Name);
+                            var degElement = syntaxElements[indexSyntaxElem];
+                            writer.WriteStartElement(degElement.Name);
                             indexSyntaxElem++;
                             for (var gdg = 0; gdg < maxgd; gdg++)
                             {
