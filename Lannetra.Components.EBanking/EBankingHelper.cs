@@ -16,39 +16,41 @@ public static class EBankingHelper
     /// <returns>Tuple with the calculated easter dates</returns>
     public static (DateTime GoodFriday, DateTime EasterSunday, DateTime EasterMonday) CalculateEaster(int year)
     {
-        // Gregorian Easter computus: number is the year's place in the 19-year lunar cycle, and
-        // leapYear is the century.
-        var number = year % 19;
-        var leapYear = year / 100;
-        // days and moon are the century corrections for the lunar cycle and for skipped leap days.
-        var days = (8 * leapYear +
+        // Gregorian Easter computus: lunarCycleYear is the year's place in the 19-year lunar
+        // cycle.
+        var lunarCycleYear = year % 19;
+        var century = year / 100;
+        // lunarCorrection and leapDayCorrection are the century corrections for the lunar cycle
+        // and for skipped leap days.
+        var lunarCorrection = (8 * century +
                     13) / 25 - 2;
-        var moon = leapYear - year / 400 -
+        var leapDayCorrection = century - year / 400 -
                    2;
-        // shortDays is the number of days from March 21 to the paschal full moon, in the range 0
-        // to 29.
-        var shortDays =
-            (19 * number + (15 - days + moon) % 30) % 30;
-        // Exceptions to the rule: 29 becomes 28 always, and 28 becomes 27 only when number is
-        // greater than 10, so the full moon never falls after April 18.
-        if (shortDays == 28)
+        // daysToFullMoon is the number of days from March 21 to the paschal full moon, in the
+        // range 0 to 29.
+        var daysToFullMoon =
+            (19 * lunarCycleYear + (15 - lunarCorrection + leapDayCorrection) % 30) % 30;
+        // Exceptions to the rule: 29 becomes 28 always, and 28 becomes 27 only when
+        // lunarCycleYear is greater than 10, so the full moon never falls after April 18.
+        if (daysToFullMoon == 28)
         {
-            if (number > 10)
+            if (lunarCycleYear > 10)
             {
-                shortDays = 27;
+                daysToFullMoon = 27;
             }
         }
-        else if (shortDays == 29)
+        else if (daysToFullMoon == 29)
         {
-            shortDays = 28;
+            daysToFullMoon = 28;
         }
 
-        // weekDayIndex is the number of days from the full moon forward to the next Sunday.
-        var weekDayIndex =
-            (moon + 6 * shortDays + 2 * (year % 4) + 4 * (year % 7) +
+        // daysToSunday is the number of days from the full moon forward to the next Sunday.
+        var daysToSunday =
+            (leapDayCorrection + 6 * daysToFullMoon + 2 * (year % 4) + 4 * (year % 7) +
              6) % 7;
-        // Example for 2024: number 10, shortDays 2, weekDayIndex 4, day 28, which gives March 31.
-        var day = shortDays + weekDayIndex + 22;
+        // Example for 2024: lunarCycleYear 10, daysToFullMoon 2, daysToSunday 4, day 28, which
+        // gives March 31.
+        var day = daysToFullMoon + daysToSunday + 22;
         var month = 3;
 
         // The day counts from March 1, so any value over 31 moves into April; for example, 35
@@ -60,10 +62,10 @@ public static class EBankingHelper
         }
 
         var easterSunday = new DateTime(year, month, day).Date;
-        var dateResult = easterSunday.AddDays(-2);
+        var goodFriday = easterSunday.AddDays(-2);
         var easterMonday = easterSunday.AddDays(1);
 
-        return (dateResult, easterSunday, easterMonday);
+        return (goodFriday, easterSunday, easterMonday);
     }
 
     /// <summary>
