@@ -121,8 +121,7 @@ public static class EBankingHelper
             // ParseExact with time only gives today's date at that time, so it can be compared
             // directly with now.
             var cutOffTime = DateTime.ParseExact(items[i + 3], "HHmmss", CultureInfo.InvariantCulture);
-            DateTime now = DateTime.Now;
-            bool cutOffReached = cutOffTime < now;
+            bool cutOffReached = cutOffTime < DateTime.Now;
             // && binds tighter than ||, so CoreCor1 matches whatever cor1FromCore is set to.
             if (cor1FromCore && directDebitType == DirectDebitType.Cor1 || !cor1FromCore && directDebitType == DirectDebitType.Core || directDebitType == DirectDebitType.CoreCor1)
             {
