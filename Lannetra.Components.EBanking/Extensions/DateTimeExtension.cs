@@ -16,12 +16,12 @@ public static class DateTimeExtension
         var start = new DateTime(date.Year, date.Month, date.Day);
         // The value is -1, 0 or 1. It gives the step direction and the amount taken off the
         // remaining count.
-        var today = Math.Sign(days);
+        var step = Math.Sign(days);
         while (days != 0)
         {
-            start = start.AddDays(today);
+            start = start.AddDays(step);
             if (EBankingHelper.IsWorkday(start))
-                days -= today;
+                days -= step;
         }
         return start.Date;
     }
