@@ -14,30 +14,30 @@ namespace Lannetra.Components.EBanking
     {
         #region Internal: SubmitSepaOrders
 
-        internal static bool SubmitSepaOrders(BACAccount account, STANDING_ORDERS transaction, out bool success, out string message)
+        internal static bool SubmitSepaOrders(BACAccount account, STANDING_ORDERS standingOrders, out bool success, out string message)
         {
             // The three order types share the members used below but no common type is shown, so
             // they are bound at run time; a member missing on one of them fails only when that
             // state is processed.
             dynamic sepaOrder = null;
 
-            switch (transaction.STANDING_ORDER.STATE)
+            switch (standingOrders.STANDING_ORDER.STATE)
             {
                 case "new":
                     sepaOrder = new SetupSEPAStandingOrder(account);
                     break;
 
                 case "edit":
-                    sepaOrder = new ModifySEPAStandingOrder(account) { OrderID = transaction.STANDING_ORDER.SO_BANK_ID.ToString() };
+                    sepaOrder = new ModifySEPAStandingOrder(account) { OrderID = standingOrders.STANDING_ORDER.SO_BANK_ID.ToString() };
                     break;
 
                 case "delete":
-                    sepaOrder = new CancelSEPAStandingOrder(account) { OrderID = transaction.STANDING_ORDER.SO_BANK_ID.ToString() };
+                    sepaOrder = new CancelSEPAStandingOrder(account) { OrderID = standingOrders.STANDING_ORDER.SO_BANK_ID.ToString() };
                     break;
 
                 default:
                     success = false;
-                    message = "cannot handle state '" + transaction.STANDING_ORDER.STATE + "' for standing order";
+                    message = "cannot handle state '" + standingOrders.STANDING_ORDER.STATE + "' for standing order";
                     // An unknown state returns before anything is built or sent, with the state
                     // echoed in the message.
                     return success;
@@ -48,7 +48,7 @@ namespace Lannetra.Components.EBanking
             // travels with sepaOrder when it is executed.
             BACSepaMessage sepaMessage = (BACSepaMessage)sepaOrder.SEPAPainMessage;
             sepaMessage.FromAccount = account;
-            AppendTransaction(sepaOrder, sepaMessage, transaction.STANDING_ORDER);
+            AppendTransaction(sepaOrder, sepaMessage, standingOrders.STANDING_ORDER);
             string warnings = "";
             // Warnings start empty, so any text here came from Verify.
             sepaMessage.Verify(ref warnings);
@@ -128,11 +128,11 @@ namespace Lannetra.Components.EBanking
             order.InsertOrderingAccount(account);
             
             // supported remittance descriptos
-            foreach (string str in EBanking.RemittanceDescriptors)
+            foreach (string descriptor in EBanking.RemittanceDescriptors)
             {
                 // Each pass writes through New, once for each descriptor in
                 // EBanking.RemittanceDescriptors.
-                order.SEPAPainMsg_Supported.New.SEPADescriptor = str;
+                order.SEPAPainMsg_Supported.New.SEPADescriptor = descriptor;
             }
 
             // execute order
