@@ -108,9 +108,8 @@ namespace Lannetra.Components.EBanking
             }
 
             order.StandingOrder_Details.TimeUnit = standingOrder.PERIODE.DISPOSITION;
-            // Period length and execution day are cast to int for the order details.
-            order.StandingOrder_Details.PeriodLen = (int)standingOrder.PERIODE.Value;
-            order.StandingOrder_Details.ExecDay = (int)standingOrder.PERIODE.POINTOFTIME;
+            order.StandingOrder_Details.PeriodLen = standingOrder.PERIODE.Value;
+            order.StandingOrder_Details.ExecDay = standingOrder.PERIODE.POINTOFTIME;
         }
 
         #endregion
