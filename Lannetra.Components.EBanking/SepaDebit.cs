@@ -30,10 +30,10 @@ internal class SepaDebit
             // standard one.
             if (sepadebit.TRANSACTION_KEY == "104")
             {
-                SubmitPostdatedSEPAB2BSingDirDeb DDLSAB = new SubmitPostdatedSEPAB2BSingDirDeb(account);
-                DDLSAB.InsertOrderingAccount(account);
-                sepaPainMessage = DDLSAB.SEPAPainMessage;
-                transaction = DDLSAB;
+                SubmitPostdatedSEPAB2BSingDirDeb b2bDebit = new SubmitPostdatedSEPAB2BSingDirDeb(account);
+                b2bDebit.InsertOrderingAccount(account);
+                sepaPainMessage = b2bDebit.SEPAPainMessage;
+                transaction = b2bDebit;
                 sepaPainMessage.DirDebType = sepadebit.SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebit.DATE_OF_EXECUTING.DATE.YEAR, sepadebit.DATE_OF_EXECUTING.DATE.MONTH, sepadebit.DATE_OF_EXECUTING.DATE.DAY);
@@ -43,10 +43,10 @@ internal class SepaDebit
             }
             else
             {
-                SubmitPostdatedSEPASingDirDeb DDLS = new SubmitPostdatedSEPASingDirDeb(account);
-                DDLS.InsertOrderingAccount(account);
-                sepaPainMessage = DDLS.SEPAPainMessage;
-                transaction = DDLS;
+                SubmitPostdatedSEPASingDirDeb standardDebit = new SubmitPostdatedSEPASingDirDeb(account);
+                standardDebit.InsertOrderingAccount(account);
+                sepaPainMessage = standardDebit.SEPAPainMessage;
+                transaction = standardDebit;
                 sepaPainMessage.DirDebType = sepadebit.SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebit.DATE_OF_EXECUTING.DATE.YEAR, sepadebit.DATE_OF_EXECUTING.DATE.MONTH, sepadebit.DATE_OF_EXECUTING.DATE.DAY);
@@ -144,19 +144,19 @@ internal class SepaDebit
             int MinExecutionDate = 0;
             int MaxExecutionDate = 99;
 
-            SubmitPostdatedSEPAB2BMultDirDeb DDLMAB = null;
-            SubmitPostdatedSEPAMultDirDeb DDLM = null;
+            SubmitPostdatedSEPAB2BMultDirDeb b2bDebits = null;
+            SubmitPostdatedSEPAMultDirDeb standardDebits = null;
 
             if (sepadebits.SEPADEBIT[0].TRANSACTION_KEY == "104")
             {
-                DDLMAB = new SubmitPostdatedSEPAB2BMultDirDeb(account);
-                DDLMAB.InsertOrderingAccount(account);
-                DDLMAB.SingBooking_Desired = singleBooking;
-                sepaPainMessage = DDLMAB.SEPAPainMessage;
+                b2bDebits = new SubmitPostdatedSEPAB2BMultDirDeb(account);
+                b2bDebits.InsertOrderingAccount(account);
+                b2bDebits.SingBooking_Desired = singleBooking;
+                sepaPainMessage = b2bDebits.SEPAPainMessage;
                 // Batch booking is the inverse of singleBooking, and it is set both on the
                 // transaction and on the pain message.
                 sepaPainMessage.BtchBookg = !singleBooking;
-                transaction = DDLMAB;
+                transaction = b2bDebits;
                 sepaPainMessage.DirDebType = sepadebits.SEPADEBIT[0].SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.YEAR, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.MONTH, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.DAY);
@@ -200,12 +200,12 @@ internal class SepaDebit
             }
             else
             {
-                DDLM = new SubmitPostdatedSEPAMultDirDeb(account);
-                DDLM.InsertOrderingAccount(account);
-                DDLM.SingBooking_Desired = singleBooking;
-                sepaPainMessage = DDLM.SEPAPainMessage;
+                standardDebits = new SubmitPostdatedSEPAMultDirDeb(account);
+                standardDebits.InsertOrderingAccount(account);
+                standardDebits.SingBooking_Desired = singleBooking;
+                sepaPainMessage = standardDebits.SEPAPainMessage;
                 sepaPainMessage.BtchBookg = !singleBooking;
-                transaction = DDLM;
+                transaction = standardDebits;
                 sepaPainMessage.DirDebType = sepadebits.SEPADEBIT[0].SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.YEAR, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.MONTH, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.DAY);
@@ -293,16 +293,17 @@ internal class SepaDebit
             // EUR whatever each order's CurrencyCode is.
             if (TotalsField_Required)
             {
-                // Exactly one of DDLMAB and DDLM is non-null, depending on the branch taken above.
-                if (DDLMAB != null)
+                // Exactly one of b2bDebits and standardDebits is non-null, depending on the branch
+                // taken above.
+                if (b2bDebits != null)
                 {
-                    DDLMAB.TotalsField.Value = TotalDebit;
-                    DDLMAB.TotalsField.Currency = "EUR";
+                    b2bDebits.TotalsField.Value = TotalDebit;
+                    b2bDebits.TotalsField.Currency = "EUR";
                 }
-                if (DDLM != null)
+                if (standardDebits != null)
                 {
-                    DDLM.TotalsField.Value = TotalDebit;
-                    DDLM.TotalsField.Currency = "EUR";
+                    standardDebits.TotalsField.Value = TotalDebit;
+                    standardDebits.TotalsField.Currency = "EUR";
                 }
             }
 
