@@ -23,8 +23,8 @@ internal class SepaDebit
 
             // Default window: from today to 99 days ahead. The single-debit path never narrows it
             // from the bank parameters.
-            int MinExecutionDate = 0;
-            int MaxExecutionDate = 99;
+            int minLeadDays = 0;
+            int maxLeadDays = 99;
 
             // Transaction key 104 selects the B2B direct debit variant; any other key uses the
             // standard one.
@@ -83,7 +83,7 @@ internal class SepaDebit
 
             // The comparison uses dates only, so the time of day does not change the result; a
             // minimum of 0 allows today.
-            DateTime minDate = DateTime.Now.AddDays(MinExecutionDate);
+            DateTime minDate = DateTime.Now.AddDays(minLeadDays);
             if (executiondate.Date < minDate.Date)
             {
                 success = false;
@@ -91,7 +91,7 @@ internal class SepaDebit
                 return;
             }
 
-            DateTime maxDate = DateTime.Now.AddDays(MaxExecutionDate);
+            DateTime maxDate = DateTime.Now.AddDays(maxLeadDays);
             if (executiondate.Date > maxDate.Date)
             {
                 success = false;
@@ -141,8 +141,8 @@ internal class SepaDebit
             BACSepaMessage sepaPainMessage;
             DateTime executiondate;
 
-            int MinExecutionDate = 0;
-            int MaxExecutionDate = 99;
+            int minLeadDays = 0;
+            int maxLeadDays = 99;
 
             SubmitPostdatedSEPAB2BMultDirDeb b2bDebits = null;
             SubmitPostdatedSEPAMultDirDeb standardDebits = null;
@@ -171,24 +171,24 @@ internal class SepaDebit
                 case "OOFF":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
                     }
                     break;
                 case "FNAL":
                 case "RCUR":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
                     }
                     break;
                 }
@@ -218,24 +218,24 @@ internal class SepaDebit
                 case "OOFF":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
                     }
                     break;
                 case "FNAL":
                 case "RCUR":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
                     }
                     break;
                 }
@@ -273,7 +273,7 @@ internal class SepaDebit
                 TotalDebit = TotalDebit + sepaOrder.Amount;
             }
 
-            DateTime minDate = DateTime.Now.AddDays(MinExecutionDate);
+            DateTime minDate = DateTime.Now.AddDays(minLeadDays);
             if (executiondate.Date < minDate.Date)
             {
                 success = false;
@@ -281,7 +281,7 @@ internal class SepaDebit
                 return;
             }
 
-            DateTime maxDate = DateTime.Now.AddDays(MaxExecutionDate);
+            DateTime maxDate = DateTime.Now.AddDays(maxLeadDays);
             if (executiondate.Date > maxDate.Date)
             {
                 success = false;
