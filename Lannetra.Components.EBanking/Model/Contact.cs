@@ -17,7 +17,7 @@ namespace Lannetra.Components.EBanking.Model
         private BACContact _bacContact;
         private string _originalContactName;
         private string _originalSecurityMediaId;
-        private string _originalConmmunicationAdress;
+        private string _originalCommunicationAddress;
         private BACSecurityMediaTypes _securityMediaType;
         private string _securityMediaId;
 
@@ -77,7 +77,7 @@ namespace Lannetra.Components.EBanking.Model
                 CustomerId = c.CustomerID;
 
                 CommunicationAdress = c.CommunicationsAddress;
-                _originalConmmunicationAdress = CommunicationAdress;
+                _originalCommunicationAddress = CommunicationAdress;
 
                 _securityMediaType = c.SecurityMediaType;
                 // This setter also writes SecurityProcedure. The next line must come after it to
@@ -221,7 +221,7 @@ namespace Lannetra.Components.EBanking.Model
             {
                 if (ContactName != _originalContactName
                     || SecurityMediaId != _originalSecurityMediaId
-                    || CommunicationAdress != _originalConmmunicationAdress)
+                    || CommunicationAdress != _originalCommunicationAddress)
                 {
                     _bacContact.Name = ContactName;
                     _bacContact.SecurityMediaID = SecurityMediaId;
