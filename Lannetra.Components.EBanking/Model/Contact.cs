@@ -56,14 +56,14 @@ namespace Lannetra.Components.EBanking.Model
 
         public List<Account> Accounts { get; set; }
 
-        private void FindContact(string contact)
+        private void FindContact(string contactName)
         {
             var contacts = new BACContacts();
             contacts.Populate("");
 
             // Visits every contact with exactly this name. Each match overwrites all fields, so
             // the last match wins.
-            foreach (BACContact c in contacts.Where(n => n.Name == contact))
+            foreach (BACContact c in contacts.Where(n => n.Name == contactName))
             {
                 _bacContact = c;
 
