@@ -22,9 +22,7 @@ namespace Lannetra.Components.EBanking
         public ContactDetailsDialog(IMessageBoxService messageBoxService, IOpenFileDialogService openFileDialogService, string contact)
             : this()
         {
-            var vm = new ViewModel.ContactViewModel(messageBoxService, openFileDialogService, contact);
-
-            DataContext = vm;
+            DataContext = new ViewModel.ContactViewModel(messageBoxService, openFileDialogService, contact);
         }
 
         /// <summary>

@@ -145,8 +145,7 @@ namespace Lannetra.Components.EBanking.Model
 
         internal void ShowBusinessTransactions(Account account)
         {
-            var newWin = new SupportedTransactionsDialog(GetAccount(account));
-            newWin.ShowDialog();
+            new SupportedTransactionsDialog(GetAccount(account)).ShowDialog();
         }
 
         /// <summary>
