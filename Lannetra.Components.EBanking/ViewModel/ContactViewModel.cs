@@ -107,12 +107,12 @@ namespace Lannetra.Components.EBanking.ViewModel
         /// Saves to the contact only when the name has at most 27 characters, then closes through
         /// the base OK action.
         /// </summary>
-        internal override void Ok(object? a)
+        internal override void Ok(object? parameter)
         {
             if (_contactModel.IsContactValid())
             {
                 _contactModel.SaveChanges();
-                base.Ok(a);
+                base.Ok(parameter);
                 return;
             }
 
@@ -122,14 +122,14 @@ namespace Lannetra.Components.EBanking.ViewModel
                     "Wenn Sie dies nicht ändern, kann der Kontakt nicht übernommen werden.\n\n" +
                     "Wollen Sie den Kontaktnamen jetzt ändern (Empfohlen: Ja)?",
                     ContactName, MessageBoxImage.None, MessageBoxButton.YesNoCancel))
-                base.Cancel(a);
+                base.Cancel(parameter);
         }
 
         /// <summary>
         /// Only enabled for file-based security media, see CanChangeSecurityProcedure. If the file
         /// dialog returns null, the media id stays unchanged.
         /// </summary>
-        internal void ChangeSecurityProcedure(object? a)
+        internal void ChangeSecurityProcedure(object? parameter)
         {
             if (_openFileDialogService.ShowFileDialog("HBCI Sicherheitsdatei (*.rdh)|*.rdh" +
                                                       "|FST Sicherheitsdatei (*.fst)|*.fst" +
@@ -144,7 +144,7 @@ namespace Lannetra.Components.EBanking.ViewModel
             }
         }
 
-        internal void ShowBusinessTransactions(object? a)
+        internal void ShowBusinessTransactions(object? parameter)
         {
             _contactModel.ShowBusinessTransactions(SelectedAccount);
         }
@@ -163,7 +163,7 @@ namespace Lannetra.Components.EBanking.ViewModel
         /// Protocol is a copied value, so after the DDBAC dialog it is read back from the model and
         /// announced by hand.
         /// </summary>
-        internal void ChangeProtocol(object? a)
+        internal void ChangeProtocol(object? parameter)
         {
             _contactModel.ChangeProtocol();
             Protocol = _contactModel.Protocol;

@@ -52,17 +52,17 @@ namespace Lannetra.Components.EBanking.ViewModel
         /// <summary>
         /// The actions stay null until a window subscribes, and until then the commands do nothing.
         /// </summary>
-        internal virtual void Cancel(object? a)
+        internal virtual void Cancel(object? parameter)
         {
             CancelAction?.Invoke(false);
         }
 
-        internal virtual void Ok(object? a)
+        internal virtual void Ok(object? parameter)
         {
             OkAction?.Invoke(false);
         }
 
-        internal virtual void OnHelp(object? a)
+        internal virtual void OnHelp(object? parameter)
         {
             HelpAction?.Invoke(false);
         }
