@@ -992,7 +992,7 @@ namespace Lannetra.Components.EBanking
             // The input may come either bare or wrapped in TRANSACTIONS with exactly one element,
             // because it is deserialized as a single TRANSACTION.
             xmlTransaction = RemoveTransactionsTag(xmlTransaction);
-            return SubmitSepaRemitt(SerializeFromXml<TRANSACTION>(xmlTransaction), instantRemittance);
+            return SubmitSepaRemitt(DeserializeFromXml<TRANSACTION>(xmlTransaction), instantRemittance);
         }
 
         /// <summary>
@@ -1093,7 +1093,7 @@ namespace Lannetra.Components.EBanking
         public static ReturnBool SubmitSepaMultRemitt(string xmlTransactions, bool singleBooking, bool instantRemittance)
         {
             Log.Info($"sepa multi remittance xml received (singleBooking: {singleBooking}):\n {xmlTransactions.FormatXml()}");
-            return SubmitSepaMultRemitt(SerializeFromXml<TRANSACTIONS>(xmlTransactions), singleBooking, instantRemittance);
+            return SubmitSepaMultRemitt(DeserializeFromXml<TRANSACTIONS>(xmlTransactions), singleBooking, instantRemittance);
         }
 
         private static ReturnBool SubmitSingleSepaDebits(SEPADEBITSSEPADEBIT sepadebits)
@@ -1162,10 +1162,10 @@ namespace Lannetra.Components.EBanking
             {
                 Log.Info("single debit found. Add Tag for deserialization");
                 // for a single debit, add tag to match deserialization type
-                return SubmitSingleSepaDebits(SerializeFromXml<SEPADEBITS>("<SEPADEBITS>" + xmlDebits + "</SEPADEBITS>").SEPADEBIT.First());
+                return SubmitSingleSepaDebits(DeserializeFromXml<SEPADEBITS>("<SEPADEBITS>" + xmlDebits + "</SEPADEBITS>").SEPADEBIT.First());
             }
 
-            return SubmitSepaDebits(SerializeFromXml<SEPADEBITS>(xmlDebits), singleBooking);
+            return SubmitSepaDebits(DeserializeFromXml<SEPADEBITS>(xmlDebits), singleBooking);
         }
 
         /// <summary>
@@ -1280,7 +1280,7 @@ namespace Lannetra.Components.EBanking
                 Log.Info("wrap in <STANDING_ORDERS> Tag");
             }
 
-            return SubmitStandingOrders(SerializeFromXml<STANDING_ORDERS>(xmlstandingOrders));
+            return SubmitStandingOrders(DeserializeFromXml<STANDING_ORDERS>(xmlstandingOrders));
         }
 
         /// <summary>
@@ -1486,7 +1486,7 @@ namespace Lannetra.Components.EBanking
             // and 2 keep both limits at 0, which allows only dates up to today's limit.
             switch (segment.Version)
             {
-                case var v when v == 1:
+                case 1:
                     // In version 1, first ("FRST") and one-off ("OOFF") debits have their own pair
                     // of limits in elements 3 and 4. Every other sequence, including null, uses
                     // elements 1 and 2.
@@ -1501,7 +1501,7 @@ namespace Lannetra.Components.EBanking
                         maxVorlaufDays = (int)segment[5, 2];
                     }
                     break;
-                case var v when v == 2:
+                case 2:
                     // In version 2 the limits are text values that are parsed per sequence. The
                     // two listed segment names select the older encoding in the helper.
                     var oldSegment = segmentName is ("HIDMES2" or "HIDSES2");
@@ -1730,8 +1730,8 @@ namespace Lannetra.Components.EBanking
                         else
                         {
                             // GDs in segment
-                            var deg1 = syntaxElements[indexSyntaxElem];
-                            writer.WriteStartElement(deg1.Name);
+                            var degElement = syntaxElements[indexSyntaxElem];
+                            writer.WriteStartElement(degElement.Name);
                             indexSyntaxElem++;
                             for (var gdg = 0; gdg < maxgd; gdg++)
                             {
@@ -1772,7 +1772,7 @@ namespace Lannetra.Components.EBanking
             if (type == BACFormatType.bacftYesNo)
             {
                 // Only "J" maps to "true". Any other value, including empty, becomes "false".
-                value = value == "J" ? "true" : value = "false";
+                value = value == "J" ? "true" : "false";
             }
 
             return value;
@@ -1911,7 +1911,7 @@ namespace Lannetra.Components.EBanking
             }
         }
 
-        internal static T SerializeFromXml<T>(string xml)
+        internal static T DeserializeFromXml<T>(string xml)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
 

@@ -23,17 +23,17 @@ internal class SepaDebit
 
             // Default window: from today to 99 days ahead. The single-debit path never narrows it
             // from the bank parameters.
-            int MinExecutionDate = 0;
-            int MaxExecutionDate = 99;
+            int minLeadDays = 0;
+            int maxLeadDays = 99;
 
             // Transaction key 104 selects the B2B direct debit variant; any other key uses the
             // standard one.
             if (sepadebit.TRANSACTION_KEY == "104")
             {
-                SubmitPostdatedSEPAB2BSingDirDeb DDLSAB = new SubmitPostdatedSEPAB2BSingDirDeb(account);
-                DDLSAB.InsertOrderingAccount(account);
-                sepaPainMessage = DDLSAB.SEPAPainMessage;
-                transaction = DDLSAB;
+                SubmitPostdatedSEPAB2BSingDirDeb b2bDebit = new SubmitPostdatedSEPAB2BSingDirDeb(account);
+                b2bDebit.InsertOrderingAccount(account);
+                sepaPainMessage = b2bDebit.SEPAPainMessage;
+                transaction = b2bDebit;
                 sepaPainMessage.DirDebType = sepadebit.SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebit.DATE_OF_EXECUTING.DATE.YEAR, sepadebit.DATE_OF_EXECUTING.DATE.MONTH, sepadebit.DATE_OF_EXECUTING.DATE.DAY);
@@ -43,10 +43,10 @@ internal class SepaDebit
             }
             else
             {
-                SubmitPostdatedSEPASingDirDeb DDLS = new SubmitPostdatedSEPASingDirDeb(account);
-                DDLS.InsertOrderingAccount(account);
-                sepaPainMessage = DDLS.SEPAPainMessage;
-                transaction = DDLS;
+                SubmitPostdatedSEPASingDirDeb standardDebit = new SubmitPostdatedSEPASingDirDeb(account);
+                standardDebit.InsertOrderingAccount(account);
+                sepaPainMessage = standardDebit.SEPAPainMessage;
+                transaction = standardDebit;
                 sepaPainMessage.DirDebType = sepadebit.SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebit.DATE_OF_EXECUTING.DATE.YEAR, sepadebit.DATE_OF_EXECUTING.DATE.MONTH, sepadebit.DATE_OF_EXECUTING.DATE.DAY);
@@ -83,7 +83,7 @@ internal class SepaDebit
 
             // The comparison uses dates only, so the time of day does not change the result; a
             // minimum of 0 allows today.
-            DateTime minDate = DateTime.Now.AddDays(MinExecutionDate);
+            DateTime minDate = DateTime.Now.AddDays(minLeadDays);
             if (executiondate.Date < minDate.Date)
             {
                 success = false;
@@ -91,7 +91,7 @@ internal class SepaDebit
                 return;
             }
 
-            DateTime maxDate = DateTime.Now.AddDays(MaxExecutionDate);
+            DateTime maxDate = DateTime.Now.AddDays(maxLeadDays);
             if (executiondate.Date > maxDate.Date)
             {
                 success = false;
@@ -141,22 +141,22 @@ internal class SepaDebit
             BACSepaMessage sepaPainMessage;
             DateTime executiondate;
 
-            int MinExecutionDate = 0;
-            int MaxExecutionDate = 99;
+            int minLeadDays = 0;
+            int maxLeadDays = 99;
 
-            SubmitPostdatedSEPAB2BMultDirDeb DDLMAB = null;
-            SubmitPostdatedSEPAMultDirDeb DDLM = null;
+            SubmitPostdatedSEPAB2BMultDirDeb b2bDebits = null;
+            SubmitPostdatedSEPAMultDirDeb standardDebits = null;
 
             if (sepadebits.SEPADEBIT[0].TRANSACTION_KEY == "104")
             {
-                DDLMAB = new SubmitPostdatedSEPAB2BMultDirDeb(account);
-                DDLMAB.InsertOrderingAccount(account);
-                DDLMAB.SingBooking_Desired = singleBooking;
-                sepaPainMessage = DDLMAB.SEPAPainMessage;
+                b2bDebits = new SubmitPostdatedSEPAB2BMultDirDeb(account);
+                b2bDebits.InsertOrderingAccount(account);
+                b2bDebits.SingBooking_Desired = singleBooking;
+                sepaPainMessage = b2bDebits.SEPAPainMessage;
                 // Batch booking is the inverse of singleBooking, and it is set both on the
                 // transaction and on the pain message.
                 sepaPainMessage.BtchBookg = !singleBooking;
-                transaction = DDLMAB;
+                transaction = b2bDebits;
                 sepaPainMessage.DirDebType = sepadebits.SEPADEBIT[0].SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.YEAR, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.MONTH, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.DAY);
@@ -171,24 +171,24 @@ internal class SepaDebit
                 case "OOFF":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
                     }
                     break;
                 case "FNAL":
                 case "RCUR":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
                     }
                     break;
                 }
@@ -200,12 +200,12 @@ internal class SepaDebit
             }
             else
             {
-                DDLM = new SubmitPostdatedSEPAMultDirDeb(account);
-                DDLM.InsertOrderingAccount(account);
-                DDLM.SingBooking_Desired = singleBooking;
-                sepaPainMessage = DDLM.SEPAPainMessage;
+                standardDebits = new SubmitPostdatedSEPAMultDirDeb(account);
+                standardDebits.InsertOrderingAccount(account);
+                standardDebits.SingBooking_Desired = singleBooking;
+                sepaPainMessage = standardDebits.SEPAPainMessage;
                 sepaPainMessage.BtchBookg = !singleBooking;
-                transaction = DDLM;
+                transaction = standardDebits;
                 sepaPainMessage.DirDebType = sepadebits.SEPADEBIT[0].SEQUENCE_TYPE;
 
                 executiondate = GetDateTime(sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.YEAR, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.MONTH, sepadebits.SEPADEBIT[0].DATE_OF_EXECUTING.DATE.DAY);
@@ -218,24 +218,24 @@ internal class SepaDebit
                 case "OOFF":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FRSTOOFF;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FRSTOOFF;
                     }
                     break;
                 case "FNAL":
                 case "RCUR":
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR != null)
                     {
-                        MinExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
+                        minLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Min_LeadTime_FNALRCUR;
                     }
 
                     if (SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR != null)
                     {
-                        MaxExecutionDate = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
+                        maxLeadDays = (int)SubmitPostdatedSEPAParams.SubmitPostdatedSEPAMultDirDeb_Param.Max_LeadTime_FNALRCUR;
                     }
                     break;
                 }
@@ -273,7 +273,7 @@ internal class SepaDebit
                 TotalDebit = TotalDebit + sepaOrder.Amount;
             }
 
-            DateTime minDate = DateTime.Now.AddDays(MinExecutionDate);
+            DateTime minDate = DateTime.Now.AddDays(minLeadDays);
             if (executiondate.Date < minDate.Date)
             {
                 success = false;
@@ -281,7 +281,7 @@ internal class SepaDebit
                 return;
             }
 
-            DateTime maxDate = DateTime.Now.AddDays(MaxExecutionDate);
+            DateTime maxDate = DateTime.Now.AddDays(maxLeadDays);
             if (executiondate.Date > maxDate.Date)
             {
                 success = false;
@@ -293,16 +293,17 @@ internal class SepaDebit
             // EUR whatever each order's CurrencyCode is.
             if (TotalsField_Required)
             {
-                // Exactly one of DDLMAB and DDLM is non-null, depending on the branch taken above.
-                if (DDLMAB != null)
+                // Exactly one of b2bDebits and standardDebits is non-null, depending on the branch
+                // taken above.
+                if (b2bDebits != null)
                 {
-                    DDLMAB.TotalsField.Value = TotalDebit;
-                    DDLMAB.TotalsField.Currency = "EUR";
+                    b2bDebits.TotalsField.Value = TotalDebit;
+                    b2bDebits.TotalsField.Currency = "EUR";
                 }
-                if (DDLM != null)
+                if (standardDebits != null)
                 {
-                    DDLM.TotalsField.Value = TotalDebit;
-                    DDLM.TotalsField.Currency = "EUR";
+                    standardDebits.TotalsField.Value = TotalDebit;
+                    standardDebits.TotalsField.Currency = "EUR";
                 }
             }
 

@@ -17,7 +17,7 @@ namespace Lannetra.Components.EBanking.Model
         private BACContact _bacContact;
         private string _originalContactName;
         private string _originalSecurityMediaId;
-        private string _originalConmmunicationAdress;
+        private string _originalCommunicationAddress;
         private BACSecurityMediaTypes _securityMediaType;
         private string _securityMediaId;
 
@@ -56,14 +56,14 @@ namespace Lannetra.Components.EBanking.Model
 
         public List<Account> Accounts { get; set; }
 
-        private void FindContact(string contact)
+        private void FindContact(string contactName)
         {
             var contacts = new BACContacts();
             contacts.Populate("");
 
             // Visits every contact with exactly this name. Each match overwrites all fields, so
             // the last match wins.
-            foreach (BACContact c in contacts.Where(n => n.Name == contact))
+            foreach (BACContact c in contacts.Where(n => n.Name == contactName))
             {
                 _bacContact = c;
 
@@ -77,7 +77,7 @@ namespace Lannetra.Components.EBanking.Model
                 CustomerId = c.CustomerID;
 
                 CommunicationAdress = c.CommunicationsAddress;
-                _originalConmmunicationAdress = CommunicationAdress;
+                _originalCommunicationAddress = CommunicationAdress;
 
                 _securityMediaType = c.SecurityMediaType;
                 // This setter also writes SecurityProcedure. The next line must come after it to
@@ -145,8 +145,7 @@ namespace Lannetra.Components.EBanking.Model
 
         internal void ShowBusinessTransactions(Account account)
         {
-            var newWin = new SupportedTransactionsDialog(GetAccount(account));
-            newWin.ShowDialog();
+            new SupportedTransactionsDialog(GetAccount(account)).ShowDialog();
         }
 
         /// <summary>
@@ -221,7 +220,7 @@ namespace Lannetra.Components.EBanking.Model
             {
                 if (ContactName != _originalContactName
                     || SecurityMediaId != _originalSecurityMediaId
-                    || CommunicationAdress != _originalConmmunicationAdress)
+                    || CommunicationAdress != _originalCommunicationAddress)
                 {
                     _bacContact.Name = ContactName;
                     _bacContact.SecurityMediaID = SecurityMediaId;
