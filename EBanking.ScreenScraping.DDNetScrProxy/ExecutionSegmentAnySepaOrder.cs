@@ -26,11 +26,11 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         protected BACSepaMessage CreateEmptyBacSepaMessage(BACSegment bacSegment, BACAccount bacAccount)
         {
-            BACSepaMessage bACSepaMessage = new BACSepaMessage();
-            bACSepaMessage.Segment = bacSegment;
-            bACSepaMessage.FromAccount = bacAccount;
+            BACSepaMessage bacSepaMessage = new BACSepaMessage();
+            bacSepaMessage.Segment = bacSegment;
+            bacSepaMessage.FromAccount = bacAccount;
             GC.KeepAlive(this);
-            return bACSepaMessage;
+            return bacSepaMessage;
         }
 
         /// <summary>
@@ -39,23 +39,16 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         protected BACAccount CreateReceiverBacAccount(string sXPath)
         {
-            BACAccount bACAccount = new BACAccount();
-            string text = "";
-            bACAccount.AccountNumber = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID", text);
-            string text2 = "EUR";
-            bACAccount.Currency = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID/@CURRENCY", text2);
-            text = "";
-            bACAccount.BankCode = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/FI", text);
-            text = "";
-            bACAccount.IBAN = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/IBAN", text);
-            text = "";
-            bACAccount.BIC = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/BIC", text);
-            text = "";
-            bACAccount.NameEins = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ADDRESS/NAME[1]", text);
-            text = "";
-            bACAccount.NameZwei = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ADDRESS/NAME[2]", text);
+            BACAccount bacAccount = new BACAccount();
+            bacAccount.AccountNumber = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID", "");
+            bacAccount.Currency = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID/@CURRENCY", "EUR");
+            bacAccount.BankCode = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/FI", "");
+            bacAccount.IBAN = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/IBAN", "");
+            bacAccount.BIC = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/BIC", "");
+            bacAccount.NameEins = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ADDRESS/NAME[1]", "");
+            bacAccount.NameZwei = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ADDRESS/NAME[2]", "");
             GC.KeepAlive(this);
-            return bACAccount;
+            return bacAccount;
         }
 
         /// <summary>
@@ -64,21 +57,15 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         protected BACAccount CreateReceiverBacAccountSO(string sXPath)
         {
-            BACAccount bACAccount = new BACAccount();
-            string text = "";
-            bACAccount.AccountNumber = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID", text);
-            string text2 = "EUR";
-            bACAccount.Currency = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID/@CURRENCY", text2);
-            text = "";
-            bACAccount.BankCode = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/FI", text);
-            text = "";
-            bACAccount.IBAN = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/IBAN", text);
-            text = "";
-            bACAccount.BIC = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/BIC", text);
-            text = "";
-            bACAccount.NameEins = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTHOLDER", text);
+            BACAccount bacAccount = new BACAccount();
+            bacAccount.AccountNumber = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID", "");
+            bacAccount.Currency = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTID/@CURRENCY", "EUR");
+            bacAccount.BankCode = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/FI", "");
+            bacAccount.IBAN = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/IBAN", "");
+            bacAccount.BIC = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/BIC", "");
+            bacAccount.NameEins = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/ACCOUNT/ACCOUNTHOLDER", "");
             GC.KeepAlive(this);
-            return bACAccount;
+            return bacAccount;
         }
 
         /// <summary>
@@ -89,52 +76,51 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         protected string CollectSepaPurposeText(string sXPath)
         {
-            string s = "";
-            string text = s;
-            string text2 = " ";
-            string text3 = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[1]", s);
-            if (!string.IsNullOrEmpty(text3))
+            string sPurpose = "";
+            string sSeparator = " ";
+            string sLine = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[1]", "");
+            if (!string.IsNullOrEmpty(sLine))
             {
 
                 // Math.Min keeps the Substring length within the remaining room, so it never
                 // exceeds 140 characters or runs past the line's end.
-                text = text + text3.Substring(0, Math.Min(140 - text.Length, text3.Length));
-                text = text + text2.Substring(0, Math.Min(140 - text.Length, text2.Length));
+                sPurpose = sPurpose + sLine.Substring(0, Math.Min(140 - sPurpose.Length, sLine.Length));
+                sPurpose = sPurpose + sSeparator.Substring(0, Math.Min(140 - sPurpose.Length, sSeparator.Length));
             }
-            text3 = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[2]", s);
-            if (!string.IsNullOrEmpty(text3))
+            sLine = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[2]", "");
+            if (!string.IsNullOrEmpty(sLine))
             {
 
-                text = text + text3.Substring(0, Math.Min(140 - text.Length, text3.Length));
-                text = text + text2.Substring(0, Math.Min(140 - text.Length, text2.Length));
+                sPurpose = sPurpose + sLine.Substring(0, Math.Min(140 - sPurpose.Length, sLine.Length));
+                sPurpose = sPurpose + sSeparator.Substring(0, Math.Min(140 - sPurpose.Length, sSeparator.Length));
             }
-            text3 = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[3]", s);
-            if (!string.IsNullOrEmpty(text3))
+            sLine = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[3]", "");
+            if (!string.IsNullOrEmpty(sLine))
             {
 
-                text = text + text3.Substring(0, Math.Min(140 - text.Length, text3.Length));
-                text = text + text2.Substring(0, Math.Min(140 - text.Length, text2.Length));
+                sPurpose = sPurpose + sLine.Substring(0, Math.Min(140 - sPurpose.Length, sLine.Length));
+                sPurpose = sPurpose + sSeparator.Substring(0, Math.Min(140 - sPurpose.Length, sSeparator.Length));
             }
-            text3 = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[4]", s);
-            if (!string.IsNullOrEmpty(text3))
+            sLine = XmlDataHelper.GetNodeText(this.XmlRequest.DocumentElement, sXPath + "/TEXT[4]", "");
+            if (!string.IsNullOrEmpty(sLine))
             {
 
-                text = text + text3.Substring(0, Math.Min(140 - text.Length, text3.Length));
-                text = text + text2.Substring(0, Math.Min(140 - text.Length, text2.Length));
+                sPurpose = sPurpose + sLine.Substring(0, Math.Min(140 - sPurpose.Length, sLine.Length));
+                sPurpose = sPurpose + sSeparator.Substring(0, Math.Min(140 - sPurpose.Length, sSeparator.Length));
             }
             // When all four lines are empty or absent, "---" is sent instead of an empty purpose.
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(sPurpose))
             {
-                text = "---";
+                sPurpose = "---";
             }
             GC.KeepAlive(this);
-            return text;
+            return sPurpose;
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
