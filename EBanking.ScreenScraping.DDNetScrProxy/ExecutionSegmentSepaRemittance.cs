@@ -27,27 +27,26 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
         public sealed override BACSegment CreateBacSegment(BACContact bacContact)
         {
-            double tmp = 0.0;
-            BACSegment bACSegment = null;
-            string text = null;
-            BACAccount bACAccount = this.FindSenderBacAccount(bacContact, "//TRANSACTION/SENDER");
-            bACSegment = this.CreateEmptyBacSegment(bACAccount, "HICCSS");
-            if (bACSegment != null)
+            BACSegment bacSegment = null;
+            string sCurrency = null;
+            BACAccount bacAccount = this.FindSenderBacAccount(bacContact, "//TRANSACTION/SENDER");
+            bacSegment = this.CreateEmptyBacSegment(bacAccount, "HICCSS");
+            if (bacSegment != null)
             {
-                BACSepaMessage bACSepaMessage = this.CreateEmptyBacSepaMessage(bACSegment, bACAccount);
+                BACSepaMessage bacSepaMessage = this.CreateEmptyBacSepaMessage(bacSegment, bacAccount);
                 // Exactly one order is added to the message, so each request makes a single
                 // transfer.
-                BACSepaOrder bACSepaOrder = bACSepaMessage.Orders.Add();
-                bACSepaOrder.ToAccount = this.CreateReceiverBacAccount("//TRANSACTION/RECEIVER");
-                text = "";
-                // text receives the currency read with the amount by reference; a missing amount
+                BACSepaOrder bacSepaOrder = bacSepaMessage.Orders.Add();
+                bacSepaOrder.ToAccount = this.CreateReceiverBacAccount("//TRANSACTION/RECEIVER");
+                sCurrency = "";
+                // sCurrency receives the currency read with the amount; a missing amount
                 // falls back to 0.
-                bACSepaOrder.Amount = XmlDataHelper.GetNodeAmount(this.XmlRequest.DocumentElement, "//TRANSACTION/AMOUNT/VALUE", (decimal)tmp, ref text);
-                bACSepaOrder.CurrencyCode = text;
-                bACSepaOrder.Purpose = this.CollectSepaPurposeText("//TRANSACTION/PURPOSE");
+                bacSepaOrder.Amount = XmlDataHelper.GetNodeAmount(this.XmlRequest.DocumentElement, "//TRANSACTION/AMOUNT/VALUE", 0m, ref sCurrency);
+                bacSepaOrder.CurrencyCode = sCurrency;
+                bacSepaOrder.Purpose = this.CollectSepaPurposeText("//TRANSACTION/PURPOSE");
             }
             GC.KeepAlive(this);
-            return bACSegment;
+            return bacSegment;
         }
 
         /// <summary>
@@ -56,16 +55,15 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         public sealed override void ProcessResultMessage(BACMessage bacMessage)
         {
-            string res_type_name = "TYPE";
-            this.XmlResult.DocumentElement.SetAttribute(res_type_name, this.GetResponseTypeAttr());
+            this.XmlResult.DocumentElement.SetAttribute("TYPE", this.GetResponseTypeAttr());
             XmlDataHelper.CreateStatusElement(this.XmlResult.DocumentElement, bacMessage.ResultCode, MessageStatusToString(bacMessage.ResultSeverity), bacMessage.ResultDisplayString);
             XmlDataHelper.CreateTanUsedElement(this.XmlResult.DocumentElement, this.TanUsed);
             GC.KeepAlive(this);
         }
         [HandleProcessCorruptedStateExceptions]
-        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

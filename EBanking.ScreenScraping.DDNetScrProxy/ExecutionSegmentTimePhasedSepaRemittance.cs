@@ -27,32 +27,31 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
         public sealed override BACSegment CreateBacSegment(BACContact bacContact)
         {
-            double tmp = 0;
-            BACSegment bACSegment = null;
-            BACSepaMessage bACSepaMessage = null;
-            string text = null;
-            BACAccount bACAccount = this.FindSenderBacAccount(bacContact, "//TRANSACTION/SENDER");
-            bACSegment = this.CreateEmptyBacSegment(bACAccount, "HICSES");
-            if (bACSegment != null)
+            BACSegment bacSegment = null;
+            BACSepaMessage bacSepaMessage = null;
+            string sCurrency = null;
+            BACAccount bacAccount = this.FindSenderBacAccount(bacContact, "//TRANSACTION/SENDER");
+            bacSegment = this.CreateEmptyBacSegment(bacAccount, "HICSES");
+            if (bacSegment != null)
             {
-                bACSepaMessage = this.CreateEmptyBacSepaMessage(bACSegment, bACAccount);
+                bacSepaMessage = this.CreateEmptyBacSepaMessage(bacSegment, bacAccount);
                 // Exactly one order is added, and its fields come from the same request paths as
                 // the immediate transfer.
-                BACSepaOrder bACSepaOrder = bACSepaMessage.Orders.Add();
-                bACSepaOrder.ToAccount = this.CreateReceiverBacAccount("//TRANSACTION/RECEIVER");
-                text = "";
-                bACSepaOrder.Amount = XmlDataHelper.GetNodeAmount(this.XmlRequest.DocumentElement, "//TRANSACTION/AMOUNT/VALUE", (decimal)tmp, ref text);
-                bACSepaOrder.CurrencyCode = text;
-                bACSepaOrder.Purpose = this.CollectSepaPurposeText("//TRANSACTION/PURPOSE");
+                BACSepaOrder bacSepaOrder = bacSepaMessage.Orders.Add();
+                bacSepaOrder.ToAccount = this.CreateReceiverBacAccount("//TRANSACTION/RECEIVER");
+                sCurrency = "";
+                bacSepaOrder.Amount = XmlDataHelper.GetNodeAmount(this.XmlRequest.DocumentElement, "//TRANSACTION/AMOUNT/VALUE", 0m, ref sCurrency);
+                bacSepaOrder.CurrencyCode = sCurrency;
+                bacSepaOrder.Purpose = this.CollectSepaPurposeText("//TRANSACTION/PURPOSE");
                 // A missing execution date falls back to the current local time, so the transfer
                 // is scheduled for today.
                 DateTime date = System.DateTime.Now;
                 // The execution date is set on the message, not the order, so it applies to every
                 // order in the message.
-                bACSepaMessage.ExecutionDate = XmlDataHelper.GetNodeDate(this.XmlRequest.DocumentElement, "//TRANSACTION/DATE_OF_EXECUTING/DATE", date);
+                bacSepaMessage.ExecutionDate = XmlDataHelper.GetNodeDate(this.XmlRequest.DocumentElement, "//TRANSACTION/DATE_OF_EXECUTING/DATE", date);
             }
             GC.KeepAlive(this);
-            return bACSegment;
+            return bacSegment;
         }
 
         /// <summary>
@@ -61,16 +60,15 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         /// </summary>
         public sealed override void ProcessResultMessage(BACMessage bacMessage)
         {
-            string res_type_name = "TYPE";
-            this.XmlResult.DocumentElement.SetAttribute(res_type_name, this.GetResponseTypeAttr());
+            this.XmlResult.DocumentElement.SetAttribute("TYPE", this.GetResponseTypeAttr());
             XmlDataHelper.CreateStatusElement(this.XmlResult.DocumentElement, bacMessage.ResultCode, MessageStatusToString(bacMessage.ResultSeverity), bacMessage.ResultDisplayString);
             XmlDataHelper.CreateTanUsedElement(this.XmlResult.DocumentElement, this.TanUsed);
             GC.KeepAlive(this);
         }
         [HandleProcessCorruptedStateExceptions]
-        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
