@@ -27,8 +27,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			BACSegment bacSegment = null;
 
 			// Get and check the transaction values
-			string strSenderAcc = null;
-			double fAmount = 0;
+			string strCurrency = null;
 
 			// Create and initialize an HITUES segment
 			BACAccount bacSenderAccount = FindSenderBacAccount(bacContact, "//TRANSACTION/SENDER");
@@ -61,14 +60,13 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 									"//TRANSACTION/RECEIVER/ADDRESS/NAME[2]", "");
 
 				// Get and check the transaction values
-				strSenderAcc = "";
-				decimal decAmount = (decimal)fAmount;
+				strCurrency = "";
+				decimal decAmount = 0;
 				string strAmountValuePath = "//TRANSACTION/AMOUNT/VALUE";
-				// strSenderAcc gets the currency of the amount, not an account; a missing amount
-				// gives 0.
-				decAmount = XmlDataHelper.GetNodeAmount(XmlRequest.DocumentElement, strAmountValuePath, decAmount, ref strSenderAcc);
+				// The currency is read along with the amount; a missing amount gives 0.
+				decAmount = XmlDataHelper.GetNodeAmount(XmlRequest.DocumentElement, strAmountValuePath, decAmount, ref strCurrency);
 				bacSegment["Zahlungsbetrag1", "Wert1"] = decAmount;
-				bacSegment["Zahlungsbetrag1", "Waehrung1"] = strSenderAcc;
+				bacSegment["Zahlungsbetrag1", "Waehrung1"] = strCurrency;
 
 				// Get and insert the transaction key and its supplement
 				bacSegment["Textschluessel1", "1"]
