@@ -88,7 +88,6 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			// The template already holds zero EUR balances dated 1970-01-01, so a reply with no
 			// booked data still gives well-formed balance elements.
 			const string strTransactionListXmlTemplate = "<RESPONSE TYPE='TRANSACTION_LIST'><OPENING_BALANCE><VALUE CURRENCY='EUR' PREFIX='+'>0.00</VALUE><DATE YEAR='1970' MONTH='01' DAY='01'/></OPENING_BALANCE><CLOSING_BALANCE><VALUE CURRENCY='EUR' PREFIX='+'>0.00</VALUE><DATE YEAR='1970' MONTH='01' DAY='01'/></CLOSING_BALANCE><TRANSACTIONS></TRANSACTIONS></RESPONSE>";
-			double fAmount = 0;
 
 			// Create and initialize the RESPONSE element
 			XmlResult.LoadXml(strTransactionListXmlTemplate);
@@ -111,7 +110,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 					if (bacSegment != null)
 					{
 						// Process all booked transactions
-						decimal decClosingAmount = (decimal)fAmount;
+						decimal decClosingAmount = 0;
 						string strClosingCurrency = "EUR";
 						BACDataObject bacBookedTransactionList = (bacSegment["UmsaetzeGebucht1", "1"] as BACDataObject);
 						if (bacBookedTransactionList == null)
@@ -129,11 +128,11 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 							bacBookedTransactionList.WriteToObject(bacSwiftStatement);
 
 							// Iterate over all transaction entries
-							foreach (BACSwiftStatementLine bacSwiftStatemen in bacSwiftStatement.StatementLines)
+							foreach (BACSwiftStatementLine bacSwiftStatementLine in bacSwiftStatement.StatementLines)
 							{
 								// Entries are appended in statement order, before any unbooked
 								// ones.
-								AddTransaction(bacSwiftStatemen, false);
+								AddTransaction(bacSwiftStatementLine, false);
 							}
 
 							string strXmlOpeningAmountPath = @"//OPENING_BALANCE/VALUE";
@@ -150,7 +149,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 							string strXmlClosingAmountPath = @"//CLOSING_BALANCE/VALUE";
 							// Kept as the running total that the unbooked amounts are added to
 							// below.
-							decClosingAmount = (decimal)bacSwiftStatement.ClosingBalanceAmount;
+							decClosingAmount = bacSwiftStatement.ClosingBalanceAmount;
 							strClosingCurrency = bacSwiftStatement.ClosingBalanceCurrencyCode;
 							decimal decClosingAmountTmp = bacSwiftStatement.ClosingBalanceAmount;
 							XmlDataHelper.SetNodeAmount(XmlResult.DocumentElement,
@@ -222,7 +221,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 		/// Appends one TRANSACTION element under TRANSACTIONS; the flag chooses which date goes
 		/// into ENTRY_DATE.
 		/// </summary>
-		private void AddTransaction(BACSwiftStatementLine bacSwiftStatemen, bool bIsUnbooked)
+		private void AddTransaction(BACSwiftStatementLine bacSwiftStatementLine, bool bIsUnbooked)
 		{
 			string strTransactionsNodePath = "//TRANSACTIONS";
 			string strTransactionXmlTemplate = "<TRANSACTION><PEER><ACCOUNT><ACCOUNTID/><FI/><IBAN/><BIC/></ACCOUNT><NAME/></PEER><TXCODE>0</TXCODE><TYPE/><ENTRY_DATE><DATE YEAR='1970' MONTH='01' DAY='01'/></ENTRY_DATE><VALIDITY_DATE><DATE YEAR='1970' MONTH='01' DAY='01'/></VALIDITY_DATE><AMOUNT><VALUE CURRENCY='EUR' PREFIX='+'>0.00</VALUE></AMOUNT><PURPOSE/></TRANSACTION>";
@@ -233,44 +232,44 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
 			// Set customer account related values
 			string strPeerAccPath = "PEER/ACCOUNT/ACCOUNTID";
-			string strPeerAcc = bacSwiftStatemen.AccountNumber;
+			string strPeerAcc = bacSwiftStatementLine.AccountNumber;
 			XmlDataHelper.SetNodeText(objTransactionElement, strPeerAccPath, strPeerAcc);
 
 			string strPeerFiPath = "PEER/ACCOUNT/FI";
-			string strPeerFi = bacSwiftStatemen.BankCode;
+			string strPeerFi = bacSwiftStatementLine.BankCode;
 			XmlDataHelper.SetNodeText(objTransactionElement, strPeerFiPath, strPeerFi);
 
 			// IBAN and BIC are written only for SEPA entries; otherwise those elements stay empty.
-			if (bacSwiftStatemen.ContainsSepa)
+			if (bacSwiftStatementLine.ContainsSepa)
 			{
 				// Set the IBAN
 				string strPeerIbanPath = "PEER/ACCOUNT/IBAN";
-				string strPeerIban = bacSwiftStatemen.IBAN;
+				string strPeerIban = bacSwiftStatementLine.IBAN;
 				XmlDataHelper.SetNodeText(objTransactionElement, strPeerIbanPath, strPeerIban);
 
 				// Set the BIC
 				string strPeerBicPath = "PEER/ACCOUNT/BIC";
-				string strPeerBic = bacSwiftStatemen.BIC;
+				string strPeerBic = bacSwiftStatementLine.BIC;
 				XmlDataHelper.SetNodeText(objTransactionElement, strPeerBicPath, strPeerBic);
 			}
 			else
 			{ }
 
 			string strPeerNamePath = @"PEER/NAME";
-			string strPeerName = bacSwiftStatemen.Name;
+			string strPeerName = bacSwiftStatementLine.Name;
 			XmlDataHelper.SetNodeText(objTransactionElement, strPeerNamePath, strPeerName);
 
 			// Set the transaction code
 			string strTXCodePath = "TXCODE";
-			string strTXCode = Convert.ToString(bacSwiftStatemen.BusinessTransactionCode, CultureInfo.InvariantCulture);
+			string strTXCode = Convert.ToString(bacSwiftStatementLine.BusinessTransactionCode, CultureInfo.InvariantCulture);
 			XmlDataHelper.SetNodeText(objTransactionElement, strTXCodePath, strTXCode);
 
 			// Get the type from the transaction code, if available
-			string strType = bacSwiftStatemen.BusinessTransactionText;
+			string strType = bacSwiftStatementLine.BusinessTransactionText;
 			// The bank's text takes priority; the code map is used only when that text is empty,
 			// and an unknown code gives an empty TYPE.
 			if (string.IsNullOrEmpty(strType)
-				&& !_mapTxnCode2TxnType.TryGetValue(bacSwiftStatemen.BusinessTransactionCode, out strType))
+				&& !_mapTxnCode2TxnType.TryGetValue(bacSwiftStatementLine.BusinessTransactionCode, out strType))
 			{
 				strType = string.Empty;
 			}
@@ -281,29 +280,29 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			// Set the entry date (unbooked transactions are special)
 			if (bIsUnbooked)
 			{
-				DateTime dtValidity = bacSwiftStatemen.ValidityDate;
+				DateTime dtValidity = bacSwiftStatementLine.ValidityDate;
 				// An unbooked entry has its value date written as entry date as well.
 				XmlDataHelper.SetNodeDate(objTransactionElement, "ENTRY_DATE/DATE", dtValidity);
 			}
 			else
 			{
-				DateTime dtEntry = bacSwiftStatemen.EntryDate;
+				DateTime dtEntry = bacSwiftStatementLine.EntryDate;
 				XmlDataHelper.SetNodeDate(objTransactionElement, "ENTRY_DATE/DATE", dtEntry);
 			}
 
 			// Set the value date
-			DateTime dtVal = bacSwiftStatemen.ValidityDate;
+			DateTime dtVal = bacSwiftStatementLine.ValidityDate;
 			XmlDataHelper.SetNodeDate(objTransactionElement, "VALIDITY_DATE/DATE", dtVal);
 
 			// Set the amount
-			decimal decAmount = (decimal)bacSwiftStatemen.Amount;
+			decimal decAmount = bacSwiftStatementLine.Amount;
 			string strXmlValuePath = "AMOUNT/VALUE";
 			XmlDataHelper.SetNodeAmount(objTransactionElement,
-				strXmlValuePath, decAmount, bacSwiftStatemen.CurrencyCode);
+				strXmlValuePath, decAmount, bacSwiftStatementLine.CurrencyCode);
 
 			// Add the purpose lines
 			XmlElement objPurposeElement = objTransactionElement.SelectSingleNode("PURPOSE") as XmlElement;
-			foreach (string strPurposeLine in bacSwiftStatemen.PurposeLines)
+			foreach (string strPurposeLine in bacSwiftStatementLine.PurposeLines)
 			{
 				XmlDataHelper.CreatePurposeTextElement(objPurposeElement, strPurposeLine);
 			}
