@@ -325,7 +325,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         // Set value of an XP expression
         //========================================================================
         [return: MarshalAs(UnmanagedType.U1)]
-        public static bool SetNodeValue(XmlNode xmlNode, string sXPath, byte[] iValue)
+        public static bool SetNodeValue(XmlNode xmlNode, string sXPath, byte[] aValue)
         {
             Trace.Assert(xmlNode != null);
 
@@ -333,12 +333,12 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
             string b64String;
 
             // A null array counts as success without touching or checking the node.
-            if (null == iValue)
+            if (null == aValue)
             {
                 return true;
             }
             // Bytes are stored as Base64 text, so readers must decode it.
-            b64String = Convert.ToBase64String(iValue);
+            b64String = Convert.ToBase64String(aValue);
             if (xmlNode.SelectSingleNode(sXPath) != null)
             {
                 xmlNode.SelectSingleNode(sXPath).InnerText = b64String;
@@ -351,13 +351,13 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         // Set value of an XP expression
         //========================================================================
         [return: MarshalAs(UnmanagedType.U1)]
-        public static bool SetNodeValue(XmlNode xmlNode, string sXPath, [MarshalAs(UnmanagedType.U1)] bool iValue)
+        public static bool SetNodeValue(XmlNode xmlNode, string sXPath, [MarshalAs(UnmanagedType.U1)] bool bValue)
         {
             Trace.Assert(xmlNode != null);
 
             bool bResult = false;
             // Writes "True" or "False" as produced by Convert.ToString for bool.
-            string strBool = Convert.ToString(iValue, CultureInfo.InvariantCulture);
+            string strBool = Convert.ToString(bValue, CultureInfo.InvariantCulture);
 
             if (xmlNode.SelectSingleNode(sXPath) != null)
             {
@@ -407,13 +407,13 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
             elemCode.InnerText = lCode.ToString(CultureInfo.InvariantCulture);
             elemFunction.AppendChild(elemCode);
 
-            const string sSeverity2 = "SEVERITY";
-            XmlElement elemSeverity = xmlElemParent.OwnerDocument.CreateElement(sSeverity2);
+            const string sSeverityElem = "SEVERITY";
+            XmlElement elemSeverity = xmlElemParent.OwnerDocument.CreateElement(sSeverityElem);
             elemSeverity.InnerText = sSeverity;
             elemFunction.AppendChild(elemSeverity);
 
-            const string sDescription2 = "DESCRIPTION";
-            XmlElement elemDescription = xmlElemParent.OwnerDocument.CreateElement(sDescription2);
+            const string sDescriptionElem = "DESCRIPTION";
+            XmlElement elemDescription = xmlElemParent.OwnerDocument.CreateElement(sDescriptionElem);
             elemDescription.InnerText = sDescription;
             elemFunction.AppendChild(elemDescription);
 
@@ -487,8 +487,8 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
                 return;
             }
 
-            const string sText2 = "TEXT";
-            XmlElement elemText = xmlElementParent.OwnerDocument.CreateElement(sText2);
+            const string sTextElem = "TEXT";
+            XmlElement elemText = xmlElementParent.OwnerDocument.CreateElement(sTextElem);
 
             elemText.InnerText = sText;
 
