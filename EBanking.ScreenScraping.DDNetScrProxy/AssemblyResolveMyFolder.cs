@@ -30,10 +30,10 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
             // Only the simple name is used, so version, culture and public key token of the
             // request are ignored when matching a file.
             AssemblyName requestingAssemblyName = new AssemblyName(args.Name);
-            string patchAssemblies = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string assemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            string patchCompAss = Path.Combine(patchAssemblies, requestingAssemblyName.Name + ".dll");
-            if (!File.Exists(patchCompAss))
+            string assemblyPath = Path.Combine(assemblyFolder, requestingAssemblyName.Name + ".dll");
+            if (!File.Exists(assemblyPath))
             {
                 // Returning null lets other handlers or the default failure take over.
                 return null;
@@ -41,9 +41,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
             // LoadFile loads by path, so a file of the same name in this folder wins even if its
             // identity differs from the one requested.
-            Assembly compAss = Assembly.LoadFile(patchCompAss);
-
-            return compAss;
+            return Assembly.LoadFile(assemblyPath);
         }
     }
 }
