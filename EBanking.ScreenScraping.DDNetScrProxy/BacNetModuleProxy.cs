@@ -81,8 +81,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 
         public string SignOnDialog(IntPtr iParentWnd, string sXmlAccountInfo)
         {
-            string sXmlAccountNode = m_bacNetModule.SignOnDialog(iParentWnd, sXmlAccountInfo);
-            return sXmlAccountNode;
+            return m_bacNetModule.SignOnDialog(iParentWnd, sXmlAccountInfo);
         }
 
         public string SignOffDialog()
