@@ -965,9 +965,9 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			bool bNext = true;
 			bool bSaldSeg = false;
 			bool bKazSeg = false;
-			bool bUmsSeg = false;
+			bool bSepaUebSeg = false;
 			bool bKUmsSeg = false;
-			bool bDauftragSeg = false;
+			bool bKSaldSeg = false;
 			bool bAomSeg = false;
 			
 			foreach(TransactionInfo transInfo in iDialog.Transactions )
@@ -1003,7 +1003,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 				}
 				else if( transInfo.Type == "DIKKSS" ) 
 				{
-					bDauftragSeg = true;
+					bKSaldSeg = true;
 				}
 				else if( transInfo.Type == "DIKKUS" ) 
 				{
@@ -1011,7 +1011,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 				}
 				else if( transInfo.Type == "HICCSS" ) 
 				{
-					bUmsSeg = true;
+					bSepaUebSeg = true;
 				}
 				else if( transInfo.Type == "HIAOMS" ) 
 				{
@@ -1022,7 +1022,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			// The pseudo segments are added only after the loop, so the flags reflect every
 			// offered transaction. Each one is added only when its partner type was offered and
 			// the type itself was not. For example, DIKKSS without HISALS adds a pseudo HISALS.
-			if( (bSaldSeg == false) && (bDauftragSeg == bNext) )
+			if( (bSaldSeg == false) && (bKSaldSeg == bNext) )
 			{
 				AddPseudoSegmentElem("HISALS", xmlElemSegments);
 			}
@@ -1030,7 +1030,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 			{
 				AddPseudoSegmentElem("HIKAZS", xmlElemSegments);
 			}
-            if( (bAomSeg == false) && (bUmsSeg == bNext) )
+            if( (bAomSeg == false) && (bSepaUebSeg == bNext) )
             {
                 AddPseudoSegmentElem("HIAOMS", xmlElemSegments);
             }
