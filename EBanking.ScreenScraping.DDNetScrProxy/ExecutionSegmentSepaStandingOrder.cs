@@ -81,7 +81,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 				bacSEPAOrder.ToAccount = CreateReceiverBacAccountSO("//STANDING_ORDER/RECEIVER");
 				
 				// Betrag
-				bacSEPAOrder.Amount = (decimal)XmlDataHelper.GetNodeAmount(XmlRequest.DocumentElement, "//STANDING_ORDER/AMOUNT/VALUE", (decimal)0.0, ref sCurrencyCode);
+				bacSEPAOrder.Amount = XmlDataHelper.GetNodeAmount(XmlRequest.DocumentElement, "//STANDING_ORDER/AMOUNT/VALUE", 0m, ref sCurrencyCode);
 				// sCurrencyCode is filled through the ref argument of GetNodeAmount and stays
 				// empty if the amount node gives no currency.
 				bacSEPAOrder.CurrencyCode = sCurrencyCode;
@@ -99,7 +99,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 				{
 					// A change or delete runs after the bank's minimum lead days for this segment
 					// type, counted from now. For example, 2 lead days on the 10th give the 12th.
-					bacSEPAMessage.ExecutionDate = DateTime.Now.AddDays((double)GetMinVorlaufDays(bacSenderAccount, sSegType));
+					bacSEPAMessage.ExecutionDate = DateTime.Now.AddDays(GetMinVorlaufDays(bacSenderAccount, sSegType));
 
 					// assign the bank code to be deleted / changed
 					bacSegment["Auftragsidentifikation1", "1"] = XmlDataHelper.GetNodeText(XmlRequest.DocumentElement, "//STANDING_ORDER/SO_BANK_ID", "");
