@@ -63,7 +63,6 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 		public sealed override void ProcessResultMessage(BACMessage bacMessage)
 		{
 			BACSegment bacSegment;
-            string dateXPath, amountXPath;
 			decimal decAmount;
 			char cCreditDebit;
 			DateTime dtDate = new DateTime(1970,1,1);
@@ -94,11 +93,9 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 						// [0] takes the first character of the debit/credit mark. An empty mark
 						// would throw here.
 						cCreditDebit = bacSegment.GetGDString(bacSegment.FindDEGPos("Aktuellersaldo",1), "SollHabenKennzeichen",1)[0];
-						amountXPath = @"//BALANCE/VALUE";
-						XmlDataHelper.SetNodeAmount(XmlResult.DocumentElement, amountXPath, decAmount, sCurrency, cCreditDebit);
+						XmlDataHelper.SetNodeAmount(XmlResult.DocumentElement, @"//BALANCE/VALUE", decAmount, sCurrency, cCreditDebit);
 						dtDate = bacSegment.GetGDDate(bacSegment.FindDEGPos("Aktuellersaldo",1), "Datum",1);
-						dateXPath = @"//BALANCE/DATE";
-						XmlDataHelper.SetNodeDate(XmlResult.DocumentElement, dateXPath, dtDate);
+						XmlDataHelper.SetNodeDate(XmlResult.DocumentElement, @"//BALANCE/DATE", dtDate);
 						break;
 					}
 				}

@@ -55,11 +55,10 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
 				{
 					bacSegment["DatumVon1", "1"] = dtFrom;
 				}
-				DateTime dt = XmlDataHelper.GetNodeDate(XmlRequest.DocumentElement, "//TRANSACTION/TO/DATE", new DateTime(0));
-				DateTime dtNullVal = new DateTime(0);
-				if (dt != dtNullVal)
+				DateTime dtTo = XmlDataHelper.GetNodeDate(XmlRequest.DocumentElement, "//TRANSACTION/TO/DATE", new DateTime(0));
+				if (dtTo != new DateTime(0))
 				{
-					bacSegment["DatumBis1", "1"] = dt;
+					bacSegment["DatumBis1", "1"] = dtTo;
 				}
 			}
 
