@@ -40,8 +40,8 @@ namespace EBanking.ScreenScraping.DDNetScrProxy {
             decimal decAmount;
             string sCurrency;
             DateTime dttm;
-            int tm;
-            XmlElement xel;
+            int iLine;
+            XmlElement xelPurpose;
             XmlElement pStandingOrders;
             // Loading this skeleton replaces any earlier result document, so the response always
             // starts with an empty STANDING_ORDERS list.
@@ -70,7 +70,7 @@ namespace EBanking.ScreenScraping.DDNetScrProxy {
                             decAmount = pResSeg.GetGDDecimal(pResSeg.FindDEGPos("Zahlungsbetrag", 1), "Wert", 1);
                             sCurrency = pResSeg.GetGDString(pResSeg.FindDEGPos("Zahlungsbetrag", 1), "Waehrung", 1);
                             XmlDataHelper.SetNodeAmount(pStandingOrderProto, "AMOUNT/VALUE", decAmount, sCurrency);
-                            xel = (XmlElement)pStandingOrderProto.SelectSingleNode("PURPOSE");
+                            xelPurpose = (XmlElement)pStandingOrderProto.SelectSingleNode("PURPOSE");
                             lPos = pResSeg.FindDEGPos("Verwendungszweck", 1);
                             // FindDEGPos returns -1 when the segment has no purpose group; the
                             // PURPOSE element then stays empty.
@@ -78,10 +78,10 @@ namespace EBanking.ScreenScraping.DDNetScrProxy {
                                 // Purpose lines are numbered from 1, so the loop runs from 1 up to
                                 // and including lMax.
                                 lMax = pResSeg.GetMaxGD(lPos);
-                                tm = 1;
-                                while (tm <= lMax) {
-                                    XmlDataHelper.CreatePurposeTextElement(xel, pResSeg.GetGDString(lPos, "Zeile", tm));
-                                    tm = tm + 1;
+                                iLine = 1;
+                                while (iLine <= lMax) {
+                                    XmlDataHelper.CreatePurposeTextElement(xelPurpose, pResSeg.GetGDString(lPos, "Zeile", iLine));
+                                    iLine = iLine + 1;
                                 }
                             }
                             XmlDataHelper.SetNodeText(pStandingOrderProto, "STATE_OF_EXECUTION", "1");
