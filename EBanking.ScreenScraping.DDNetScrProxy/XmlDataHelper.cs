@@ -21,14 +21,14 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
             Trace.Assert(xmlNode != null);
 
             // Only the first match of the XPath is used; further matches are ignored.
-            if (xmlNode.SelectSingleNode((sXPath)) == null)
+            if (xmlNode.SelectSingleNode(sXPath) == null)
             {
                 //No node defined
                 return sDefaultText;
             }
 
             //Return text
-            return xmlNode.SelectSingleNode((sXPath)).InnerText;
+            return xmlNode.SelectSingleNode(sXPath).InnerText;
         }
 
 
@@ -40,12 +40,12 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
             Trace.Assert(xmlNode != null);
 
             // Unlike GetNodeText, an existing but empty node also yields the default.
-            if (xmlNode.SelectSingleNode((sXPath)) == null)
+            if (xmlNode.SelectSingleNode(sXPath) == null)
             {
                 return sDefaultText;
             }
 
-            string sText = xmlNode.SelectSingleNode((sXPath)).InnerText;
+            string sText = xmlNode.SelectSingleNode(sXPath).InnerText;
 
             //No empty string -> return the default
             if (string.IsNullOrEmpty(sText))
@@ -193,14 +193,14 @@ namespace EBanking.ScreenScraping.DDNetScrProxy
         {
             Trace.Assert(xmlNode != null);
 
-            if (xmlNode.SelectSingleNode((sXPath)) == null)
+            if (xmlNode.SelectSingleNode(sXPath) == null)
             {
                 //No node defined
                 return false;
             }
 
             // Setting InnerText replaces all child content of the node with plain text.
-            xmlNode.SelectSingleNode((sXPath)).InnerText = sText;
+            xmlNode.SelectSingleNode(sXPath).InnerText = sText;
             return true;
         }
 
